@@ -104,7 +104,7 @@ internal static class PluginHostFactory
         services.AddTransient(sp => new SurfaceBackdrop(
             sp.GetRequiredService<ThemeRegistry>(),
             sp.GetRequiredService<TokenResolver>(),
-            defaultAlpha: 70));
+            moteCount: 70));
         services.AddSingleton(sp => new PushStack(sp.GetRequiredService<TokenResolver>()));
         services.AddSingleton(sp => new GameFunctions.GameFunctions(
             sp.GetRequiredService<Plugin>(),
@@ -147,10 +147,10 @@ internal static class PluginHostFactory
             sp.GetRequiredService<ThemeRegistry>(),
             sp.GetRequiredService<TokenResolver>(),
             sp.GetRequiredService<ILogger<InputBar>>(),
-            openSettings: () => sp.GetRequiredService<Plugin>().SettingsWindow.Toggle(),
+            onOpenSettings: () => sp.GetRequiredService<Plugin>().SettingsWindow.Toggle(),
             commandHelpWindow: sp.GetRequiredService<CommandHelpWindow>(),
             themeQuickPicker: sp.GetRequiredService<ThemeQuickPicker>(),
-            closeMain: () => sp.GetRequiredService<Plugin>().MainWindow.UserHide()));
+            onHideWindow: () => sp.GetRequiredService<Plugin>().MainWindow.UserHide()));
 
         // Settings window sub-components.
         services.AddSingleton(sp => new TabSidebar(
@@ -274,7 +274,7 @@ internal static class PluginHostFactory
                 sp.GetRequiredService<ThemeRegistry>(),
                 sp.GetRequiredService<TokenResolver>(),
                 sp.GetRequiredService<ILogger<InputBar>>(),
-                openSettings: () => sp.GetRequiredService<Plugin>().SettingsWindow.Toggle(),
+                onOpenSettings: () => sp.GetRequiredService<Plugin>().SettingsWindow.Toggle(),
                 commandHelpWindow: sp.GetRequiredService<CommandHelpWindow>()),
             sp.GetRequiredService<ILogger<ChannelPopoutWindow>>(),
             sp.GetRequiredService<FontManager>(),

@@ -37,10 +37,10 @@ internal sealed class AboutIntegrationsStatusStep(Plugin plugin) : ISelfTestStep
         // 1. Detected + incompatible resolve through the SHARED resolver.
         if (HonorificStatus.Resolve(true, (3, 1)) != HonorificStatusKind.Detected
             || HonorificStatus.Resolve(false, (2, 5)) != HonorificStatusKind.Incompatible
-            || HonorificStatus.Resolve(false, null) != HonorificStatusKind.Missing
-            || HonorificStatus.Resolve(true, null) != HonorificStatusKind.Missing) {
+            || HonorificStatus.Resolve(false, null) != HonorificStatusKind.NotInstalled
+            || HonorificStatus.Resolve(true, null) != HonorificStatusKind.NotInstalled) {
             // Expected mapping: available with a version is Detected, unavailable with a version
-            // is Incompatible, and no version is Missing whatever the flag says.
+            // is Incompatible, and no version is NotInstalled whatever the flag says.
             ImGui.Text("HonorificStatus.Resolve mapping is wrong");
             return SelfTestStepResult.Fail;
         }

@@ -71,7 +71,7 @@ internal sealed class CardClipPlanStep(Plugin plugin) : ISelfTestStep {
 
             // Initial becomes FullName and any other mode becomes Initial, so the fingerprint
             // always differs from the baseline.
-            Plugin.Config.NameFormMode = saved == NameFormMode.Initial ? NameFormMode.FullName : NameFormMode.Initial;
+            Plugin.Config.NameFormMode = saved == NameFormMode.Initials ? NameFormMode.Full : NameFormMode.Initials;
             // At the unchanged timestamp this run only records the changed fingerprint. The run
             // 200 ms later is the one expected to evict.
             ml.RunHeightCacheInvalidationForSelfTest(tab, 400f, now);

@@ -67,14 +67,14 @@ internal sealed class NotificationSoundSelectStep : ISelfTestStep {
         return new Tab {
             Name = "selftest-sound",
             SelectedChannels = new Dictionary<ChatType, (ChatSource, ChatSource)> {
-                [ChatType.Say] = (ChatSource.Self | ChatSource.PartyMember | ChatSource.AllianceMember
-                                  | ChatSource.Other | ChatSource.EngagedEnemy | ChatSource.UnengagedEnemy
-                                  | ChatSource.FriendlyNpc | ChatSource.SelfPet | ChatSource.PartyPet
-                                  | ChatSource.AlliancePet | ChatSource.OtherPet,
-                    ChatSource.Self | ChatSource.PartyMember | ChatSource.AllianceMember
-                                    | ChatSource.Other | ChatSource.EngagedEnemy | ChatSource.UnengagedEnemy
-                                    | ChatSource.FriendlyNpc | ChatSource.SelfPet | ChatSource.PartyPet
-                                    | ChatSource.AlliancePet | ChatSource.OtherPet),
+                [ChatType.Say] = (ChatSource.LocalPlayer | ChatSource.PartyMember | ChatSource.AllianceMember
+                                  | ChatSource.OtherPlayer | ChatSource.EngagedEnemy | ChatSource.UnengagedEnemy
+                                  | ChatSource.FriendlyNpc | ChatSource.PetOrCompanion | ChatSource.PetOrCompanionParty
+                                  | ChatSource.PetOrCompanionAlliance | ChatSource.PetOrCompanionOther,
+                    ChatSource.LocalPlayer | ChatSource.PartyMember | ChatSource.AllianceMember
+                                    | ChatSource.OtherPlayer | ChatSource.EngagedEnemy | ChatSource.UnengagedEnemy
+                                    | ChatSource.FriendlyNpc | ChatSource.PetOrCompanion | ChatSource.PetOrCompanionParty
+                                    | ChatSource.PetOrCompanionAlliance | ChatSource.PetOrCompanionOther),
             },
             EnableNotificationSound = enableSound,
             NotificationSoundId = soundId,

@@ -45,7 +45,7 @@ internal sealed class TellResetOnActivateStep : ISelfTestStep
         // (a) stale tell tab, no open window (a switch never set ReplyState),
         // left upstream not-a-tell ⇒ activating it clears its tell binding.
         var stale = MakeStaleTellTab(boundTellTarget: false, withLabel: true);
-        TabLifecycleHelpers.OnTabActivated(stale, previousActiveTab: sayTab);
+        TabLifecycleHelpers.OnTabActivated(stale, previous: sayTab);
         if (stale.CurrentChannel.TellTarget != null)
         {
             ImGui.Text("(a) stale tell target not cleared on switch");
@@ -72,7 +72,7 @@ internal sealed class TellResetOnActivateStep : ISelfTestStep
         // The tab passed as its own previous tab is what makes this a re-click. Apart from the
         // missing label it is built exactly like case (a), so only the previous-tab argument
         // differs.
-        TabLifecycleHelpers.OnTabActivated(reclicked, previousActiveTab: reclicked);
+        TabLifecycleHelpers.OnTabActivated(reclicked, previous: reclicked);
         if (reclicked.CurrentChannel.TellTarget == null)
         {
             ImGui.Text("(b) re-click wrongly stripped the active tell tab");
@@ -90,7 +90,7 @@ internal sealed class TellResetOnActivateStep : ISelfTestStep
         // Only the tab-level TellTarget differs from (b): it holds a named Bound target instead of
         // TellTarget.Empty(). CurrentChannel still carries the Stale target, so this case checks
         // that the persisted binding alone keeps the live tell.
-        TabLifecycleHelpers.OnTabActivated(bound, previousActiveTab: sayTab);
+        TabLifecycleHelpers.OnTabActivated(bound, previous: sayTab);
         if (bound.CurrentChannel.TellTarget == null)
         {
             ImGui.Text("(c) bound tell tab wrongly stripped");
@@ -106,7 +106,7 @@ internal sealed class TellResetOnActivateStep : ISelfTestStep
         var invalid = MakeSayTab();
         // MakeSayTab never calls SetChannel, so the tab starts from Tab's own default channel. The
         // step expects Say once the tab is activated.
-        TabLifecycleHelpers.OnTabActivated(invalid, previousActiveTab: sayTab);
+        TabLifecycleHelpers.OnTabActivated(invalid, previous: sayTab);
         if (invalid.CurrentChannel.Channel != InputChannel.Say)
         {
             ImGui.Text($"(d) invalid-channel tab not derived, got {invalid.CurrentChannel.Channel}");
@@ -126,7 +126,7 @@ internal sealed class TellResetOnActivateStep : ISelfTestStep
         nonTell.CurrentChannel.Name = ChunkUtil
             .ToChunks(labelSeString, ChunkSource.Content, ChatType.Say)
             .ToList();
-        TabLifecycleHelpers.OnTabActivated(nonTell, previousActiveTab: sayTab);
+        TabLifecycleHelpers.OnTabActivated(nonTell, previous: sayTab);
         if (nonTell.CurrentChannel.Channel != InputChannel.Say)
         {
             ImGui.Text("(e) non-tell tab channel wrongly changed");

@@ -1,5 +1,5 @@
 /*
- * Drives theme switching over several frames as a small state machine. RunStep returns Wait while
+ * Drives theme switching over several frames as a small state machine. RunStep returns Waiting while
  * it arms a switch, waits to see a crossfade, fires a second switch mid-fade, waits for the fade
  * to end, restores the first theme and waits for that fade to settle. The saw and restored flags
  * record which stage is done. The two TickCount64 stamps bound how long the first two stages may
@@ -65,7 +65,7 @@ internal sealed class ThemeCrossfadeSelfTestStep : ISelfTestStep
             // itself.
             armedAtTickMs = Environment.TickCount64;
             ImGui.Text($"Crossfade armed: {initialSlug} -> {targetSlug}");
-            return SelfTestStepResult.Wait;
+            return SelfTestStepResult.Waiting;
         }
 
         // 2) Wait for the crossfade to become visible. Once seen, arm a second
@@ -78,7 +78,7 @@ internal sealed class ThemeCrossfadeSelfTestStep : ISelfTestStep
                 sawCrossfade = true;
                 midArmedAtTickMs = Environment.TickCount64;
                 ImGui.Text("Crossfade observed mid-window, arming mid-switch test...");
-                return SelfTestStepResult.Wait;
+                return SelfTestStepResult.Waiting;
             }
 
             // Watchdog: if 300 ms pass without observing the crossfade, accept it
@@ -90,9 +90,9 @@ internal sealed class ThemeCrossfadeSelfTestStep : ISelfTestStep
                 sawMidCrossfadeSwitch      = true;
                 sawCrossfadeEnd            = true;
                 ImGui.Text("Crossfade window closed before observation; accepting.");
-                return SelfTestStepResult.Wait;
+                return SelfTestStepResult.Waiting;
             }
-            return SelfTestStepResult.Wait;
+            return SelfTestStepResult.Waiting;
         }
 
         // 3) Mid-switch re-lerp: within 100 ms of the first crossfade observation,
@@ -114,7 +114,7 @@ internal sealed class ThemeCrossfadeSelfTestStep : ISelfTestStep
                     // Skip the assert rather than report spurious failure.
                     sawMidCrossfadeSwitch = true;
                     ImGui.Text("Only two themes available; skipping mid-switch assert.");
-                    return SelfTestStepResult.Wait;
+                    return SelfTestStepResult.Waiting;
                 }
 
                 // Snapshot the active cache before re-firing.
@@ -145,29 +145,29 @@ internal sealed class ThemeCrossfadeSelfTestStep : ISelfTestStep
 
                 sawMidCrossfadeSwitch = true;
                 ImGui.Text($"Mid-switch armed: {targetSlug} -> {midSwitchSlug} (lerped origin).");
-                return SelfTestStepResult.Wait;
+                return SelfTestStepResult.Waiting;
             }
 
             // Watchdog: if 100 ms pass without reaching mid-switch window, accept
             // passthrough — the close-side assertion still runs either way.
             sawMidCrossfadeSwitch = true;
             ImGui.Text("Mid-switch window elapsed before fire; accepting.");
-            return SelfTestStepResult.Wait;
+            return SelfTestStepResult.Waiting;
         }
 
         // 4) Wait for the crossfade window to close on the mid-switch theme.
         // The first `false` we observe is the clean close.
         if (!sawCrossfadeEnd)
         {
-            // This stage has no timeout; it keeps returning Wait for as long as the fade reports
+            // This stage has no timeout; it keeps returning Waiting for as long as the fade reports
             // active.
             if (!reg.TryGetActiveCrossfade(out _))
             {
                 sawCrossfadeEnd = true;
                 ImGui.Text("Crossfade window closed cleanly.");
-                return SelfTestStepResult.Wait;
+                return SelfTestStepResult.Waiting;
             }
-            return SelfTestStepResult.Wait;
+            return SelfTestStepResult.Waiting;
         }
 
         // 5) Restore the original theme.
@@ -178,13 +178,13 @@ internal sealed class ThemeCrossfadeSelfTestStep : ISelfTestStep
             reg.Switch(initialSlug!);
             restoredInitial = true;
             ImGui.Text($"Restored: {initialSlug}");
-            return SelfTestStepResult.Wait;
+            return SelfTestStepResult.Waiting;
         }
 
         // 6) Wait until the crossfade started by the restore has settled.
         if (reg.TryGetActiveCrossfade(out _))
         {
-            return SelfTestStepResult.Wait;
+            return SelfTestStepResult.Waiting;
         }
 
         // Pass is reached only after the restore's own fade has settled, so the registry ends on

@@ -1,7 +1,7 @@
 /*
  * Lets at most one database maintenance operation run at a time and counts finished mutating
  * operations so readers can tell when cached chat views are stale. Callers pair TryBegin with End
- * for the same operation, and Revision rises only when a sweep or an import ends.
+ * for the same operation, and Revision rises only when a sweep, a cleanup or a clear ends.
  */
 using System.Threading;
 
@@ -9,7 +9,7 @@ namespace IxroTra.Util;
 
 /// <summary>
 /// SSOT for chat database maintenance state. The monotonic revision invalidates cached
-/// chat views after retention or import mutates persisted data.
+/// chat views after retention, cleanup or clear deletes persisted data.
 /// </summary>
 /// <remarks>
 /// Current and Revision may be read from any thread: the field is volatile, the counter is
@@ -34,8 +34,8 @@ internal sealed class DbOperationGate
 
     private static bool Mutates(DbOperation operation) => operation is
         DbOperation.RetentionSweep or
-        DbOperation.ImportOfficial or
-        DbOperation.ImportNative;
+        DbOperation.Cleanup or
+        DbOperation.Clear;
 
     // True while a maintenance operation holds the gate.
     internal bool IsBusy => _current != DbOperation.None;

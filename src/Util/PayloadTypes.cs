@@ -1,5 +1,5 @@
 /*
- * Defines chat payloads that carry a Party Finder id, an achievement row id or an emote code. Each
+ * Defines chat payloads that carry a Party Finder id, an achievement row id, a web link or an emote code. Each
  * one is tagged with a custom PayloadType value, which lets handlers tell them apart from the
  * built-in types.
  */
@@ -42,6 +42,25 @@ internal class AchievementPayload : Payload
     /// The id is fixed at construction.
     /// </summary>
     internal AchievementPayload(uint id) => Id = id;
+
+    protected override byte[] EncodeImpl()      => throw new System.NotImplementedException();
+    protected override void   DecodeImpl(BinaryReader reader, long endOfStream) => throw new System.NotImplementedException();
+}
+
+
+// Web link payload, for a URL found in a message's text.
+internal class UriPayload : Payload
+{
+    // Custom payload type 82 (Hex 0x52).
+    public override PayloadType Type => (PayloadType)0x52;
+
+    // The link as written in the message
+    internal Uri Uri { get; }
+
+    /// <summary>
+    /// The link is fixed at construction.
+    /// </summary>
+    internal UriPayload(Uri uri) => Uri = uri;
 
     protected override byte[] EncodeImpl()      => throw new System.NotImplementedException();
     protected override void   DecodeImpl(BinaryReader reader, long endOfStream) => throw new System.NotImplementedException();

@@ -27,7 +27,7 @@ internal static class SenderNameDisplay
         var nameMode = Plugin.Config.NameFormMode;
         // This setting pair is treated as matching the stored text, so the same list instance is
         // returned with no copy.
-        if (worldMode == WorldSuffixMode.OtherWorldOnly && nameMode == NameFormMode.FullName)
+        if (worldMode == WorldSuffixMode.OtherWorldOnly && nameMode == NameFormMode.Full)
             return chunks;
 
         // first and last bound all Sender chunks, so any non-sender chunk lying between them is

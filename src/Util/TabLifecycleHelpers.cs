@@ -146,15 +146,15 @@ internal static class TabLifecycleHelpers
 
     /// <summary>
     /// Per-tab prep that runs when a tab becomes the active one. If the tab
-    /// changed, its current channel is unset and it has no tell target, the
+    /// changed, its current channel is Tell and it has no tell target, the
     /// channel state is cleared; then a channel is picked from the tab's filters.
     /// </summary>
     internal static void OnTabActivated(Tab tab, Tab? previous)
     {
-        // Clearing runs only on an actual switch to a tab with no channel and no set tell target.
+        // Clearing runs only on an actual switch to a tab left on Tell with no set tell target.
         // Reactivating the same tab, or switching to a tab bound to a tell, keeps its channel
         // state.
-        if (!ReferenceEquals(tab, previous) && tab.CurrentChannel.Channel == InputChannel.Invalid)
+        if (!ReferenceEquals(tab, previous) && tab.CurrentChannel.Channel == InputChannel.Tell)
         {
             if (tab.TellTarget?.IsSet() != true)
             {

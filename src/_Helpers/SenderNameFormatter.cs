@@ -25,7 +25,7 @@ public static class SenderNameFormatter
 
     private static string FormatName(string fullName, NameFormMode mode)
     {
-        if (mode == NameFormMode.FullName)
+        if (mode == NameFormMode.Full)
             return fullName;
 
         var parts = fullName.Split(' ', StringSplitOptions.RemoveEmptyEntries);

@@ -16,7 +16,7 @@ namespace IxroTra.Themes.Builtin;
 internal static class CrystalNocturne
 {
     /// <summary>
-    /// Reused as the theme's Id inside Build, so the identifier and this constant cannot drift
+    /// Reused as the theme's Slug inside Build, so the identifier and this constant cannot drift
     /// apart. Other code can compare against it without building the whole theme.
     /// </summary>
     public const string Slug = "crystal-nocturne";
@@ -24,51 +24,49 @@ internal static class CrystalNocturne
     /// <summary>
     /// Every call builds a new object graph, including a new chat dictionary, so changing one
     /// returned theme does not affect a later call. Most colour strings give six hex digits, but
-    /// AccentFaint and Border give eight and carry a fourth byte. The chat map is filled by indexer
+    /// PrimaryGlow and Border give eight and carry a fourth byte. The chat map is filled by indexer
     /// assignment, so a repeated ChatType key would silently keep the last value instead of
     /// throwing. Channel types that are not listed get no entry at all. Several channels share one
     /// colour, for example Party, CrossParty and Linkshell4.
     /// </summary>
     public static Theme Build() => new(
-        Id:          Slug,
-        DisplayName: "Crystal Nocturne",
-        DeviceTag:   "CRYSTALLITE",
-        Description: "Royal sapphire and electric magenta over obsidian — a nocturne for the crystal-lit dance floor.",
+        Slug:        Slug,
+        Name:        "Crystal Nocturne",
+        Author:      "IxroTra",
+        IsBuiltIn:   true,
         Colors: new ThemeColors(
-            Accent:         ColourUtil.HexToRgba("#1D4ED8"),
-            AccentLight:    ColourUtil.HexToRgba("#3B82F6"),
-            AccentSoft:     ColourUtil.HexToRgba("#93C5FD"),
-            AccentFaint:    ColourUtil.HexToRgba("#3B82F699"),
-            Secondary:      ColourUtil.HexToRgba("#A21CAF"),
-            SecondaryLight: ColourUtil.HexToRgba("#D946EF"),
-            SecondarySoft:  ColourUtil.HexToRgba("#F0ABFC"),
-            Link:           ColourUtil.HexToRgba("#3B82F6"),
-            Background:     ColourUtil.HexToRgba("#08070F"),
-            BackgroundAlt:  ColourUtil.HexToRgba("#11101F"),
-            Surface:        ColourUtil.HexToRgba("#1C1A33"),
-            SurfaceAlt:     ColourUtil.HexToRgba("#262340"),
-            Lifted:         ColourUtil.HexToRgba("#332D55"),
+            PrimaryDark:    ColourUtil.HexToRgba("#1D4ED8"),
+            Primary:        ColourUtil.HexToRgba("#3B82F6"),
+            PrimaryLight:   ColourUtil.HexToRgba("#93C5FD"),
+            PrimaryGlow:    ColourUtil.HexToRgba("#3B82F699"),
+            AccentDark:     ColourUtil.HexToRgba("#A21CAF"),
+            Accent:         ColourUtil.HexToRgba("#D946EF"),
+            AccentLight:    ColourUtil.HexToRgba("#F0ABFC"),
+            Identity:       ColourUtil.HexToRgba("#3B82F6"),
+            WindowBg:       ColourUtil.HexToRgba("#08070F"),
+            ChildBg:        ColourUtil.HexToRgba("#11101F"),
+            FrameBg:        ColourUtil.HexToRgba("#1C1A33"),
+            Surface:        ColourUtil.HexToRgba("#262340"),
+            SurfaceHover:   ColourUtil.HexToRgba("#332D55"),
             Border:         ColourUtil.HexToRgba("#D946EF55"),
-            Text:           ColourUtil.HexToRgba("#F5F3FF"),
-            TextDim:        ColourUtil.HexToRgba("#A5A0C0"),
-            TextFaint:      ColourUtil.HexToRgba("#4B4763"),
-            Success:        ColourUtil.HexToRgba("#10B981"),
-            Danger:         ColourUtil.HexToRgba("#F43F5E"),
-            Gold:           ColourUtil.HexToRgba("#FACC15"),
-            Primed:         ColourUtil.HexToRgba("#3B82F6")),
+            TextPrimary:    ColourUtil.HexToRgba("#F5F3FF"),
+            TextMuted:      ColourUtil.HexToRgba("#A5A0C0"),
+            TextDim:        ColourUtil.HexToRgba("#4B4763"),
+            StatusSuccess:  ColourUtil.HexToRgba("#10B981"),
+            StatusDanger:   ColourUtil.HexToRgba("#F43F5E"),
+            StatusWarning:  ColourUtil.HexToRgba("#FACC15"),
+            StatusInfo:     ColourUtil.HexToRgba("#3B82F6")),
         Layout: new ThemeLayout(
-            // Surface radii — Gold 2, Silver 1, Hourglass 2, Hive 1, Cyan 1.
-            SurfaceRadiusGold: 2f, SurfaceRadiusSilver: 1f, SurfaceRadiusHourglass: 2f,
-            SurfaceRadiusHive: 1f, SurfaceRadiusCyan: 1f,
+            WindowRounding: 2f, ChildRounding: 1f, PopupRounding: 2f,
+            FrameRounding: 1f, GrabRounding: 1f,
 
-            SurfaceRadiusControl: 1f,
-            SurfaceRadiusLine: 2f,
-            SurfaceRadiusPill: 1f,
-            SurfaceRadiusBorderless: 1f),
+            TabRounding: 1f,
+            ScrollbarRounding: 2f,
+            WindowBorderSize: 1f,
+            FrameBorderSize: 1f),
 
         Typography: new ThemeTypography(null, null),
-        CalendarEventColourAutoDetect: true,
-        Chat: new ThemeChatColors(new Dictionary<ChatType, uint>
+        ChatColors: new ThemeChatColors(new Dictionary<ChatType, uint>
         {
             [ChatType.Say]           = ColourUtil.HexToRgba("#F5F3FF"),
             [ChatType.Yell]          = ColourUtil.HexToRgba("#FACC15"),

@@ -476,7 +476,7 @@ internal sealed class InputBar
 
         var channel = activeTab?.CurrentChannel?.Channel ?? default;
         TellTarget? target = null;
-        if (activeTab != null && activeTab.TellTarget.IsSet())
+        if (activeTab != null && activeTab.TellTarget?.IsSet() == true)
             target = activeTab.TellTarget;
         else if (channel == InputChannel.Invalid)
             target = activeTab?.CurrentChannel?.TempTellTarget ?? activeTab?.CurrentChannel?.TellTarget;

@@ -47,6 +47,10 @@ public enum Token
     SlipFill,
     SlipBorder,
 
+    // Input-bar channel pill: a tell target, or any other channel.
+    PillTell,
+    PillDefault,
+
     // Semantic status colours.
     StatusSuccess,
     StatusDanger,

@@ -47,6 +47,9 @@ internal sealed class TokenResolver
         [Token.SlipFill] = c => Lerp(c.Surface, c.Primary, 0.05f),
         [Token.SlipBorder] = c => c.Border,
 
+        [Token.PillTell] = c => c.Accent,
+        [Token.PillDefault] = c => c.Primary,
+
         [Token.StatusSuccess] = c => c.StatusSuccess,
         [Token.StatusDanger] = c => c.StatusDanger,
         [Token.StatusWarning] = c => c.StatusWarning,

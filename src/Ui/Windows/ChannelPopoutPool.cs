@@ -42,7 +42,7 @@ internal sealed class ChannelPopoutPool
 
     /// <summary>Binds <paramref name="tab"/> to a free slot; fails when the pool is full or
     /// the tab already has a window.</summary>
-    public bool TryOpen(Configuration.Tabs.Tab tab)
+    public bool TryOpen(Tab tab)
     {
         OnTabActivated(tab, Plugin.Instance.MainWindow?.ActiveTab);
         int idx = _slots.TryReserve(tab.Identifier);

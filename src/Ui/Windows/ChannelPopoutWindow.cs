@@ -118,8 +118,8 @@ internal sealed class ChannelPopoutWindow : Window, IFocusableChatWindow
         ChannelHeader.Draw(
             Bound,
             Plugin.Config.ShowPopOutTitleBar
-                ? ChannelHeaderMode.Floating
-                : ChannelHeaderMode.PopoutChrome,
+                ? ChannelHeaderMode.DetailOnly
+                : ChannelHeaderMode.Full,
             Plugin.Instance.FontManager,
             ChannelHeader.CurrentDetail(),
             InputBar.Height);

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
 using Dalamud.Bindings.ImGui;
+using Dalamud.Game.ClientState.Conditions;
 using Dalamud.Interface;
 using Dalamud.Interface.Utility;
 using Dalamud.Interface.Utility.Raii;
@@ -29,6 +30,7 @@ internal sealed class MainWindow : Window, IFocusableChatWindow {
     private readonly StyleEngine.SurfaceBackdrop _backdrop;
     private Tab? _activeTab;
     private bool _userHidden;
+    private ChatHideReason _hideReason;
 
     /// <summary>Last-drawn viewport handle. Set in Draw(); used by PreDraw to decide
     /// whether BgAlpha may be applied. Null until Draw() has run at least once.</summary>
@@ -141,8 +143,18 @@ internal sealed class MainWindow : Window, IFocusableChatWindow {
     internal Components.TopTabBar GetTopTabsForSelfTest() => _topTabs;
 
     /// <summary>When the user has hidden the window, it is not drawn. Cleared again by
-    /// ActivateChat or Toggle.</summary>
-    public override bool DrawConditions() => !_userHidden;
+    /// ActivateChat or Toggle. Nor is it drawn while ChatHideState hides the chat for battle or
+    /// a cutscene; a pending chat activation is spent on that decision.</summary>
+    public override bool DrawConditions() {
+        _hideReason = ChatHideState.Next(_hideReason, new ChatHideState.Inputs(
+            Plugin.Config.HideInBattle,
+            Plugin.Condition[ConditionFlag.InCombat],
+            Plugin.Config.HideDuringCutscenes,
+            Plugin.Condition.Any(ConditionFlag.OccupiedInCutSceneEvent, ConditionFlag.WatchingCutscene, ConditionFlag.WatchingCutscene78),
+            Plugin.Instance.ChatActivationRequested));
+        Plugin.Instance.ChatActivationRequested = false;
+        return !_userHidden && !ChatHideState.Hides(_hideReason);
+    }
 
     /// <summary>Temporarily hide the main window. Not routed through Config.MainWindowOpen,
     /// so it does not persist.</summary>
@@ -271,8 +283,8 @@ internal sealed class MainWindow : Window, IFocusableChatWindow {
 
         if (_activeTab is { } headerTab) {
             var layoutMode = Plugin.Config.MainWindowLayoutMode == MainWindowLayoutMode.TopTabs
-                ? ChannelHeaderMode.NoTabs
-                : ChannelHeaderMode.Sidebar;
+                ? ChannelHeaderMode.DetailOnly
+                : ChannelHeaderMode.Full;
             ChannelHeader.Draw(
                 headerTab,
                 layoutMode,

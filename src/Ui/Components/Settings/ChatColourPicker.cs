@@ -30,7 +30,7 @@ internal sealed class ChatColourPicker
 
     public void Draw()
     {
-        var open = _sections.Draw(ImGui.GetID("appearance.chatcolours"), TelrotroStrings.Settings_Section_Colours, defaultOpen: false);
+        var open = _sections.Draw(ImGui.GetID("appearance.chatcolours"), TelrotroStrings.Settings_Section_Colours, open: false);
         if (!open) return;
 
         DrawPresetButtons();

@@ -170,7 +170,7 @@ internal sealed class ColorPicker
         Func<ThemeColors, (string Name, uint Value)[]> slots,
         Func<ThemeColors, (string Name, uint Value)[], ThemeColors> writeBack)
     {
-        var open = _sections.Draw(key, title, defaultOpen: true);
+        var open = _sections.Draw(key, title, open: true);
         if (!open) return;
 
         var entries = slots(buffer.Colors);

@@ -3,7 +3,6 @@ using System.Numerics;
 using Dalamud.Bindings.ImGui;
 using Dalamud.Interface;
 using Dalamud.Interface.Utility.Raii;
-using IxroTra.Order;
 using IxroTra.Resources;
 using IxroTra.Themes;
 using IxroTra.Util;
@@ -196,7 +195,7 @@ internal sealed class LivePreviewPanel : IDisposable
             new Vector2(areaTopLeft.X + 6, areaTopLeft.Y + 4),
             channel,
             ColourUtil.EnsureContrast(ColourUtil.RgbaToAbgr(theme.Colors.Accent), 
-                                      ColourUtil.RgbaToAbgr(theme.Colors.Surface), 
+                                      ColourUtil.RgbaToAbgr(theme.Colors.WindowBg), 
                                         4.5f), 
         1.8f);
         dl.DrawFadeRule(

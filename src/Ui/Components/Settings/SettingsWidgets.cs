@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Numerics;
 using Dalamud.Bindings.ImGui;
-using IxroTra.Services.Abstractions.Time;
 using IxroTra.Ui.StyleEngine;
 using IxroTra.Ui.StyleEngine.Widgets;
 
@@ -159,7 +158,7 @@ internal sealed class SettingsWidgets
                 labels,
                 selected,
                 segmented);
-        }, style: style);
+        }, styleOverride: style);
 
         if (picked == selected)
             return;

@@ -159,7 +159,7 @@ internal sealed class ThemeImportExportRow(ThemeRegistry themes, ILogger<ThemeIm
                 imported = imported with { Slug = renamed };
             }
             // Don't let an import clobber an existing custom theme of the same slug.
-            else if (_themes.TryGet(imported.Slug, out var existing) && !existing.IsBuiltIn)
+            if (_themes.TryGet(imported.Slug, out var existing) && !existing.IsBuiltIn)
             {
                 var clobberedBase = imported.Slug + "_imported";
                 var clobbered = clobberedBase;

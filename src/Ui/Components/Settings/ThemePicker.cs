@@ -46,7 +46,7 @@ internal sealed class ThemePicker
         }
 
         var customs = _themes.AllCustom().ToList();
-        if (customs.Count > 0 && _sections.Draw(ImGui.GetID("theme.category.custom"), string.Format(TelrotroStrings.Settings_Theme_Custom, customs.Count), defaultExpanded: true, disabled))
+        if (customs.Count > 0 && _sections.Draw(ImGui.GetID("theme.category.custom"), string.Format(TelrotroStrings.Settings_Theme_Custom, customs.Count), open: true, disabled))
             DrawThemeGrid(customs);
 
         if (disabled && ImGui.IsItemHovered(ImGuiHoveredFlags.AllowWhenDisabled))

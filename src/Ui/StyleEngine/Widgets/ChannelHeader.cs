@@ -4,7 +4,6 @@ using Dalamud.Bindings.ImGui;
 using Dalamud.Interface;
 using Dalamud.Interface.ManagedFontAtlas;
 
-using IxroTra.Models;
 using IxroTra.Themes;
 using IxroTra.Ui.Components;
 using IxroTra.Util;
@@ -117,7 +116,7 @@ internal static class ChannelHeader
             {
                 if (DrawListExtensions.MeasureTrackedText(nameUpper.AsSpan(), track) > nameRun)
                 {
-                    nameUpper = StringUtil.TruncateToFitWidth(nameUpper, nameRun);
+                    nameUpper = StringUtil.TruncateToFitWidth(nameUpper, nameRun - track * (nameUpper.Length - 1));
                 }
                 nameWidth = DrawListExtensions.MeasureTrackedText(nameUpper.AsSpan(), track) + iconGap;
             }
@@ -241,16 +240,6 @@ internal static class ChannelHeaderDetail
 
 /// <summary>What the header draws at this size.</summary>
 internal readonly record struct ChannelHeaderPlan(bool ShowHeader, bool ShowName, bool ShowDetail);
-
-/// <summary>The two modes of the header.</summary>
-internal enum ChannelHeaderMode
-{
-    /// <summary>The panel's channel header — icon, name, and connection detail.</summary>
-    Full,
-
-    /// <summary>Connection detail only.</summary>
-    DetailOnly,
-}
 
 /// <summary>
 /// The whole header as one block. The floor is the transcript that must stay readable below it;

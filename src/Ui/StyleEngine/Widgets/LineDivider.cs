@@ -1,5 +1,6 @@
 using System.Numerics;
 using Dalamud.Bindings.ImGui;
+using IxroTra.Util;
 
 namespace IxroTra.Ui.StyleEngine.Widgets;
 

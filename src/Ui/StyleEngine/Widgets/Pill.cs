@@ -38,7 +38,7 @@ internal static class Pill
     /// </summary>
     internal static Vector2 CalcSize(
         string label,
-        bool withDot,
+        bool withDot = false,
         PillStyle? styleOverride = null,
         float iconWidth = 0f)
     {

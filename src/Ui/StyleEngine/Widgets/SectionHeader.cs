@@ -17,6 +17,9 @@ internal readonly record struct SectionHeaderColors
 /// <param name="SpaceAbove">Gap above the header, so a section's previous body never crowds the line.</param>
 internal readonly record struct SectionHeaderStyle
 {
+    public SectionHeaderStyle() {
+    }
+
     public float SpaceAbove { get; init; } = 18f;
     public float SpaceBelow { get; init; } = 6f;
     public float TrackPx { get; init; } = 1.6f;

@@ -20,6 +20,9 @@ internal readonly record struct SegmentedControlColors
 /// <param name="Chamfer">Chamfer of the selected segment's fill.</param>
 internal readonly record struct SegmentedControlStyle
 {
+    public SegmentedControlStyle() {
+    }
+
     public float Rounding { get; init; } = 3f;
     public float Inset { get; init; } = 2f;
     public float Chamfer { get; init; } = 5f;

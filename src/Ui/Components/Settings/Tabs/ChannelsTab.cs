@@ -29,10 +29,10 @@ internal sealed class ChannelsTab
 
     public void Draw()
     {
-        if (_w.Section(ImGui.GetID("channels.tabs"), Language.Options_Tabs_Tab, defaultExpanded: true))
+        if (_w.Section(ImGui.GetID("channels.tabs"), Language.Options_Tabs_Tab, open: true))
             _editor.Draw();
 
-        if (_w.Section(ImGui.GetID("channels.autotell"), TelrotroStrings.Settings_Section_AutoTellTabs, defaultExpanded: true))
+        if (_w.Section(ImGui.GetID("channels.autotell"), TelrotroStrings.Settings_Section_AutoTellTabs, open: true))
         {
             _w.ToggleRow(ImGui.GetID("channels.autotell.enable"), TelrotroStrings.ChatLog_AutoTellTabs_Enable_Name, TelrotroStrings.ChatLog_AutoTellTabs_Enable_Description,
                 () => Plugin.Config.EnableAutoTellTabs, v => Plugin.Config.EnableAutoTellTabs = v);
@@ -48,7 +48,7 @@ internal sealed class ChannelsTab
             ImGui.TextWrapped(TelrotroStrings.ChatLog_AutoTellTabs_ConflictHint);
         }
 
-        if (_w.Section(ImGui.GetID("channels.autoopen"), TelrotroStrings.Settings_Section_TellAutoOpen, defaultExpanded: true))
+        if (_w.Section(ImGui.GetID("channels.autoopen"), TelrotroStrings.Settings_Section_TellAutoOpen, open: true))
         {
             _w.SegmentRow(ImGui.GetID("channels.autoopen.mode"), TelrotroStrings.Settings_Channels_TellAutoOpenMode_Name, TelrotroStrings.Settings_Channels_TellAutoOpenMode_Description,
                 TellOpenValues, TellOpenLabels,
@@ -66,7 +66,7 @@ internal sealed class ChannelsTab
                 () => Plugin.Config.TellAutoOpenSwitchAlways, v => Plugin.Config.TellAutoOpenSwitchAlways = v);
         }
 
-        if (_w.Section(ImGui.GetID("channels.sidebar"), TelrotroStrings.Settings_Section_Sidebar, defaultExpanded: false))
+        if (_w.Section(ImGui.GetID("channels.sidebar"), TelrotroStrings.Settings_Section_Sidebar, open: false))
         {
             _w.SliderIntRow(ImGui.GetID("channels.sidebar.width"), TelrotroStrings.Settings_ThemeAndLayout_SidebarWidth_Name, TelrotroStrings.Settings_ThemeAndLayout_SidebarWidth_Description,
                 () => Plugin.Config.SidebarWidth, v => Plugin.Config.SidebarWidth = v, 130, 300);

@@ -1,6 +1,4 @@
 using Dalamud.Bindings.ImGui;
-using IxroTra.Data.Chat;
-using IxroTra.Interface.Style;
 using IxroTra.Resources;
 using IxroTra.Ui.StyleEngine;
 
@@ -93,7 +91,7 @@ internal sealed class ChatTab(Plugin plugin, TokenResolver resolver)
 
     private void DrawCommandHelpSection()
     {
-        if (!_w.Section(ImGui.GetID("chat.commandhelp"), TelrotroStrings.Settings_Section_CommandHelp, defaultOpen: false))
+        if (!_w.Section(ImGui.GetID("chat.commandhelp"), TelrotroStrings.Settings_Section_CommandHelp, open: false))
             return;
 
         _w.EnumComboRow(
@@ -109,7 +107,7 @@ internal sealed class ChatTab(Plugin plugin, TokenResolver resolver)
 
     private void DrawPluginDisclosureSection()
     {
-        if (!_w.Section(ImGui.GetID("chat.disclosure"), TelrotroStrings.Settings_Section_PluginDisclosure, defaultOpen: false))
+        if (!_w.Section(ImGui.GetID("chat.disclosure"), TelrotroStrings.Settings_Section_PluginDisclosure, open: false))
             return;
 
         _w.ToggleRow(
@@ -124,7 +122,7 @@ internal sealed class ChatTab(Plugin plugin, TokenResolver resolver)
 
     private void DrawAutoTranslateSection()
     {
-        if (!_w.Section(ImGui.GetID("chat.autotranslate"), TelrotroStrings.Settings_Section_AutoTranslate, defaultOpen: false))
+        if (!_w.Section(ImGui.GetID("chat.autotranslate"), TelrotroStrings.Settings_Section_AutoTranslate, open: false))
             return;
 
         _w.ToggleRow(

@@ -4,7 +4,6 @@ using System.Numerics;
 
 using Dalamud.Bindings.ImGui;
 
-using IxroTra.Interface.ImGuiSeStringRenderer;
 using IxroTra.Resources;
 using IxroTra.Ui.StyleEngine;
 using IxroTra.Ui.StyleEngine.Widgets;
@@ -35,9 +34,9 @@ internal sealed class GeneralTab
     private static LanguageOverride[] BuildLanguageOrder()
     {
         var ordered = Enum.GetValues<LanguageOverride>()
-            .Where(l => l != LanguageOverride.Game)
+            .Where(l => l != LanguageOverride.None)
             .OrderBy(l => l.Name(), StringComparer.CurrentCulture);
-        return Enumerable.Repeat(LanguageOverride.Game, 1).Concat(ordered).ToArray();
+        return Enumerable.Repeat(LanguageOverride.None, 1).Concat(ordered).ToArray();
     }
 
     public void Draw()
@@ -67,13 +66,13 @@ internal sealed class GeneralTab
 
             DrawKeybind(
                 TelrotroStrings.Settings_Keybinds_CycleNext,
-                nameof(Plugin.Config.ChatTabForwardKeybind),
+                nameof(Plugin.Config.ChatTabForward),
                 () => Plugin.Config.ChatTabForward,
                 v => Plugin.Config.ChatTabForward = v);
 
             DrawKeybind(
                 TelrotroStrings.Settings_Keybinds_CyclePrevious,
-                nameof(Plugin.Config.ChatTabBackwardKeybind),
+                nameof(Plugin.Config.ChatTabBackward),
                 () => Plugin.Config.ChatTabBackward,
                 v => Plugin.Config.ChatTabBackward = v);
 
@@ -144,7 +143,7 @@ internal sealed class GeneralTab
         // Make the picked language's required glyph range(s) available (ticked,
         // and therefore rebuilt/applied below) as soon as it's selected.
         var required = picked.RequiredGlyphRanges();
-        if (required != ExtraGlyphRanges.None
+        if (required != 0
             && !Plugin.Config.ExtraGlyphRanges.HasFlag(required))
         {
             Plugin.Config.ExtraGlyphRanges |= required;

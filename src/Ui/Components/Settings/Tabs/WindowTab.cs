@@ -138,7 +138,7 @@ internal sealed class WindowTab
         if (_w.Section(
                 ImGui.GetID("window.preview"u8),
                 TelrotroStrings.Settings_Section_InputPreview,
-                defaultOpen: false))
+                open: false))
         {
             _w.EnumComboRow(
                 ImGui.GetID("window.preview.position"u8),
@@ -224,7 +224,7 @@ internal sealed class WindowTab
         if (_w.Section(
                 ImGui.GetID("window.tooltips"u8),
                 TelrotroStrings.Settings_Section_LinksTooltips,
-                defaultOpen: false))
+                open: false))
         {
             _w.ToggleRow(
                 ImGui.GetID("window.tooltips.native"u8),

@@ -1,0 +1,18 @@
+/*
+ * The owner of the plug-in's own slash commands. This version registers none: the game's commands
+ * typed into the input bar go to the game, and the main and settings windows open through the
+ * host's plug-in menu.
+ */
+using Microsoft.Extensions.Logging;
+
+namespace IxroTra;
+
+internal sealed class Commands
+{
+    private readonly ILogger<Commands> _logger;
+
+    public Commands(ILogger<Commands> logger)
+    {
+        _logger = logger;
+    }
+}

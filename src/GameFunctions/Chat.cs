@@ -1,0 +1,62 @@
+/*
+ * The chat part of the game functions: the colour the game's settings give each chat channel.
+ */
+using Dalamud.Game.Config;
+using IxroTra.Code;
+
+namespace IxroTra.GameFunctions;
+
+internal sealed class Chat
+{
+    /// <summary>
+    /// The game's colour for <paramref name="type"/> as RGBA, or null when the game has no colour
+    /// setting for that channel or the setting cannot be read.
+    /// </summary>
+    internal uint? GetChannelColor(ChatType type)
+    {
+        UiConfigOption? option = type switch
+        {
+            ChatType.Say => UiConfigOption.ColorSay,
+            ChatType.Shout => UiConfigOption.ColorShout,
+            ChatType.TellOutgoing or ChatType.TellIncoming => UiConfigOption.ColorTell,
+            ChatType.Party or ChatType.CrossParty => UiConfigOption.ColorParty,
+            ChatType.Alliance => UiConfigOption.ColorAlliance,
+            ChatType.Linkshell1 => UiConfigOption.ColorLS1,
+            ChatType.Linkshell2 => UiConfigOption.ColorLS2,
+            ChatType.Linkshell3 => UiConfigOption.ColorLS3,
+            ChatType.Linkshell4 => UiConfigOption.ColorLS4,
+            ChatType.Linkshell5 => UiConfigOption.ColorLS5,
+            ChatType.Linkshell6 => UiConfigOption.ColorLS6,
+            ChatType.Linkshell7 => UiConfigOption.ColorLS7,
+            ChatType.Linkshell8 => UiConfigOption.ColorLS8,
+            ChatType.FreeCompany => UiConfigOption.ColorFCompany,
+            ChatType.PvpTeam => UiConfigOption.ColorPvPGroup,
+            ChatType.PvpTeamAnnouncement => UiConfigOption.ColorPvPGroupAnnounce,
+            ChatType.NoviceNetwork => UiConfigOption.ColorBeginner,
+            ChatType.CustomEmote => UiConfigOption.ColorEmoteUser,
+            ChatType.StandardEmote => UiConfigOption.ColorEmote,
+            ChatType.Yell => UiConfigOption.ColorYell,
+            ChatType.FreeCompanyAnnouncement => UiConfigOption.ColorFCAnnounce,
+            ChatType.NoviceNetworkSystem => UiConfigOption.ColorBeginnerAnnounce,
+            ChatType.CrossLinkshell1 => UiConfigOption.ColorCWLS,
+            ChatType.CrossLinkshell2 => UiConfigOption.ColorCWLS2,
+            ChatType.CrossLinkshell3 => UiConfigOption.ColorCWLS3,
+            ChatType.CrossLinkshell4 => UiConfigOption.ColorCWLS4,
+            ChatType.CrossLinkshell5 => UiConfigOption.ColorCWLS5,
+            ChatType.CrossLinkshell6 => UiConfigOption.ColorCWLS6,
+            ChatType.CrossLinkshell7 => UiConfigOption.ColorCWLS7,
+            ChatType.CrossLinkshell8 => UiConfigOption.ColorCWLS8,
+            ChatType.Error => UiConfigOption.ColorSysError,
+            ChatType.System => UiConfigOption.ColorSysMsg,
+            ChatType.GatheringSystem => UiConfigOption.ColorSysGathering,
+            ChatType.NpcDialogue => UiConfigOption.ColorNpcSay,
+            ChatType.Echo => UiConfigOption.ColorEcho,
+            _ => null,
+        };
+
+        // The game keeps the colour as 0xAARRGGBB; the plug-in's colours are 0xRRGGBBAA.
+        if (option is not { } o || !Plugin.GameConfig.TryGet(o, out uint colour))
+            return null;
+        return (colour << 8) | 0xFF;
+    }
+}

@@ -1,0 +1,248 @@
+/*
+ * The entry point the host creates. The host fills the [PluginService] statics, then calls the
+ * constructor, which loads the saved configuration, builds the service host, takes the windows and
+ * services the rest of the plug-in reaches through this class, and starts the host before the
+ * first frame. Each frame draws the window system and the file dialog and records how long that
+ * took. Dispose stops and disposes the host once.
+ */
+using System.Diagnostics;
+using System.Globalization;
+using Dalamud.Interface.ImGuiFileDialog;
+using Dalamud.Interface.Windowing;
+using Dalamud.IoC;
+using Dalamud.Plugin;
+using Dalamud.Plugin.SelfTest;
+using Dalamud.Plugin.Services;
+using IxroTra.Code;
+using IxroTra.Resources;
+using IxroTra.SelfTests;
+using IxroTra.Services;
+using IxroTra.Themes;
+using IxroTra.Ui;
+using IxroTra.Ui.Components;
+using IxroTra.Ui.Components.Settings.Tabs;
+using IxroTra.Ui.StyleEngine;
+using IxroTra.Ui.Windows;
+using IxroTra.Util;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Extensions.Hosting;
+
+namespace IxroTra;
+
+public sealed class Plugin : IDalamudPlugin
+{
+    [PluginService] internal static IDalamudPluginInterface Interface { get; private set; } = null!;
+    [PluginService] internal static IPluginLog Log { get; private set; } = null!;
+    [PluginService] internal static IChatGui ChatGui { get; private set; } = null!;
+    [PluginService] internal static IClientState ClientState { get; private set; } = null!;
+    [PluginService] internal static ICommandManager CommandManager { get; private set; } = null!;
+    [PluginService] internal static ICondition Condition { get; private set; } = null!;
+    [PluginService] internal static IDataManager DataManager { get; private set; } = null!;
+    [PluginService] internal static IFramework Framework { get; private set; } = null!;
+    [PluginService] internal static IGameGui GameGui { get; private set; } = null!;
+    [PluginService] internal static IKeyState KeyState { get; private set; } = null!;
+    [PluginService] internal static IObjectTable ObjectTable { get; private set; } = null!;
+    [PluginService] internal static IPartyList PartyList { get; private set; } = null!;
+    [PluginService] internal static ITargetManager TargetManager { get; private set; } = null!;
+    [PluginService] internal static ITextureProvider TextureProvider { get; private set; } = null!;
+    [PluginService] internal static IGameInteropProvider GameInteropProvider { get; private set; } = null!;
+    [PluginService] internal static IGameConfig GameConfig { get; private set; } = null!;
+    [PluginService] internal static INotificationManager Notification { get; private set; } = null!;
+    [PluginService] internal static IAddonLifecycle AddonLifecycle { get; private set; } = null!;
+    [PluginService] internal static IPlayerState PlayerState { get; private set; } = null!;
+    [PluginService] internal static ISeStringEvaluator Evaluator { get; private set; } = null!;
+    [PluginService] internal static ISelfTestRegistry SelfTestRegistry { get; private set; } = null!;
+
+    internal static Plugin Instance { get; private set; } = null!;
+    internal static Configuration Config { get; private set; } = null!;
+    internal static FileDialogManager FileDialogManager { get; private set; } = null!;
+    internal static InputPreview InputPreview { get; private set; } = null!;
+
+    internal WindowSystem WindowSystem { get; } = new("IxroTra");
+    internal IHost Host { get; }
+    private readonly PluginLifecycle _lifecycle;
+
+    internal MainWindow MainWindow { get; }
+    internal SettingsWindow SettingsWindow { get; }
+    internal DbViewer DbViewer { get; }
+    internal CommandHelpWindow CommandHelpWindow { get; }
+    internal SeStringDebugger SeStringDebugger { get; }
+    internal InputBarLabWindow InputBarLab { get; }
+    internal DebuggerWindow DebuggerWindow { get; }
+    internal FirstRunWizard FirstRunWizard { get; }
+    internal ChannelPopoutPool ChannelPopoutPool { get; }
+    internal DataPrivacyTab DataPrivacyTab { get; }
+
+    internal ThemeRegistry ThemeRegistry { get; }
+    internal FontManager FontManager { get; }
+    internal MessageManager MessageManager { get; }
+    internal AutoTellTabsService? AutoTellTabsService { get; }
+    internal ChunkRenderer ChunkRenderer { get; }
+    internal PayloadHandler PayloadHandler { get; }
+    internal Lender<PayloadHandler> PayloadHandlerLender { get; }
+    internal InputBar InputBar { get; }
+    internal GameFunctions.GameFunctions Functions { get; }
+
+    /// <summary>One database operation at a time, and the revision that marks previews stale.</summary>
+    internal DbOperationGate DbOperations { get; } = new();
+
+    /// <summary>Held while Config.Tabs is read or changed off the list's owner.</summary>
+    internal object TabsListLock { get; } = new();
+
+    /// <summary>Held while the config's channel maps (colours, privacy, retention) change.</summary>
+    internal object ConfigMapsLock { get; } = new();
+
+    internal bool ChatActivationRequested { get; set; }
+    internal bool IsDisposing { get; private set; }
+
+    /// <summary>How long the last frame's draw took, in milliseconds.</summary>
+    internal double LastDrawMs { get; private set; }
+
+    /// <summary>The main window's active tab; before it has one, the first tab, or an empty tab
+    /// when there are none.</summary>
+    internal Tab CurrentTab => MainWindow.ActiveTab ?? Config.Tabs.FirstOrDefault() ?? new Tab();
+
+    internal bool RetentionSweepRunning => MessageManager.RetentionSweepRunning;
+
+    public Plugin(IDalamudPluginInterface pluginInterface)
+    {
+        Instance = this;
+        Interface = pluginInterface;
+
+        Config = Interface.GetPluginConfig() as Configuration ?? new Configuration();
+        // Unpinned temp tabs last one session, and every tab starts inline.
+        Config.Tabs.RemoveAll(TabLifecycleHelpers.ShouldStripOnLoad);
+        TabLifecycleHelpers.ResetPopOutOnLoad(Config.Tabs);
+        if (Config.Tabs.Count == 0)
+            Config.Tabs.Add(DefaultTab());
+
+        LanguageChanged(Interface.UiLanguage);
+
+        Host = PluginHostFactory.Build(this, new PluginHostDependencies(
+            Interface, Log, ChatGui, ClientState, CommandManager, Condition, DataManager, Framework,
+            GameGui, KeyState, ObjectTable, PartyList, TargetManager, TextureProvider,
+            GameInteropProvider, GameConfig, Notification, AddonLifecycle, PlayerState, Evaluator,
+            SelfTestRegistry));
+
+        var services = Host.Services;
+        FileDialogManager = services.GetRequiredService<FileDialogManager>();
+        InputPreview = services.GetRequiredService<InputPreview>();
+        MainWindow = services.GetRequiredService<MainWindow>();
+        SettingsWindow = services.GetRequiredService<SettingsWindow>();
+        DbViewer = services.GetRequiredService<DbViewer>();
+        CommandHelpWindow = services.GetRequiredService<CommandHelpWindow>();
+        SeStringDebugger = services.GetRequiredService<SeStringDebugger>();
+        InputBarLab = services.GetRequiredService<InputBarLabWindow>();
+        DebuggerWindow = services.GetRequiredService<DebuggerWindow>();
+        FirstRunWizard = services.GetRequiredService<FirstRunWizard>();
+        ChannelPopoutPool = services.GetRequiredService<ChannelPopoutPool>();
+        DataPrivacyTab = services.GetRequiredService<DataPrivacyTab>();
+        ThemeRegistry = services.GetRequiredService<ThemeRegistry>();
+        FontManager = services.GetRequiredService<FontManager>();
+        MessageManager = services.GetRequiredService<MessageManager>();
+        AutoTellTabsService = services.GetRequiredService<AutoTellTabsService>();
+        ChunkRenderer = services.GetRequiredService<ChunkRenderer>();
+        PayloadHandler = services.GetRequiredService<PayloadHandler>();
+        PayloadHandlerLender = services.GetRequiredService<Lender<PayloadHandler>>();
+        InputBar = services.GetRequiredService<InputBar>();
+        Functions = services.GetRequiredService<GameFunctions.GameFunctions>();
+        // Nothing else asks for these two, so they would never be created.
+        services.GetRequiredService<Commands>();
+        services.GetRequiredService<CustomAudioPlayer>();
+
+        _lifecycle = services.GetRequiredService<PluginLifecycle>();
+        _lifecycle.Host = Host;
+        // Called on this thread: framework work it waits for runs inline when this is the
+        // framework thread, and on the framework's own tick otherwise.
+        _lifecycle.LoadAsync(CancellationToken.None).GetAwaiter().GetResult();
+
+        FirstRunWizard.IsOpen = !Config.FirstRunCompleted;
+
+        Interface.UiBuilder.Draw += Draw;
+        Interface.UiBuilder.OpenMainUi += OnOpenMainUi;
+        Interface.UiBuilder.OpenConfigUi += OnOpenConfigUi;
+        Interface.LanguageChanged += LanguageChanged;
+
+        SelfTestRegistry.RegisterTestSteps(SelfTestSteps());
+    }
+
+    /// <summary>The tab a config with no tabs starts with: every chat channel, from every source.</summary>
+    private static Tab DefaultTab()
+    {
+        const ChatSource all = (ChatSource)4094;
+        var tab = new Tab { Name = Language.Tabs_Presets_General };
+        foreach (var type in ChatTypeExt.SortOrder[0].Types)
+            tab.SelectedChannels[type] = (all, all);
+        return tab;
+    }
+
+    private ISelfTestStep[] SelfTestSteps() =>
+    [
+        new ConfigMigrationV27Step(this),
+        new SettingsWindowOpenStep(this),
+        new OnOpenMainUiRoutesMainWindowStep(this),
+        new MainWindowFlagsStep(this),
+        new MainWindowFocusOpacityStep(this),
+        new CurrentTabCouplingStep(this),
+        new CurrentTabGuidedStep(this),
+        new TellResetOnActivateStep(),
+        new TellRoutingBuildStep(this),
+        new TopTabUnderlineStep(this),
+        new ScrollSnapDecisionStep(this),
+        new CardClipPlanStep(this),
+        new ChannelPopoutBindStep(this),
+        new ChunkRendererCtorSmokeStep(this),
+        new SenderNameReformatStep(this),
+        new PayloadHandlerCtorSmokeStep(this),
+        new NotificationSoundSelectStep(),
+        new DbGateWiringStep(this),
+        new AboutIntegrationsStatusStep(this),
+        new QuickPickerSelfTestStep(this),
+        new ThemePickerCategoryStep(this),
+        new ColorEditorBufferStep(this),
+        new ThemeCrossfadeSelfTestStep(this),
+        new HoverStateFootprintStep(),
+        new PerformanceBaselineStep(this),
+    ];
+
+    public void Dispose()
+    {
+        IsDisposing = true;
+        Interface.UiBuilder.Draw -= Draw;
+        Interface.UiBuilder.OpenMainUi -= OnOpenMainUi;
+        Interface.UiBuilder.OpenConfigUi -= OnOpenConfigUi;
+        Interface.LanguageChanged -= LanguageChanged;
+
+        _lifecycle.DisposeAsync().AsTask().GetAwaiter().GetResult();
+    }
+
+    private void Draw()
+    {
+        var stopwatch = Stopwatch.StartNew();
+        HoverState.BeginFrame();
+        WindowSystem.Draw();
+        FileDialogManager.Draw();
+        LastDrawMs = stopwatch.Elapsed.TotalMilliseconds;
+    }
+
+    private void OnOpenMainUi() => MainWindow.Toggle();
+
+    private void OnOpenConfigUi() => SettingsWindow.Toggle();
+
+    internal void SaveConfig() => Interface.SavePluginConfig(Config);
+
+    internal bool StartRetentionSweep(bool manual) => MessageManager.StartRetentionSweep(manual);
+
+    /// <summary>
+    /// Points both string tables at the picked language, or at the host's language
+    /// (<paramref name="langCode"/>) when none is picked.
+    /// </summary>
+    internal void LanguageChanged(string langCode)
+    {
+        var culture = new CultureInfo(Config.LanguageOverride == LanguageOverride.None
+            ? langCode
+            : Config.LanguageOverride.Code());
+        Language.Culture = culture;
+        TelrotroStrings.Culture = culture;
+    }
+}

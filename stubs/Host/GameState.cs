@@ -1,0 +1,84 @@
+// Stand-in for Dalamud (the plug-in host): the services that report the game's state. The local
+// player is logged in on a home world; conditions are kept as set; no key is down, no game setting
+// can be read, and no other object, party member or target is around.
+using Dalamud.Game.ClientState.Conditions;
+using Dalamud.Game.ClientState.Keys;
+using Dalamud.Game.Config;
+using Dalamud.Game.Text.SeStringHandling.Payloads;
+using Dalamud.Plugin.Services;
+using Lumina.Excel;
+using Lumina.Excel.Sheets;
+
+namespace IxroTra.Host;
+
+/// <summary>The client: logged in.</summary>
+public sealed class ClientState : IClientState
+{
+}
+
+/// <summary>The local player: a name on a home world.</summary>
+public sealed class PlayerState(string characterName, RowRef<World> homeWorld) : IPlayerState
+{
+    public string CharacterName { get; } = characterName;
+
+    public RowRef<World> HomeWorld { get; } = homeWorld;
+}
+
+/// <summary>The condition flags, all off until set.</summary>
+public sealed class Condition : ICondition
+{
+    private readonly HashSet<ConditionFlag> set = [];
+
+    public bool this[ConditionFlag flag] => set.Contains(flag);
+
+    public void Set(ConditionFlag flag, bool value)
+    {
+        if (value)
+            set.Add(flag);
+        else
+            set.Remove(flag);
+    }
+
+    public bool Any(params ConditionFlag[] flags) => flags.Any(set.Contains);
+}
+
+/// <summary>The keyboard: no key down.</summary>
+public sealed class KeyState : IKeyState
+{
+    public bool this[VirtualKey vkCode] => false;
+
+    public IEnumerable<VirtualKey> GetValidVirtualKeys() => Enum.GetValues<VirtualKey>();
+}
+
+/// <summary>The objects around the player.</summary>
+public sealed class ObjectTable : IObjectTable
+{
+}
+
+/// <summary>The party: none.</summary>
+public sealed class PartyList : IPartyList
+{
+}
+
+/// <summary>The targets: none.</summary>
+public sealed class TargetManager : ITargetManager
+{
+}
+
+/// <summary>The game's UI: no map opens.</summary>
+public sealed class GameGui : IGameGui
+{
+    public ulong HoveredItem { get; set; }
+
+    public bool OpenMapWithMapLink(MapLinkPayload mapLink) => false;
+}
+
+/// <summary>The game's settings: none readable.</summary>
+public sealed class GameConfig : IGameConfig
+{
+    public bool TryGet(UiConfigOption option, out uint value)
+    {
+        value = 0;
+        return false;
+    }
+}

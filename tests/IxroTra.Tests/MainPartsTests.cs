@@ -1,0 +1,217 @@
+using Dalamud.Game.ClientState.Conditions;
+using Dalamud.Game.Text.SeStringHandling;
+using Dalamud.Game.Text.SeStringHandling.Payloads;
+using IxroTra.Code;
+using IxroTra.GameFunctions.Types;
+using IxroTra.Host;
+using IxroTra.Integrations;
+using IxroTra.Util;
+using IxroTra._Helpers;
+using Xunit;
+
+namespace IxroTra.Tests;
+
+/// <summary>The plug-in loaded once in the stand-in host, with what the game was sent.</summary>
+public sealed class MainPartsHost : IDisposable
+{
+    private readonly string _dir = Directory.CreateTempSubdirectory("ixrotra-mainparts-").FullName;
+
+    public MainPartsHost()
+    {
+        Host = new StandInHost(_dir, Output, Output);
+        Host.Load(typeof(Plugin).Assembly);
+        Host.Frame(2);
+    }
+
+    public StringWriter Output { get; } = new();
+
+    public StandInHost Host { get; }
+
+    public void Dispose()
+    {
+        Host.Dispose();
+        Directory.Delete(_dir, true);
+    }
+}
+
+public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHost>
+{
+    private const ChatSource All = (ChatSource)4094;
+
+    private static Tab AddTab(Tab tab)
+    {
+        lock (Plugin.Instance.TabsListLock)
+            Plugin.Config.Tabs.Add(tab);
+        return tab;
+    }
+
+    /// <summary>Picks the tab in the sidebar, then types the line into the main input and presses Enter.</summary>
+    private string Send(Tab tab, string line)
+    {
+        f.Host.Frame();
+        f.Host.Click($"##telrotro-sidebar-{tab.Identifier}");
+        f.Host.Frame();
+        f.Host.Type("##telrotro-input", line);
+        f.Host.Frame();
+        return f.Output.ToString();
+    }
+
+    [Fact]
+    public void ALineFromAChannelTabGoesToTheGameWithTheChannelsPrefix()
+    {
+        var tab = AddTab(new Tab { Name = "Party", SelectedChannels = { [ChatType.Party] = (All, All) } });
+
+        var output = Send(tab, "  shall we go? ");
+
+        Assert.Contains("sent: /p shall we go?", output);
+    }
+
+    [Fact]
+    public void ALineFromATellTabGoesToThePartnerOnTheirWorld()
+    {
+        var tab = AddTab(new Tab
+        {
+            Name = "Testchar",
+            IsTempTab = true,
+            TellTarget = new TellTarget("Testchar", 21, 0, TellReason.Direct),
+            SelectedChannels = { [ChatType.TellIncoming] = (All, All) },
+        });
+
+        var output = Send(tab, "hi there");
+
+        Assert.Contains("sent: /tell Testchar@Ravana hi there", output);
+    }
+
+    [Fact]
+    public void ASlashCommandIsSentAsTyped()
+    {
+        var tab = AddTab(new Tab { Name = "Party 2", SelectedChannels = { [ChatType.Party] = (All, All) } });
+
+        var output = Send(tab, "/e note to self");
+
+        Assert.Contains("sent: /e note to self", output);
+    }
+
+    [Fact]
+    public void UpWalksBackThroughSentLinesAndDownReturnsToTheDraft()
+    {
+        InputHistoryService.Push("first");
+        InputHistoryService.Push("second");
+
+        string Step(CompactInputHistoryNavigator.Direction direction, ref int cursor)
+        {
+            var (next, text) = CompactInputHistoryNavigator.Navigate(direction, cursor, "draft",
+                () => InputHistoryService.Count, InputHistoryService.Push, InputHistoryService.GetByCursor);
+            cursor = next;
+            return text!;
+        }
+
+        var cursor = -1;
+        Assert.Equal("second", Step(CompactInputHistoryNavigator.Direction.Up, ref cursor));
+        Assert.Equal("first", Step(CompactInputHistoryNavigator.Direction.Up, ref cursor));
+        Assert.Equal("second", Step(CompactInputHistoryNavigator.Direction.Down, ref cursor));
+        Assert.Equal("draft", Step(CompactInputHistoryNavigator.Direction.Down, ref cursor));
+        Assert.Equal("", Step(CompactInputHistoryNavigator.Direction.Down, ref cursor));
+        Assert.Equal(-1, cursor);
+    }
+
+    [Fact]
+    public void AutoTranslateFindsPhrasesAndLookedUpRowsByAnyPartOfTheirTextAndSortsThemOnRequest()
+    {
+        var hello = Assert.Single(AutoTranslate.Matching("HELLO", false));
+        Assert.Equal(("Hello.", 1u, 101u), (hello.Text, hello.Group, hello.Row));
+        var pugilist = Assert.Single(AutoTranslate.Matching("pugil", false));
+        Assert.Equal(("Pugilist", 3u, 2u), (pugilist.Text, pugilist.Group, pugilist.Row));
+
+        var sorted = AutoTranslate.Matching("o", true).Select(e => e.Text).ToList();
+        Assert.Equal(sorted.Order(StringComparer.OrdinalIgnoreCase), sorted);
+        Assert.Contains("Looking for party members?", sorted);
+    }
+
+    [Fact]
+    public void AnAutoTranslateMarkerBecomesItsPayloadAndTheRestStaysText()
+    {
+        var bytes = System.Text.Encoding.UTF8.GetBytes("<at:1,101> there");
+
+        AutoTranslate.ReplaceWithPayload(ref bytes);
+
+        var payloads = SeString.Parse(bytes).Payloads;
+        var phrase = Assert.IsType<AutoTranslatePayload>(payloads[0]);
+        Assert.Equal((1u, 101u), (phrase.Group, phrase.Key));
+        Assert.Equal(" there", Assert.IsType<TextPayload>(payloads[1]).Text);
+    }
+
+    [Theory]
+    [InlineData(MainWindowLayoutMode.Sidebar, "sidebar")]
+    [InlineData(MainWindowLayoutMode.TopTabs, "toptab")]
+    public void ClickingATabMakesItTheActiveOne(MainWindowLayoutMode layout, string strip)
+    {
+        var tab = AddTab(new Tab { Name = "Say " + strip, SelectedChannels = { [ChatType.Say] = (All, All) } });
+        Plugin.Config.MainWindowLayoutMode = layout;
+        try
+        {
+            f.Host.Frame();
+            f.Host.Click($"##telrotro-{strip}-{tab.Identifier}");
+            f.Host.Frame();
+
+            Assert.Same(tab, Plugin.Instance.MainWindow.ActiveTab);
+            Assert.Equal(InputChannel.Say, tab.CurrentChannel.Channel);
+        }
+        finally
+        {
+            Plugin.Config.MainWindowLayoutMode = MainWindowLayoutMode.Sidebar;
+        }
+    }
+
+    [Theory]
+    [InlineData(0u, 0u, "NotInstalled")]
+    [InlineData(2u, 5u, "Incompatible")]
+    [InlineData(3u, 1u, "Detected")]
+    public void TheHonorificHandshakeDecidesTheStatusAndTheTitleShown(uint major, uint minor, string expected)
+    {
+        var pi = f.Host.PluginInterface;
+        var version = pi.GetIpcProvider<(uint, uint)>("Honorific.ApiVersion");
+        var title = pi.GetIpcProvider<string>("Honorific.GetLocalCharacterTitle");
+        title.RegisterFunc(() => """{"Title":"Sky Pirate","Color":{"X":1.0,"Y":0.5,"Z":0.0}}""");
+        if (major == 0)
+            version.UnregisterFunc();
+        else
+            version.RegisterFunc(() => (major, minor));
+        pi.GetIpcProvider<object>("Honorific.Ready").SendMessage();
+        Plugin.Config.ShowHonorificTitleInHeader = true;
+
+        var service = Plugin.Instance.MainWindow.GetHonorificHeaderForSelfTest().GetServiceForSelfTest()!;
+        f.Host.Frame();
+
+        Assert.Equal(expected, HonorificStatus.Resolve(service.IsAvailable, service.DetectedApiVersion).ToString());
+        var shown = Dalamud.Bindings.ImGui.ImGuiStandIn.LastFrame.Any(r => r.Text == "«Sky Pirate»");
+        Assert.Equal(expected == "Detected", shown);
+    }
+
+    [Fact]
+    public void BattleHidesTheChatUntilItEndsAndACutsceneHideYieldsToAnActivation()
+    {
+        var main = Plugin.Instance.MainWindow;
+        Plugin.Config.HideInBattle = true;
+        Plugin.Config.HideDuringCutscenes = true;
+        try
+        {
+            f.Host.Condition.Set(ConditionFlag.InCombat, true);
+            Assert.False(main.DrawConditions());
+            f.Host.Condition.Set(ConditionFlag.InCombat, false);
+            Assert.True(main.DrawConditions());
+
+            f.Host.Condition.Set(ConditionFlag.WatchingCutscene, true);
+            Assert.False(main.DrawConditions());
+            main.ActivateChat();
+            Assert.True(main.DrawConditions());
+            Assert.True(main.DrawConditions());
+        }
+        finally
+        {
+            f.Host.Condition.Set(ConditionFlag.WatchingCutscene, false);
+            Plugin.Config.HideInBattle = false;
+            Plugin.Config.HideDuringCutscenes = false;
+        }
+    }
+}

@@ -1,0 +1,174 @@
+using Dalamud.Bindings.ImGui;
+using Dalamud.Plugin;
+using IxroTra.Code;
+using IxroTra.Host;
+using IxroTra.Privacy;
+using IxroTra.Util;
+using Newtonsoft.Json;
+using Xunit;
+
+namespace IxroTra.Tests;
+
+/// <summary>The settings window, its tabs and the first-run wizard, through the stand-in host.</summary>
+public class SettingsTests
+{
+    private static StandInHost Start()
+    {
+        var host = new StandInHost(Directory.CreateTempSubdirectory("ixrotra-settings-").FullName, TextWriter.Null, TextWriter.Null,
+            reason: PluginLoadReason.Boot);
+        host.Load(typeof(Plugin).Assembly);
+        host.Frame();
+        return host;
+    }
+
+    private static Configuration Saved(StandInHost host) => (Configuration)host.PluginInterface.GetPluginConfig()!;
+
+    private static void Click(StandInHost host, params string[] labels)
+    {
+        foreach (var label in labels)
+        {
+            host.Click(label);
+            host.Frame();
+        }
+    }
+
+    /// <summary>Draws frames until the last one drew <paramref name="text"/>.</summary>
+    private static List<string> FrameUntil(StandInHost host, string text)
+    {
+        for (var i = 0; i < 500; i++)
+        {
+            host.Frame();
+            var texts = ImGuiStandIn.LastFrame.Select(r => r.Text).ToList();
+            if (texts.Contains(text))
+                return texts;
+            Thread.Sleep(10);
+        }
+        throw new TimeoutException($"never drew '{text}'");
+    }
+
+    private static StandInHost OpenSettings()
+    {
+        var host = Start();
+        Plugin.Instance.FirstRunWizard.IsOpen = false;
+        Plugin.Instance.SettingsWindow.IsOpen = true;
+        host.Frame();
+        return host;
+    }
+
+    [Fact]
+    public void AToggleRowFlipsItsSettingAndSavesTheConfig()
+    {
+        using var host = OpenSettings();
+
+        Click(host, $"##hc-sw-{ImGui.GetID("general.behaviour.reducemotion"u8)}");
+
+        Assert.True(Plugin.Config.ReduceMotion);
+        Assert.True(Saved(host).ReduceMotion);
+    }
+
+    [Theory]
+    [InlineData("##profile-card-casual", true, 7)]
+    [InlineData("##profile-card-full", false, 30)]
+    public void WizardFinishAppliesTheChosenProfileAndSaves(string card, bool filter, int sayDays)
+    {
+        using var host = Start();
+        Plugin.Config.RetentionPerChannelDays[ChatType.Say] = 1;
+
+        Click(host, "##wiz-primary-Next", card, "##wiz-primary-Next", "##wiz-primary-Next", "##wiz-primary-Finish");
+
+        Assert.False(Plugin.Instance.FirstRunWizard.IsOpen);
+        var saved = Saved(host);
+        Assert.True(saved.FirstRunCompleted);
+        Assert.Equal(filter, saved.PrivacyFilterEnabled);
+        Assert.Equal(filter, saved.RetentionEnabled);
+        Assert.Equal(filter ? PrivacyDefaults.CasualWhitelist.Order() : [], saved.PrivacyPersistChannels.Order());
+        Assert.Equal(sayDays, saved.GetRetentionDays(ChatType.Say));
+        Assert.Equal(90, saved.GetRetentionDays(ChatType.TellIncoming));
+    }
+
+    [Fact]
+    public void WizardSkipMarksTheFirstRunDoneAndAppliesNothingElse()
+    {
+        using var host = Start();
+        var before = JsonConvert.SerializeObject(Plugin.Config);
+
+        Click(host, "##wiz-primary-Next", "##profile-card-casual", "##wiz-primary-Next", "##wiz-skip");
+
+        Assert.False(Plugin.Instance.FirstRunWizard.IsOpen);
+        Assert.True(Saved(host).FirstRunCompleted);
+        Plugin.Config.FirstRunCompleted = false;
+        Assert.Equal(before, JsonConvert.SerializeObject(Plugin.Config));
+    }
+
+    [Fact]
+    public void TheCleanupPreviewCountsPerChannelAndApplyDeletesExactlyThoseRows()
+    {
+        using var host = OpenSettings();
+        var store = Plugin.Instance.MessageManager.Store;
+        foreach (var type in new[] { ChatType.Say, ChatType.Say, ChatType.Shout, ChatType.TellIncoming })
+            store.Insert(new Message { Code = new ChatCode(type, ChatSource.None, ChatSource.None) });
+        Plugin.Config.PrivacyFilterEnabled = true;
+        Plugin.Config.PrivacyPersistUnknownChannels = false;
+        Plugin.Config.PrivacyPersistChannels = [ChatType.TellIncoming];
+
+        Click(host, "##tab-data-privacy", $"##telrotro-section-{ImGui.GetID("privacy.cleanup"u8)}", "Refresh preview");
+        FrameUntil(host, "Will be deleted: 3");
+        Click(host, "Per channel");
+        var texts = ImGuiStandIn.LastFrame.Select(r => r.Text).ToList();
+        Assert.Contains($"[delete] {ChatType.Say.Name()}: 2", texts);
+        Assert.Contains($"[delete] {ChatType.Shout.Name()}: 1", texts);
+        Assert.Contains($"[keep] {ChatType.TellIncoming.Name()}: 1", texts);
+
+        ImGui.GetIO().KeyCtrl = ImGui.GetIO().KeyShift = true;
+        Click(host, "Delete now");
+        ImGui.GetIO().KeyCtrl = ImGui.GetIO().KeyShift = false;
+        FrameUntil(host, "No preview yet.");
+
+        using var connection = store.OpenSecondaryConnection();
+        Assert.Equal(new Dictionary<int, long> { [(int)ChatType.TellIncoming] = 1 }, store.GetMessageCountsByChatType(connection));
+    }
+
+    [Theory]
+    [InlineData(false, 3, "FilterDisabled")]
+    [InlineData(true, 0, "NothingListed")]
+    [InlineData(true, 3, "Available")]
+    public void CleanupIsOfferedOnlyWithTheFilterOnAndAChannelListed(bool filter, int listed, string expected)
+    {
+        Assert.Equal(expected, StorageRule.CleanupState(filter, listed).ToString());
+    }
+
+    [Theory]
+    [InlineData(true, true, false, true)]
+    [InlineData(false, true, true, false)]
+    [InlineData(false, false, true, true)]
+    [InlineData(false, false, false, false)]
+    public void CleanupKeepsListedChannelsAndUnknownOnesOnlyWhenPersisted(bool listed, bool known, bool persistUnknown, bool kept)
+    {
+        Assert.Equal(kept, StorageRule.Allows(listed, known, persistUnknown));
+    }
+
+    [Theory]
+    [InlineData(true, false, 0, true)]
+    [InlineData(true, true, 0, false)]
+    [InlineData(true, false, 2, false)]
+    [InlineData(false, false, 0, false)]
+    public void TheV24MigrationTurnsOffOnlyAFilterThatStoresNothing(bool filter, bool persistUnknown, int listed, bool disable)
+    {
+        Assert.Equal(disable, StorageRule.ShouldDisableFilterOnV24(filter, persistUnknown, listed));
+    }
+
+    [Fact]
+    public void EveryChatTypeSitsInExactlyOnePrivacyGroup()
+    {
+        Assert.Equal(Enum.GetValues<ChatType>().Order(), ChannelGroups.All.SelectMany(g => g.Types).Order());
+    }
+
+    [Fact]
+    public void APresetTabShowsItsChannelsFromAnySender()
+    {
+        var party = TabsUtil.TelrotroParty;
+
+        Assert.True(party.Matches(new Message { Code = new ChatCode(ChatType.Party, ChatSource.OtherPlayer, ChatSource.LocalPlayer) }));
+        Assert.False(party.Matches(new Message { Code = new ChatCode(ChatType.Say, ChatSource.OtherPlayer, ChatSource.None) }));
+    }
+}

@@ -1,0 +1,144 @@
+using IxroTra.Themes;
+using IxroTra.Util;
+using Microsoft.Extensions.Logging.Abstractions;
+using Xunit;
+
+namespace IxroTra.Tests;
+
+public sealed class ThemeTests : IDisposable
+{
+    private readonly string _dir = Directory.CreateTempSubdirectory("ixrotra-themes-").FullName;
+
+    public void Dispose() => Directory.Delete(_dir, true);
+
+    private ThemeRegistry NewRegistry() => new(_dir, NullLogger<ThemeRegistry>.Instance);
+
+    [Fact]
+    public void ASwitchFadesFromTheColoursShownAndSettlesOnTheNewTheme()
+    {
+        var registry = NewRegistry();
+        var slugs = registry.BuiltinSlugs.ToList();
+        var callbacks = 0;
+        registry.SetActiveChangedCallback(() => callbacks++);
+
+        registry.Switch(slugs[1]);
+        Assert.Equal(slugs[1], registry.Active.Slug);
+        Assert.True(registry.TryGetActiveCrossfade(out _));
+
+        // A second switch mid-fade blends on from the mix, which is neither theme's colours.
+        registry.Switch(slugs[2]);
+        Assert.True(registry.TryGetActiveCrossfade(out var mid));
+        Assert.NotEqual(registry.Get(slugs[1]).AbgrCache, mid);
+        Assert.NotEqual(registry.Active.AbgrCache, mid);
+        Assert.Equal(2, callbacks);
+
+        Thread.Sleep(400);
+        Assert.False(registry.TryGetActiveCrossfade(out var settled));
+        Assert.Equal(registry.Active.AbgrCache, settled);
+
+        registry.SwitchSilent("no-such-theme");
+        Assert.Equal(slugs[0], registry.Active.Slug);
+        Assert.False(registry.TryGetActiveCrossfade(out _));
+        Assert.Equal(2, callbacks);
+    }
+
+    [Fact]
+    public void ASavedEditBufferBecomesACustomThemeFileThatLoadsBack()
+    {
+        var registry = NewRegistry();
+        var fired = 0;
+        registry.OnEditingBufferChanged += () => fired++;
+        var fork = registry.Active with { Slug = "mine", Name = "Mine", IsBuiltIn = false };
+
+        registry.BeginEditing(fork);
+        registry.UpdateEditingBuffer(fork.Colors with { Primary = 0x11223344 });
+        Assert.Equal(1, fired);
+        Assert.True(registry.SaveEditingBuffer(out var path));
+
+        Assert.Null(registry.EditingThemeBuffer);
+        Assert.Equal(Path.Combine(_dir, "mine.json"), path);
+        Assert.True(NewRegistry().TryGet("MINE", out var loaded));
+        Assert.False(loaded.IsBuiltIn);
+        Assert.Equal(0x11223344u, loaded.Colors.Primary);
+        Assert.Equal(0x44332211u, loaded.AbgrCache.Primary);
+
+        // Saving the active custom theme again takes effect at once.
+        registry.SwitchSilent("mine");
+        registry.BeginEditing(registry.Active);
+        registry.UpdateEditingBuffer(registry.Active.Colors with { Accent = 0xAABBCCDD });
+        Assert.True(registry.SaveEditingBuffer(out _));
+        Assert.Equal(0xAABBCCDDu, registry.Active.Colors.Accent);
+    }
+
+    [Fact]
+    public void ABuiltInSlugIsNotSavedAndADiscardKeepsTheActiveTheme()
+    {
+        var registry = NewRegistry();
+        var active = registry.Active;
+
+        registry.BeginEditing(active);
+        Assert.False(registry.SaveEditingBuffer(out var path));
+        Assert.Null(path);
+        Assert.NotNull(registry.EditingThemeBuffer);
+        Assert.Empty(Directory.GetFiles(_dir));
+
+        registry.DiscardEditingBuffer();
+        Assert.Null(registry.EditingThemeBuffer);
+        Assert.Same(active, registry.Active);
+    }
+
+    [Theory]
+    [InlineData("night-blue_fork_2", true)]
+    [InlineData("", false)]
+    [InlineData("..", false)]
+    [InlineData("a/b", false)]
+    [InlineData("a\\b", false)]
+    [InlineData("Upper", false)]
+    [InlineData("two words", false)]
+    public void OnlyFileSafeSlugsAreAccepted(string slug, bool safe)
+    {
+        Assert.Equal(safe, ThemeRegistry.IsSafeThemeSlug(slug));
+    }
+
+    [Fact]
+    public void AThemeRoundTripsThroughItsJson()
+    {
+        var theme = NewRegistry().Get("crystal-nocturne");
+
+        var loaded = ThemeJsonLoader.LoadFromString(ThemeJsonWriter.Serialize(theme), NullLogger.Instance)!;
+
+        Assert.Equal(theme with { IsBuiltIn = false, ChatColors = loaded.ChatColors }, loaded);
+        Assert.Equal(theme.ChatColors!.Channels, loaded.ChatColors!.Channels);
+    }
+
+    [Theory]
+    [InlineData("{ not json")]
+    [InlineData("[]")]
+    [InlineData("""{ "Slug": "x", "Name": "X", "Colors": { "Primary": "#12" }, "Layout": {} }""")]
+    public void MalformedThemeJsonIsAFormatError(string json)
+    {
+        Assert.Throws<FormatException>(() => ThemeJsonLoader.LoadFromString(json, NullLogger.Instance));
+    }
+
+    [Fact]
+    public void JsonWithoutAThemesPartsLoadsAsNothingAndABadFileIsSkipped()
+    {
+        Assert.Null(ThemeJsonLoader.LoadFromString("""{ "Name": "No slug" }""", NullLogger.Instance));
+
+        File.WriteAllText(Path.Combine(_dir, "bad.json"), "{ not json");
+        Assert.Empty(NewRegistry().AllCustom());
+    }
+
+    [Fact]
+    public void AHoverValueRisesWithinASecondAndIsEvictedWithinOne()
+    {
+        var value = 0f;
+        for (var i = 0; i < 60; i++)
+            value = HoverMath.Step(value, true, 1f / 60f);
+        Assert.Equal(1f, HoverMath.Ease(value));
+
+        for (var i = 0; i < 60; i++)
+            value = HoverMath.Step(value, false, 1f / 60f);
+        Assert.True(HoverMath.ShouldEvict(value, false));
+    }
+}
