@@ -220,7 +220,8 @@ public sealed class Plugin : IDalamudPlugin
     {
         var stopwatch = Stopwatch.StartNew();
         HoverState.BeginFrame();
-        WindowSystem.Draw();
+        using (GlobalStyleScope.Push(ThemeRegistry.Active, ThemeRegistry, Config.WindowOpacity))
+            WindowSystem.Draw();
         FileDialogManager.Draw();
         LastDrawMs = stopwatch.Elapsed.TotalMilliseconds;
     }

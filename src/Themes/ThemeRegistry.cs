@@ -23,7 +23,7 @@ internal sealed class ThemeRegistry
     [
         TelrotroArctic.Build(), TelrotroSpectrum.Build(), ForgeMerchantman.Build(),
         NightBlue.Build(), EventHorizon.Build(), IndigoViolet.Build(), CrystalNocturne.Build(),
-        MintGrove.Build(), Chat2Classic.Build(), SynthwaveSunset.Build(),
+        MintGrove.Build(), Classic.Build(), SynthwaveSunset.Build(),
     ];
 
     private readonly Dictionary<string, Theme> _custom = new(StringComparer.OrdinalIgnoreCase);

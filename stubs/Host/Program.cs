@@ -5,7 +5,7 @@
 //   click <label>                        the labelled item reports a click on the next frame
 //   type <label> <text>                  the labelled input gets the text and Enter on the next frame
 //   dump                                 the labels and texts the last frame drew, per window
-//   selftest                             run the registered self-test steps
+//   selftest                             run the registered self-test steps (again: go on after a pause)
 //   quit                                 unload the plug-in and exit
 // Usage: IxroTra.Host [config-directory]   (a new temporary folder when none is given)
 using System.Reflection;

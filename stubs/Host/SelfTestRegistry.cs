@@ -10,7 +10,7 @@ namespace IxroTra.Host;
 public sealed class SelfTestRegistry(TextWriter output) : ISelfTestRegistry
 {
     /// <summary>How long a step may keep waiting before it counts as failed.</summary>
-    public static readonly TimeSpan MaxWaitPerStep = TimeSpan.FromSeconds(15);
+    public static readonly TimeSpan MaxWaitPerStep = TimeSpan.FromSeconds(60);
 
     private readonly List<ISelfTestStep> steps = [];
     private int current = -1;
@@ -22,6 +22,11 @@ public sealed class SelfTestRegistry(TextWriter output) : ISelfTestRegistry
     public List<(string Name, SelfTestStepResult Result)> Results { get; } = [];
 
     public bool Running => current >= 0 && current < steps.Count;
+
+    /// <summary>How long the current step has been waiting.</summary>
+    public TimeSpan CurrentStepWaited => Stopwatch.GetElapsedTime(stepStarted);
+
+    public string CurrentStepName => steps[current].Name;
 
     public void RegisterTestSteps(IEnumerable<ISelfTestStep> steps) => this.steps.AddRange(steps);
 

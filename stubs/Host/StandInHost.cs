@@ -126,15 +126,23 @@ public sealed class StandInHost : IDisposable
 
     /// <summary>
     /// Runs the registered self-test steps, a frame at a time, until the last one ends. Frames are
-    /// paced a little, as some steps wait for time to pass.
+    /// paced a little, as some steps wait for time to pass. A step that still waits after a few
+    /// seconds waits for a person: the run pauses so that its button can be clicked, and the next
+    /// call goes on from there.
     /// </summary>
     public void SelfTest()
     {
-        SelfTests.Start();
+        if (!SelfTests.Running)
+            SelfTests.Start();
         while (SelfTests.Running)
         {
             Frame();
             Thread.Sleep(1);
+            if (SelfTests.Running && SelfTests.CurrentStepWaited > TimeSpan.FromSeconds(3))
+            {
+                Output.WriteLine($"selftest: waiting: {SelfTests.CurrentStepName} (click its button, then selftest again)");
+                return;
+            }
         }
     }
 

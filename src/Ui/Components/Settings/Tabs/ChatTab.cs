@@ -1,4 +1,6 @@
 using Dalamud.Bindings.ImGui;
+using IxroTra.Data.Chat;
+using IxroTra.Interface.Style;
 using IxroTra.Resources;
 using IxroTra.Ui.StyleEngine;
 

@@ -4,6 +4,7 @@ using System.Numerics;
 
 using Dalamud.Bindings.ImGui;
 
+using IxroTra.Interface.ImGuiSeStringRenderer;
 using IxroTra.Resources;
 using IxroTra.Ui.StyleEngine;
 using IxroTra.Ui.StyleEngine.Widgets;

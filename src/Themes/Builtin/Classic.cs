@@ -9,7 +9,7 @@ namespace IxroTra.Themes.Builtin;
 /// <summary>
 /// Classic — square corners, neutral greys and the stock blue; keeps your own chat colours. ID: chat2-classic.
 /// </summary>
-internal static class Chat2Classic
+internal static class Classic
 {
     public const string Slug = "chat2-classic";
 
