@@ -196,7 +196,7 @@ internal sealed class LivePreviewPanel : IDisposable
             new Vector2(areaTopLeft.X + 6, areaTopLeft.Y + 4),
             channel,
             ColourUtil.EnsureContrast(ColourUtil.RgbaToAbgr(theme.Colors.Accent), 
-                                      ColourUtil.RgbaToAbgr(theme.Colors.WindowBg), 
+                                      ColourUtil.RgbaToAbgr(theme.Colors.Surface), 
                                         4.5f), 
         1.8f);
         dl.DrawFadeRule(
