@@ -220,6 +220,7 @@ public sealed class Plugin : IDalamudPlugin
     {
         var stopwatch = Stopwatch.StartNew();
         HoverState.BeginFrame();
+        Interface.UiBuilder.DisableUserUiHide = !Config.HideWhenUiHidden;
         using (GlobalStyleScope.Push(ThemeRegistry.Active, ThemeRegistry, Config.WindowOpacity))
             WindowSystem.Draw();
         FileDialogManager.Draw();

@@ -69,7 +69,7 @@ internal sealed class CardClipPlanStep(Plugin plugin) : ISelfTestStep {
                 if (locked.Count > 0) locked[0].Height[tab.Identifier] = 42f;
             }
 
-            // Initial becomes FullName and any other mode becomes Initial, so the fingerprint
+            // Initials becomes Full and any other mode becomes Initials, so the fingerprint
             // always differs from the baseline.
             Plugin.Config.NameFormMode = saved == NameFormMode.Initials ? NameFormMode.Full : NameFormMode.Initials;
             // At the unchanged timestamp this run only records the changed fingerprint. The run

@@ -103,13 +103,10 @@ internal static class ColourUtil
     internal static uint HexToRgba(string hex)
     {
         var digits = hex.StartsWith('#') ? hex[1..] : hex;
-        var value = uint.Parse(digits, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture);
-        return digits.Length switch
-        {
-            6 => (value << 8) | 0xFFu,
-            8 => value,
-            _ => throw new FormatException($"Colour '{hex}' is not #RRGGBB or #RRGGBBAA."),
-        };
+        var value = digits.Length is 6 or 8
+            ? uint.Parse(digits, NumberStyles.AllowHexSpecifier, CultureInfo.InvariantCulture)
+            : throw new FormatException($"Colour '{hex}' is not #RRGGBB or #RRGGBBAA.");
+        return digits.Length == 6 ? (value << 8) | 0xFFu : value;
     }
 
     /// <summary>Formats an RGBA colour as "#RRGGBBAA", the form <see cref="HexToRgba"/> reads.</summary>

@@ -14,6 +14,8 @@ namespace IxroTra.Host;
 /// <summary>The client: logged in.</summary>
 public sealed class ClientState : IClientState
 {
+    /// <summary>The local player is logged in from the start.</summary>
+    public bool IsLoggedIn { get; set; } = true;
 }
 
 /// <summary>The local player: a name on a home world.</summary>

@@ -203,7 +203,8 @@ public sealed class StandInHost : IDisposable
             var sender = Player.CharacterName;
             if (type == XivChatType.TellOutgoing)
             {
-                var space = text.IndexOf(' ');
+                // A player's name has a space in it: the target "First Last@World" ends at the first space after the '@'.
+                var space = text.IndexOf(' ', Math.Max(0, text.IndexOf('@')));
                 sender = space < 0 ? text : text[..space];
                 text = space < 0 ? string.Empty : text[(space + 1)..];
             }

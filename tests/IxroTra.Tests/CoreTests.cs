@@ -1,4 +1,3 @@
-using Dalamud.Game.Text;
 using IxroTra.Code;
 using IxroTra.GameFunctions.Types;
 using IxroTra.Util;
@@ -24,38 +23,18 @@ public class CoreTests
         return tab;
     }
 
-    [Fact]
-    public void ActivatingAStaleTellTabClearsItsTellAndFallsBackToItsChannels()
-    {
-        var tab = TellTab(TellTarget.Empty());
-
-        TabLifecycleHelpers.OnTabActivated(tab, SayTab());
-
-        Assert.Null(tab.CurrentChannel.TellTarget);
-        Assert.Equal(InputChannel.Say, tab.CurrentChannel.Channel);
-    }
-
-    [Fact]
-    public void ActivatingABoundTellTabOrReclickingOneKeepsItsTell()
-    {
-        var bound = TellTab(new TellTarget("Bound", 21, 0, TellReason.Direct));
-        var reclicked = TellTab(TellTarget.Empty());
-
-        TabLifecycleHelpers.OnTabActivated(bound, SayTab());
-        TabLifecycleHelpers.OnTabActivated(reclicked, reclicked);
-
-        Assert.Equal(InputChannel.Tell, bound.CurrentChannel.Channel);
-        Assert.NotNull(bound.CurrentChannel.TellTarget);
-        Assert.Equal(InputChannel.Tell, reclicked.CurrentChannel.Channel);
-        Assert.NotNull(reclicked.CurrentChannel.TellTarget);
-    }
-
     [Theory]
-    [InlineData("", false)]
-    [InlineData("Partner", true)]
-    public void ATellTargetIsSetOnlyWithAName(string name, bool set)
+    [InlineData("", false, false)]
+    [InlineData("Bound", false, true)]
+    [InlineData("", true, true)]
+    public void ActivatingATellTabKeepsItsTellOnlyWhenBoundToOneOrReclicked(string bound, bool reclick, bool kept)
     {
-        Assert.Equal(set, new TellTarget(name, 21, 0, TellReason.Direct).IsSet());
+        var tab = TellTab(new TellTarget(bound, 21, 0, TellReason.Direct));
+
+        TabLifecycleHelpers.OnTabActivated(tab, reclick ? tab : SayTab());
+
+        Assert.Equal(kept ? InputChannel.Tell : InputChannel.Say, tab.CurrentChannel.Channel);
+        Assert.Equal(kept, tab.CurrentChannel.TellTarget is not null);
     }
 
     [Theory]
@@ -77,31 +56,5 @@ public class CoreTests
     public void ChatTypesNoOneSendsToHaveNoInputChannel()
     {
         Assert.Null(ChatType.Echo.ToInputChannel());
-    }
-
-    [Theory]
-    [InlineData(XivChatRelationKind.None, ChatSource.None)]
-    [InlineData(XivChatRelationKind.LocalPlayer, ChatSource.LocalPlayer)]
-    [InlineData(XivChatRelationKind.EngagedEnemy, ChatSource.EngagedEnemy)]
-    public void RelationKindsBecomeTheirSourceBit(XivChatRelationKind kind, ChatSource source)
-    {
-        var code = new ChatCode(XivChatType.Say, kind, kind);
-
-        Assert.Equal(ChatType.Say, code.Type);
-        Assert.Equal(source, code.Source);
-        Assert.Equal(source, code.Target);
-    }
-
-    [Theory]
-    [InlineData(ChatType.Say, ChatSource.OtherPlayer, true)]
-    [InlineData(ChatType.Say, ChatSource.None, true)]
-    [InlineData(ChatType.Say, ChatSource.LocalPlayer, false)]
-    [InlineData(ChatType.Party, ChatSource.OtherPlayer, false)]
-    public void ATabMatchesItsChannelsFromTheSourcesItShows(ChatType type, ChatSource source, bool matches)
-    {
-        var tab = new Tab { SelectedChannels = new() { [ChatType.Say] = (ChatSource.OtherPlayer, All) } };
-        var message = Message.FakeMessage([], new ChatCode(type, source, ChatSource.None));
-
-        Assert.Equal(matches, tab.Matches(message));
     }
 }

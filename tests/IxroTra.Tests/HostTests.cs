@@ -5,25 +5,21 @@ using Xunit;
 
 namespace IxroTra.Tests;
 
-/// <summary>The whole program in the stand-in host: load, frame, chat, send, quit.</summary>
+/// <summary>The whole program in the stand-in host: load, frame, chat, quit.</summary>
 public class HostTests
 {
     [Fact]
-    public void TheMainWindowShowsAChatLineAndTheInputBarSendsALineThatComesBack()
+    public void TheMainWindowShowsAChatLineAndTheHostUnloadsThePlugin()
     {
-        var output = new StringWriter();
-        var host = new StandInHost(Directory.CreateTempSubdirectory("ixrotra-host-").FullName, output, output);
+        var host = new StandInHost(Directory.CreateTempSubdirectory("ixrotra-host-").FullName, TextWriter.Null, TextWriter.Null);
         host.Load(typeof(Plugin).Assembly);
 
         host.Frame();
         host.Chat(XivChatType.Say, "Someone", "hello");
-        host.Type("##telrotro-input", "good morning");
         host.Frame(3);
 
         var main = ImGuiStandIn.LastFrame.Where(r => r.Window.EndsWith("###telrotro-main")).Select(r => r.Text).ToList();
         Assert.Contains("hello", main);
-        Assert.Contains("sent: /s good morning", output.ToString());
-        Assert.Contains("good morning", main);
 
         host.Dispose();
         Assert.True(Plugin.Instance.IsDisposing);

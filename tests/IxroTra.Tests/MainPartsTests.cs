@@ -56,14 +56,16 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         return f.Output.ToString();
     }
 
-    [Fact]
-    public void ALineFromAChannelTabGoesToTheGameWithTheChannelsPrefix()
+    [Theory]
+    [InlineData("  shall we go? ", "sent: /p shall we go?")]
+    [InlineData("/e note to self", "sent: /e note to self")]
+    public void ALineFromAChannelTabGoesToTheGameWithTheChannelsPrefixAndACommandAsTyped(string line, string sent)
     {
         var tab = AddTab(new Tab { Name = "Party", SelectedChannels = { [ChatType.Party] = (All, All) } });
 
-        var output = Send(tab, "  shall we go? ");
+        var output = Send(tab, line);
 
-        Assert.Contains("sent: /p shall we go?", output);
+        Assert.Contains(sent, output);
     }
 
     [Fact]
@@ -80,16 +82,6 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         var output = Send(tab, "hi there");
 
         Assert.Contains("sent: /tell Testchar@Ravana hi there", output);
-    }
-
-    [Fact]
-    public void ASlashCommandIsSentAsTyped()
-    {
-        var tab = AddTab(new Tab { Name = "Party 2", SelectedChannels = { [ChatType.Party] = (All, All) } });
-
-        var output = Send(tab, "/e note to self");
-
-        Assert.Contains("sent: /e note to self", output);
     }
 
     [Fact]
@@ -212,6 +204,30 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
             f.Host.Condition.Set(ConditionFlag.WatchingCutscene, false);
             Plugin.Config.HideInBattle = false;
             Plugin.Config.HideDuringCutscenes = false;
+        }
+    }
+
+    [Fact]
+    public void TheChatHidesOnLoadingScreensAndWhileNoOneIsLoggedIn()
+    {
+        var main = Plugin.Instance.MainWindow;
+        var client = (ClientState)Plugin.ClientState;
+        Plugin.Config.HideInLoadingScreens = true;
+        try
+        {
+            f.Host.Condition.Set(ConditionFlag.BetweenAreas, true);
+            Assert.False(main.DrawConditions());
+            f.Host.Condition.Set(ConditionFlag.BetweenAreas, false);
+            client.IsLoggedIn = false;
+            Assert.False(main.DrawConditions());
+            Plugin.Config.HideWhenNotLoggedIn = false;
+            Assert.True(main.DrawConditions());
+        }
+        finally
+        {
+            client.IsLoggedIn = true;
+            Plugin.Config.HideInLoadingScreens = false;
+            Plugin.Config.HideWhenNotLoggedIn = true;
         }
     }
 }

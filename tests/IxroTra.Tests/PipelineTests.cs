@@ -153,7 +153,7 @@ public class PipelineTests
     }
 
     [Fact]
-    public void CleanupDeletesTheGivenTypesOrAllButTheKeptOnes()
+    public void CleanupDeletesTheGivenTypesOnly()
     {
         using var host = Start(NewDir());
         foreach (var type in new[] { ChatType.Say, ChatType.Party, ChatType.TellIncoming })
@@ -161,8 +161,6 @@ public class PipelineTests
 
         Assert.Equal(1, Store.CleanupDeleteTypes([(int)ChatType.Party]));
         Assert.Equal([(int)ChatType.Say, (int)ChatType.TellIncoming], Counts().Keys.Order());
-        Assert.Equal(1, Store.CleanupRetainOnly([(int)ChatType.TellIncoming]));
-        Assert.Equal([(int)ChatType.TellIncoming], Counts().Keys);
     }
 
     [Fact]

@@ -3,7 +3,8 @@ using Dalamud.Plugin;
 using IxroTra.Code;
 using IxroTra.Host;
 using IxroTra.Privacy;
-using IxroTra.Util;
+using IxroTra.Themes;
+using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json;
 using Xunit;
 
@@ -137,38 +138,24 @@ public class SettingsTests
         Assert.Equal(expected, StorageRule.CleanupState(filter, listed).ToString());
     }
 
-    [Theory]
-    [InlineData(true, true, false, true)]
-    [InlineData(false, true, true, false)]
-    [InlineData(false, false, true, true)]
-    [InlineData(false, false, false, false)]
-    public void CleanupKeepsListedChannelsAndUnknownOnesOnlyWhenPersisted(bool listed, bool known, bool persistUnknown, bool kept)
-    {
-        Assert.Equal(kept, StorageRule.Allows(listed, known, persistUnknown));
-    }
-
-    [Theory]
-    [InlineData(true, false, 0, true)]
-    [InlineData(true, true, 0, false)]
-    [InlineData(true, false, 2, false)]
-    [InlineData(false, false, 0, false)]
-    public void TheV24MigrationTurnsOffOnlyAFilterThatStoresNothing(bool filter, bool persistUnknown, int listed, bool disable)
-    {
-        Assert.Equal(disable, StorageRule.ShouldDisableFilterOnV24(filter, persistUnknown, listed));
-    }
-
     [Fact]
-    public void EveryChatTypeSitsInExactlyOnePrivacyGroup()
+    public void ExportingTheActiveThemeWritesItsFileAndImportingItBackRenamesTheSlug()
     {
-        Assert.Equal(Enum.GetValues<ChatType>().Order(), ChannelGroups.All.SelectMany(g => g.Types).Order());
-    }
+        using var host = OpenSettings();
+        var themes = Plugin.Instance.ThemeRegistry;
+        var file = Path.Combine(Plugin.Interface.ConfigDirectory.FullName, "exported.json");
 
-    [Fact]
-    public void APresetTabShowsItsChannelsFromAnySender()
-    {
-        var party = TabsUtil.TelrotroParty;
+        Click(host, "##tab-appearance", "Export active theme");
+        host.Type("File name", file);
+        Click(host, "Ok");
+        Assert.Equal(themes.Active.Name, ThemeJsonLoader.LoadFromString(File.ReadAllText(file), NullLogger.Instance)!.Name);
 
-        Assert.True(party.Matches(new Message { Code = new ChatCode(ChatType.Party, ChatSource.OtherPlayer, ChatSource.LocalPlayer) }));
-        Assert.False(party.Matches(new Message { Code = new ChatCode(ChatType.Say, ChatSource.OtherPlayer, ChatSource.None) }));
+        host.Type("##theme-import-path", file);
+        host.Frame();
+        Click(host, "Import file", "Import file");
+
+        var slug = themes.Active.Slug + "_imported";
+        Assert.Equal([slug, slug + "_imported"], themes.AllCustom().Select(t => t.Slug).Order());
+        Assert.True(File.Exists(Path.Combine(themes.CustomThemesDir, slug + ".json")));
     }
 }

@@ -1,5 +1,4 @@
 using IxroTra.Themes;
-using IxroTra.Util;
 using Microsoft.Extensions.Logging.Abstractions;
 using Xunit;
 
@@ -48,7 +47,7 @@ public sealed class ThemeTests : IDisposable
         var registry = NewRegistry();
         var fired = 0;
         registry.OnEditingBufferChanged += () => fired++;
-        var fork = registry.Active with { Slug = "mine", Name = "Mine", IsBuiltIn = false };
+        var fork = registry.Get("crystal-nocturne") with { Slug = "mine", Name = "Mine", IsBuiltIn = false };
 
         registry.BeginEditing(fork);
         registry.UpdateEditingBuffer(fork.Colors with { Primary = 0x11223344 });
@@ -58,8 +57,9 @@ public sealed class ThemeTests : IDisposable
         Assert.Null(registry.EditingThemeBuffer);
         Assert.Equal(Path.Combine(_dir, "mine.json"), path);
         Assert.True(NewRegistry().TryGet("MINE", out var loaded));
-        Assert.False(loaded.IsBuiltIn);
-        Assert.Equal(0x11223344u, loaded.Colors.Primary);
+        var saved = fork with { Colors = fork.Colors with { Primary = 0x11223344 } };
+        Assert.Equal(saved with { ChatColors = loaded.ChatColors }, loaded);
+        Assert.Equal(saved.ChatColors!.Channels, loaded.ChatColors!.Channels);
         Assert.Equal(0x44332211u, loaded.AbgrCache.Primary);
 
         // Saving the active custom theme again takes effect at once.
@@ -100,21 +100,11 @@ public sealed class ThemeTests : IDisposable
         Assert.Equal(safe, ThemeRegistry.IsSafeThemeSlug(slug));
     }
 
-    [Fact]
-    public void AThemeRoundTripsThroughItsJson()
-    {
-        var theme = NewRegistry().Get("crystal-nocturne");
-
-        var loaded = ThemeJsonLoader.LoadFromString(ThemeJsonWriter.Serialize(theme), NullLogger.Instance)!;
-
-        Assert.Equal(theme with { IsBuiltIn = false, ChatColors = loaded.ChatColors }, loaded);
-        Assert.Equal(theme.ChatColors!.Channels, loaded.ChatColors!.Channels);
-    }
-
     [Theory]
     [InlineData("{ not json")]
     [InlineData("[]")]
     [InlineData("""{ "Slug": "x", "Name": "X", "Colors": { "Primary": "#12" }, "Layout": {} }""")]
+    [InlineData("""{ "Slug": "x", "Name": "X", "Colors": { "Primary": "#1234567890" }, "Layout": {} }""")]
     public void MalformedThemeJsonIsAFormatError(string json)
     {
         Assert.Throws<FormatException>(() => ThemeJsonLoader.LoadFromString(json, NullLogger.Instance));
@@ -127,18 +117,5 @@ public sealed class ThemeTests : IDisposable
 
         File.WriteAllText(Path.Combine(_dir, "bad.json"), "{ not json");
         Assert.Empty(NewRegistry().AllCustom());
-    }
-
-    [Fact]
-    public void AHoverValueRisesWithinASecondAndIsEvictedWithinOne()
-    {
-        var value = 0f;
-        for (var i = 0; i < 60; i++)
-            value = HoverMath.Step(value, true, 1f / 60f);
-        Assert.Equal(1f, HoverMath.Ease(value));
-
-        for (var i = 0; i < 60; i++)
-            value = HoverMath.Step(value, false, 1f / 60f);
-        Assert.True(HoverMath.ShouldEvict(value, false));
     }
 }

@@ -23,7 +23,6 @@ internal sealed class Sidebar
     private readonly ThemeRegistry _themes;
     private readonly TokenResolver _resolver;
     private readonly FontManager _fonts;
-    private readonly ILogger<Sidebar> _logger;
     private readonly ChannelPopoutPool _pool;
 
     public Sidebar(ThemeRegistry themes, TokenResolver resolver, FontManager fonts, ILogger<Sidebar> logger, ChannelPopoutPool pool)
@@ -31,7 +30,6 @@ internal sealed class Sidebar
         _themes = themes;
         _resolver = resolver;
         _fonts = fonts;
-        _logger = logger;
         _pool = pool;
     }
 

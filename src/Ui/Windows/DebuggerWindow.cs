@@ -47,5 +47,5 @@ internal sealed class DebuggerWindow : Window
     }
 
     private static string Describe(TellTarget? target) =>
-        target?.IsSet() == true ? $"{target.ToWorldString()} ({target.Reason})" : "none";
+        target?.IsSet() == true ? $"{target.Name}@{target.ToWorldString()} ({target.Reason})" : "none";
 }

@@ -143,9 +143,12 @@ internal sealed class MainWindow : Window, IFocusableChatWindow {
     internal Components.TopTabBar GetTopTabsForSelfTest() => _topTabs;
 
     /// <summary>When the user has hidden the window, it is not drawn. Cleared again by
-    /// ActivateChat or Toggle. Nor is it drawn while ChatHideState hides the chat for battle or
+    /// ActivateChat or Toggle. Nor is it drawn while no character is logged in or on a loading
+    /// screen, where the settings ask for that, or while ChatHideState hides the chat for battle or
     /// a cutscene; a pending chat activation is spent on that decision.</summary>
     public override bool DrawConditions() {
+        if (Plugin.Config.HideWhenNotLoggedIn && !Plugin.ClientState.IsLoggedIn) return false;
+        if (Plugin.Config.HideInLoadingScreens && Plugin.Condition.Any(ConditionFlag.BetweenAreas, ConditionFlag.BetweenAreas51)) return false;
         _hideReason = ChatHideState.Next(_hideReason, new ChatHideState.Inputs(
             Plugin.Config.HideInBattle,
             Plugin.Condition[ConditionFlag.InCombat],

@@ -18,6 +18,8 @@ namespace Dalamud.Game.ClientState.Conditions
     public enum ConditionFlag
     {
         InCombat = 26,
+        BetweenAreas = 45,
+        BetweenAreas51 = 51,
         OccupiedInCutSceneEvent = 35,
         WatchingCutscene = 58,
         WatchingCutscene78 = 78,
@@ -103,8 +105,6 @@ namespace Dalamud.Game.ClientState.Objects.Enums
     /// <summary>The kinds of game object.</summary>
     public enum ObjectKind : byte
     {
-        None = 0,
-        Player = 1,
     }
 }
 
@@ -174,7 +174,6 @@ namespace Dalamud.Game.Gui
     /// <summary>The kinds of action the game can show a tooltip for.</summary>
     public enum HoverActionKind
     {
-        None = 0,
     }
 }
 

@@ -54,16 +54,7 @@ public enum XivChatRelationKind : byte
 {
     None = 0,
     LocalPlayer = 1,
-    PartyMember = 2,
-    AllianceMember = 3,
     Other = 4,
-    EngagedEnemy = 5,
-    UnengagedEnemy = 6,
-    FriendlyNpc = 7,
-    PetOrCompanion = 8,
-    PetOrCompanionParty = 9,
-    PetOrCompanionAlliance = 10,
-    PetOrCompanionOther = 11,
 }
 
 /// <summary>Glyphs of the game font, by their private-use code point.</summary>

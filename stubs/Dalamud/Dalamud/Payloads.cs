@@ -85,11 +85,9 @@ public class MapLinkPayload : Payload
     }
 }
 
-/// <summary>Starts (or, with key 0, ends) a text colour from the game's UIColor sheet.</summary>
-public class UIForegroundPayload(ushort colorKey) : Payload
+/// <summary>Starts (or, with key 0, ends) a colour from the game's UIColor sheet.</summary>
+public abstract class UIColorPayload(ushort colorKey) : Payload
 {
-    public override PayloadType Type => PayloadType.UIForeground;
-
     public ushort ColorKey { get; private set; } = colorKey;
 
     public bool IsEnabled => ColorKey != 0;
@@ -102,21 +100,16 @@ public class UIForegroundPayload(ushort colorKey) : Payload
     protected override void DecodeImpl(BinaryReader reader, long endOfStream) => ColorKey = (ushort)GetInteger(reader);
 }
 
-/// <summary>Starts (or, with key 0, ends) a text glow from the game's UIColor sheet.</summary>
-public class UIGlowPayload(ushort colorKey) : Payload
+/// <summary>Starts (or, with key 0, ends) a text colour.</summary>
+public class UIForegroundPayload(ushort colorKey) : UIColorPayload(colorKey)
+{
+    public override PayloadType Type => PayloadType.UIForeground;
+}
+
+/// <summary>Starts (or, with key 0, ends) a text glow.</summary>
+public class UIGlowPayload(ushort colorKey) : UIColorPayload(colorKey)
 {
     public override PayloadType Type => PayloadType.UIGlow;
-
-    public ushort ColorKey { get; private set; } = colorKey;
-
-    public bool IsEnabled => ColorKey != 0;
-
-    /// <summary>The colour of the key; the stand-in has no UIColor sheet, so it is opaque white.</summary>
-    public uint RGBA => 0xFFFFFFFF;
-
-    protected override byte[] EncodeImpl() => MakeInteger(ColorKey);
-
-    protected override void DecodeImpl(BinaryReader reader, long endOfStream) => ColorKey = (ushort)GetInteger(reader);
 }
 
 /// <summary>Turns italics on or off.</summary>

@@ -14,9 +14,6 @@ namespace Dalamud.Plugin
     /// <summary>Why the host loaded the plug-in.</summary>
     public enum PluginLoadReason
     {
-        Unknown,
-        Installer,
-        Update,
         Reload,
         Boot,
     }
@@ -57,7 +54,6 @@ namespace Dalamud.Configuration
     /// <summary>A plug-in's saved configuration.</summary>
     public interface IPluginConfiguration
     {
-        int Version { get; set; }
     }
 }
 

@@ -9,7 +9,6 @@ namespace Dalamud.Game.Text.SeStringHandling;
 /// <summary>The kinds of payload a string can hold.</summary>
 public enum PayloadType
 {
-    Unknown,
     Player,
     Item,
     RawText,
@@ -25,7 +24,6 @@ public enum PayloadType
 public enum BitmapFontIcon : uint
 {
     None = 0,
-    CrossWorld = 88,
 }
 
 /// <summary>A payload that has text to show.</summary>

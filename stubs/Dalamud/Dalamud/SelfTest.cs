@@ -9,7 +9,6 @@ public enum SelfTestStepResult
     Waiting,
     Pass,
     Fail,
-    NotRan,
 }
 
 /// <summary>One step of a plug-in's self-test; the host runs it once a frame until it passes or fails.</summary>

@@ -37,7 +37,7 @@ public interface IPluginLog
     void Verbose(Exception? exception, string messageTemplate, params object[] values);
 }
 
-/// <summary>The game's chat: every line the game adds to its log, and printing into it.</summary>
+/// <summary>The game's chat: every line the game adds to its log.</summary>
 public interface IChatGui
 {
     delegate void OnMessageDelegate(XivChatType type, int timestamp, ref SeString sender, ref SeString message, ref bool isHandled);
@@ -49,14 +49,12 @@ public interface IChatGui
 
     /// <summary>Raised for every line the game writes from its LogMessage sheet.</summary>
     event OnLogMessageDelegate LogMessage;
-
-    /// <summary>Adds a line of the plug-in's own to the game's chat.</summary>
-    void Print(SeString message, string? messageTag = null, ushort? tagColor = null);
 }
 
 /// <summary>The state of the game client.</summary>
 public interface IClientState
 {
+    bool IsLoggedIn { get; }
 }
 
 /// <summary>The local player's own state.</summary>

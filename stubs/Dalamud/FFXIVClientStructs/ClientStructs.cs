@@ -24,7 +24,6 @@ namespace FFXIVClientStructs.FFXIV.Component.Text
     public enum TextParameterType : sbyte
     {
         Integer = 0,
-        String = 2,
     }
 
     /// <summary>One parameter of the game's text macros.</summary>
@@ -93,9 +92,8 @@ namespace FFXIVClientStructs.FFXIV.Client.Game
 namespace FFXIVClientStructs.FFXIV.Client.Game.UI
 {
     /// <summary>The game's UI state.</summary>
-    public unsafe struct UIState
+    public struct UIState
     {
-        public static UIState* Instance() => null;
     }
 }
 

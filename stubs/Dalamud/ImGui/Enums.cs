@@ -38,7 +38,6 @@ public enum ImGuiCol
     ResizeGripActive,
     TabHovered,
     Tab,
-    TabSelected,
     TabActive,
     TabUnfocused,
     TabUnfocusedActive,

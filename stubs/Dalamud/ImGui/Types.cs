@@ -102,10 +102,6 @@ public readonly struct ImGuiIOPtr(ImGuiIO io)
 {
     public ref float DeltaTime => ref io.DeltaTime;
 
-    public ref Vector2 DisplaySize => ref io.DisplaySize;
-
-    public ref float FontGlobalScale => ref io.FontGlobalScale;
-
     public ref bool KeyCtrl => ref io.KeyCtrl;
 
     public ref bool KeyShift => ref io.KeyShift;

@@ -118,7 +118,6 @@ namespace Dalamud.Interface.GameFonts
 {
     public enum GameFontFamily
     {
-        Undefined,
         Axis,
     }
 

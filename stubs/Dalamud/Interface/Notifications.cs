@@ -4,25 +4,14 @@ namespace Dalamud.Interface.ImGuiNotification;
 
 public enum NotificationType
 {
-    None,
     Success,
     Warning,
     Error,
     Info,
 }
 
-/// <summary>What a notification shows.</summary>
-public interface INotification
-{
-    string Content { get; set; }
-
-    NotificationType Type { get; set; }
-
-    bool Minimized { get; set; }
-}
-
 /// <summary>A notification to hand to the notification manager.</summary>
-public sealed class Notification : INotification
+public sealed class Notification
 {
     public string Content { get; set; } = string.Empty;
 
@@ -32,4 +21,4 @@ public sealed class Notification : INotification
 }
 
 /// <summary>A notification being shown.</summary>
-public interface IActiveNotification : INotification;
+public interface IActiveNotification;

@@ -18,6 +18,9 @@ public interface IUiBuilder
     /// <summary>Frames drawn so far.</summary>
     ulong FrameCount { get; }
 
+    /// <summary>Whether the plug-in's windows stay shown when the user hides the game's interface.</summary>
+    bool DisableUserUiHide { get; set; }
+
     /// <summary>The plug-in's font atlas.</summary>
     IFontAtlas FontAtlas { get; }
 
@@ -35,6 +38,8 @@ public sealed class UiBuilder : IUiBuilder
 
     public ulong FrameCount { get; private set; }
 
+    public bool DisableUserUiHide { get; set; }
+
     public IFontAtlas FontAtlas { get; } = new FontAtlas();
 
     public IFontHandle IconFontHandle { get; } = new FontHandle(16f);
@@ -46,8 +51,4 @@ public sealed class UiBuilder : IUiBuilder
         FrameCount++;
         Draw?.Invoke();
     }
-
-    public void RaiseOpenMainUi() => OpenMainUi?.Invoke();
-
-    public void RaiseOpenConfigUi() => OpenConfigUi?.Invoke();
 }

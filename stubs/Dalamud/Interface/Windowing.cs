@@ -57,14 +57,12 @@ public abstract class Window(string name, ImGuiWindowFlags flags = ImGuiWindowFl
 
     public abstract void Draw();
 
-    public virtual void PostDraw() { }
-
     public virtual void OnOpen() { }
 
     public virtual void OnClose() { }
 
     /// <summary>One frame: OnOpen/OnClose on a change of IsOpen, then, if open and its conditions
-    /// hold, PreDraw, Begin, Draw, End and PostDraw.</summary>
+    /// hold, PreDraw, Begin, Draw and End.</summary>
     internal void DrawInternal()
     {
         if (IsOpen != WasOpen)
@@ -80,7 +78,6 @@ public abstract class Window(string name, ImGuiWindowFlags flags = ImGuiWindowFl
         var open = true;
         if (ImGui.Begin(WindowName, ref open, Flags)) Draw();
         ImGui.End();
-        PostDraw();
         if (!open) IsOpen = false;
     }
 }
@@ -94,13 +91,7 @@ public sealed class WindowSystem
     /// <summary>A window system whose ImGui ids live under <paramref name="imNamespace"/>.</summary>
     public WindowSystem(string? imNamespace = null) { }
 
-    public IReadOnlyList<Window> Windows => _windows;
-
     public void AddWindow(Window window) => _windows.Add(window);
-
-    public void RemoveWindow(Window window) => _windows.Remove(window);
-
-    public void RemoveAllWindows() => _windows.Clear();
 
     /// <summary>Draws every open window. The window last opened or brought to front has focus.</summary>
     public void Draw()
