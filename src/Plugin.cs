@@ -14,6 +14,7 @@ using Dalamud.Plugin;
 using Dalamud.Plugin.SelfTest;
 using Dalamud.Plugin.Services;
 using IxroTra.Code;
+using IxroTra.GameFunctions.Types;
 using IxroTra.Resources;
 using IxroTra.SelfTests;
 using IxroTra.Services;
@@ -221,6 +222,8 @@ public sealed class Plugin : IDalamudPlugin
         var stopwatch = Stopwatch.StartNew();
         HoverState.BeginFrame();
         Interface.UiBuilder.DisableUserUiHide = !Config.HideWhenUiHidden;
+        if (Functions.PollTabKeybinds() is var rotate and not RotateMode.None)
+            MainWindow.ChangeTabDelta(rotate == RotateMode.Forward ? 1 : -1);
         using (GlobalStyleScope.Push(ThemeRegistry.Active, ThemeRegistry, Config.WindowOpacity))
             WindowSystem.Draw();
         FileDialogManager.Draw();

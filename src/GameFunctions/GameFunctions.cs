@@ -1,17 +1,54 @@
 /*
  * The plug-in's way into the game's own state, one part per area. The chat part reads the colours
- * the player set for each channel in the game's settings.
+ * the player set for each channel in the game's settings; the tab keybinds are read from the game's
+ * key state once a frame.
  */
+using Dalamud.Game.ClientState.Keys;
+using IxroTra.GameFunctions.Types;
 using Microsoft.Extensions.Logging;
 
 namespace IxroTra.GameFunctions;
 
 internal sealed class GameFunctions
 {
+    /// <summary>Keys that were down last frame, so a held key fires its bind once.</summary>
+    private readonly HashSet<VirtualKey> _held = [];
+
     public GameFunctions(Plugin plugin, ILogger<GameFunctions> logger, ILoggerFactory loggerFactory)
     {
         Chat = new Chat();
     }
 
     internal Chat Chat { get; }
+
+    /// <summary>Which way a tab keybind pressed this frame steps the tabs, if one was.</summary>
+    internal RotateMode PollTabKeybinds()
+    {
+        var forward = Pressed(Plugin.Config.ChatTabForward);
+        var backward = Pressed(Plugin.Config.ChatTabBackward);
+        return forward ? RotateMode.Forward : backward ? RotateMode.Reverse : RotateMode.None;
+    }
+
+    /// <summary>True when the bind's key went down this frame with its modifiers held: exactly
+    /// them in Strict mode, at least them in Flexible mode.</summary>
+    private bool Pressed(ConfigKeyBind? bind)
+    {
+        if (bind is null)
+            return false;
+        if (!Plugin.KeyState[bind.Key])
+        {
+            _held.Remove(bind.Key);
+            return false;
+        }
+        if (!_held.Add(bind.Key))
+            return false;
+
+        var modifier = ModifierFlag.None;
+        if (Plugin.KeyState[VirtualKey.SHIFT]) modifier |= ModifierFlag.Shift;
+        if (Plugin.KeyState[VirtualKey.CONTROL]) modifier |= ModifierFlag.Ctrl;
+        if (Plugin.KeyState[VirtualKey.MENU]) modifier |= ModifierFlag.Alt;
+        return Plugin.Config.KeybindMode == KeybindMode.Strict
+            ? modifier == bind.Modifier
+            : (modifier & bind.Modifier) == bind.Modifier;
+    }
 }

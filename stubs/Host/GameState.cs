@@ -44,10 +44,12 @@ public sealed class Condition : ICondition
     public bool Any(params ConditionFlag[] flags) => flags.Any(set.Contains);
 }
 
-/// <summary>The keyboard: no key down.</summary>
+/// <summary>The keyboard: the keys the host holds down.</summary>
 public sealed class KeyState : IKeyState
 {
-    public bool this[VirtualKey vkCode] => false;
+    public HashSet<VirtualKey> Down { get; } = [];
+
+    public bool this[VirtualKey vkCode] => Down.Contains(vkCode);
 
     public IEnumerable<VirtualKey> GetValidVirtualKeys() => Enum.GetValues<VirtualKey>();
 }

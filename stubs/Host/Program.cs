@@ -4,11 +4,13 @@
 //   chat <ChatType> <sender>: <text>     a chat line; the sender may be Name or Name@World
 //   click <label>                        the labelled item reports a click on the next frame
 //   type <label> <text>                  the labelled input gets the text and Enter on the next frame
+//   key [VirtualKey ...]                 hold these keys down until the next key command (none: let go)
 //   dump                                 the labels and texts the last frame drew, per window
 //   selftest                             run the registered self-test steps (again: go on after a pause)
 //   quit                                 unload the plug-in and exit
 // Usage: IxroTra.Host [config-directory]   (a new temporary folder when none is given)
 using System.Reflection;
+using Dalamud.Game.ClientState.Keys;
 using Dalamud.Game.Text;
 using IxroTra.Host;
 
@@ -46,6 +48,9 @@ while (Console.ReadLine() is { } line)
             case "type":
                 var (label, text) = SplitLabel(rest);
                 host.Type(label, text);
+                break;
+            case "key":
+                host.Hold(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Enum.Parse<VirtualKey>).ToArray());
                 break;
             case "dump":
                 Console.Write(host.Dump());

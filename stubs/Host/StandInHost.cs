@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.ExceptionServices;
 using Dalamud.Bindings.ImGui;
+using Dalamud.Game.ClientState.Keys;
 using Dalamud.Game.Text;
 using Dalamud.Game.Text.SeStringHandling;
 using Dalamud.Game.Text.SeStringHandling.Payloads;
@@ -53,7 +54,7 @@ public sealed class StandInHost : IDisposable
         services =
         [
             PluginInterface, new PluginLog(Path.Combine(configDirectory, "host.log"), errors), ChatGui, new ClientState(), new CommandManager(),
-            Condition, Data, Framework, new GameGui(), new KeyState(), new ObjectTable(), new PartyList(), new TargetManager(),
+            Condition, Data, Framework, new GameGui(), Keys, new ObjectTable(), new PartyList(), new TargetManager(),
             new TextureProvider(), new GameInteropProvider(), new GameConfig(), new NotificationManager(output), new AddonLifecycle(),
             Player, new SeStringEvaluator(), SelfTests,
         ];
@@ -74,6 +75,8 @@ public sealed class StandInHost : IDisposable
     public ChatGui ChatGui { get; }
 
     public Condition Condition { get; } = new();
+
+    public KeyState Keys { get; } = new();
 
     public SelfTestRegistry SelfTests { get; }
 
@@ -147,6 +150,15 @@ public sealed class StandInHost : IDisposable
     }
 
     public void Click(string label) => ImGuiStandIn.Click(label);
+
+    /// <summary>Holds these keys down (none: lets all go), for the game and, for Ctrl and Shift, ImGui.</summary>
+    public void Hold(params VirtualKey[] keys)
+    {
+        Keys.Down.Clear();
+        Keys.Down.UnionWith(keys);
+        ImGui.GetIO().KeyCtrl = Keys[VirtualKey.CONTROL];
+        ImGui.GetIO().KeyShift = Keys[VirtualKey.SHIFT];
+    }
 
     public void Type(string label, string text) => ImGuiStandIn.Type(label, text);
 

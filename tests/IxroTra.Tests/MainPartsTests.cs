@@ -1,4 +1,5 @@
 using Dalamud.Game.ClientState.Conditions;
+using Dalamud.Game.ClientState.Keys;
 using Dalamud.Game.Text.SeStringHandling;
 using Dalamud.Game.Text.SeStringHandling.Payloads;
 using IxroTra.Code;
@@ -228,6 +229,33 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
             client.IsLoggedIn = true;
             Plugin.Config.HideInLoadingScreens = false;
             Plugin.Config.HideWhenNotLoggedIn = true;
+        }
+    }
+
+    [Fact]
+    public void TheTabKeybindStepsTheActiveTabOncePerPressWithExactlyItsModifiersInStrictMode()
+    {
+        var main = Plugin.Instance.MainWindow;
+        AddTab(new Tab { Name = "Next" });
+        main.ActivateTab(Plugin.Config.Tabs[0]);
+        Plugin.Config.ChatTabForward = new ConfigKeyBind { Key = VirtualKey.TAB, Modifier = ModifierFlag.Ctrl };
+        Plugin.Config.KeybindMode = KeybindMode.Strict;
+        try
+        {
+            f.Host.Hold(VirtualKey.CONTROL, VirtualKey.TAB);
+            f.Host.Frame(2);
+            Assert.Same(Plugin.Config.Tabs[1], main.ActiveTab);
+
+            f.Host.Hold();
+            f.Host.Frame();
+            f.Host.Hold(VirtualKey.CONTROL, VirtualKey.SHIFT, VirtualKey.TAB);
+            f.Host.Frame();
+            Assert.Same(Plugin.Config.Tabs[1], main.ActiveTab);
+        }
+        finally
+        {
+            f.Host.Hold();
+            Plugin.Config.ChatTabForward = null;
         }
     }
 }
