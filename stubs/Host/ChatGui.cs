@@ -1,14 +1,17 @@
 // Stand-in for Dalamud (the plug-in host): the chat service. A chat line raises ChatMessage on the
-// framework thread, as the game adds it to its log; Print adds a line of the host's own.
+// framework thread, as the game adds it to its log; a log message (such as a tell that could not be
+// delivered) raises LogMessage the same way.
+using Dalamud.Game.Chat;
 using Dalamud.Game.Text;
 using Dalamud.Game.Text.SeStringHandling;
 using Dalamud.Game.Text.SeStringHandling.Payloads;
 using Dalamud.Plugin.Services;
+using Lumina.Text.ReadOnly;
 
 namespace IxroTra.Host;
 
 /// <summary>The game's chat log.</summary>
-public sealed class ChatGui(Framework framework, TextWriter output) : IChatGui
+public sealed class ChatGui(Framework framework) : IChatGui
 {
     public event IChatGui.OnMessageDelegate? ChatMessage;
 
@@ -23,12 +26,16 @@ public sealed class ChatGui(Framework framework, TextWriter output) : IChatGui
             ChatMessage?.Invoke(type, timestamp, ref sender, ref message, ref handled);
         });
 
-    /// <summary>Adds a line of the plug-in's own to the game's chat, as the host's general channel (Debug).</summary>
-    public void Print(SeString message, string? messageTag = null, ushort? tagColor = null)
+    /// <summary>Has the game report a log message by its id, with a player's name as its first string, if any.</summary>
+    public Task AddLogMessage(uint id, string? name)
+        => framework.RunOnFrameworkThread(() => LogMessage?.Invoke(new GameLogMessage(id, name)));
+
+    private sealed record GameLogMessage(uint LogMessageId, string? Name) : ILogMessage
     {
-        if (messageTag != null)
-            message.Payloads.Insert(0, new TextPayload($"[{messageTag}] "));
-        output.WriteLine($"print: {message.TextValue}");
-        AddLine(XivChatType.Debug, new SeString(), message);
+        public bool TryGetStringParameter(int index, out ReadOnlySeString value)
+        {
+            value = new ReadOnlySeString(Name ?? string.Empty);
+            return index == 0 && Name != null;
+        }
     }
 }

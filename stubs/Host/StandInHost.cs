@@ -49,7 +49,7 @@ public sealed class StandInHost : IDisposable
         var homeWorld = Data.Excel.GetSheet<World>().First(w => w.IsPublic).RowId;
         Player = new PlayerState("Ash Rowan", new RowRef<World>(Data.Excel, homeWorld));
         PluginInterface = new PluginInterface(configDirectory, "IxroTra", reason);
-        ChatGui = new ChatGui(Framework, output);
+        ChatGui = new ChatGui(Framework);
         SelfTests = new SelfTestRegistry(output);
         services =
         [

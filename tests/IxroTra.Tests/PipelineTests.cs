@@ -249,4 +249,24 @@ public class PipelineTests
         Assert.Contains(line, text);
         Assert.DoesNotContain("not this one", text);
     }
+
+    [Fact]
+    public void AnUndeliveredTellIsNotifiedOnlyWhileTheSettingAsksForIt()
+    {
+        var dir = NewDir();
+        var output = new StringWriter();
+        using (var host = new StandInHost(dir, output, output))
+        {
+            host.Load(typeof(Plugin).Assembly);
+            host.ChatGui.AddLogMessage(3832, "Jane Doe");
+            host.ChatGui.AddLogMessage(1, "Jane Doe");
+            Plugin.Config.NotifyFailedTell = false;
+            host.ChatGui.AddLogMessage(50, null);
+            host.Frame();
+        }
+
+        var notices = output.ToString().Split('\n').Where(l => l.StartsWith("notification:")).ToList();
+        Assert.Equal(["notification: Warning: Your tell to Jane Doe could not be delivered."], notices.Select(l => l.TrimEnd()));
+        Directory.Delete(dir, true);
+    }
 }
