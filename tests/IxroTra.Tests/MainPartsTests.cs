@@ -1,5 +1,7 @@
 using Dalamud.Game.ClientState.Conditions;
 using Dalamud.Game.ClientState.Keys;
+using Dalamud.Bindings.ImGui;
+using Dalamud.Game.Text;
 using Dalamud.Game.Text.SeStringHandling;
 using Dalamud.Game.Text.SeStringHandling.Payloads;
 using IxroTra.Code;
@@ -257,5 +259,36 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
             f.Host.Hold();
             Plugin.Config.ChatTabForward = null;
         }
+    }
+
+    [Fact]
+    public void SendersAreShownInTheChosenNameForm()
+    {
+        Plugin.Instance.MainWindow.ActivateTab(Plugin.Config.Tabs[0]);
+        Plugin.Config.NameFormMode = NameFormMode.Initials;
+        try
+        {
+            f.Host.Chat(XivChatType.Say, "Test Tester", "hello there");
+            f.Host.Frame();
+
+            Assert.Contains(ImGuiStandIn.LastFrame, r => r.Text == "T. T.");
+        }
+        finally
+        {
+            Plugin.Config.NameFormMode = NameFormMode.Full;
+        }
+    }
+
+    [Fact]
+    public void APoppedOutTabGetsItsOwnWindowThatShowsItsChannel()
+    {
+        var tab = AddTab(new Tab { Name = "Shouts", SelectedChannels = { [ChatType.Shout] = (All, All) } });
+        f.Host.Frame();
+        f.Host.Click($"##telrotro-sidebar-{tab.Identifier}-popout");
+        f.Host.Frame();
+        f.Host.Chat(XivChatType.Shout, "Loud Person", "over here");
+        f.Host.Frame();
+
+        Assert.Contains(ImGuiStandIn.LastFrame, r => r.Window.Contains("###telrotro_popout_") && r.Text == "over here");
     }
 }
