@@ -213,6 +213,7 @@ public sealed class Plugin : IDalamudPlugin
         Interface.UiBuilder.OpenMainUi -= OnOpenMainUi;
         Interface.UiBuilder.OpenConfigUi -= OnOpenConfigUi;
         Interface.LanguageChanged -= LanguageChanged;
+        Framework.RunOnFrameworkThread(() => Functions.Chat.SetGameChatVisible(true));
 
         _lifecycle.DisposeAsync().AsTask().GetAwaiter().GetResult();
     }
@@ -222,6 +223,7 @@ public sealed class Plugin : IDalamudPlugin
         var stopwatch = Stopwatch.StartNew();
         HoverState.BeginFrame();
         Interface.UiBuilder.DisableUserUiHide = !Config.HideWhenUiHidden;
+        Functions.Chat.SetGameChatVisible(!Config.HideChat);
         if (Functions.PollTabKeybinds() is var rotate and not RotateMode.None)
             MainWindow.ChangeTabDelta(rotate == RotateMode.Forward ? 1 : -1);
         using (GlobalStyleScope.Push(ThemeRegistry.Active, ThemeRegistry, Config.WindowOpacity))

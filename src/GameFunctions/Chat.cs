@@ -1,13 +1,29 @@
 /*
- * The chat part of the game functions: the colour the game's settings give each chat channel.
+ * The chat part of the game functions: the colour the game's settings give each chat channel, and
+ * the game's own chat log windows, which the plug-in hides while the settings ask it to.
  */
 using Dalamud.Game.Config;
+using FFXIVClientStructs.FFXIV.Component.GUI;
 using IxroTra.Code;
 
 namespace IxroTra.GameFunctions;
 
 internal sealed class Chat
 {
+    /// <summary>The game's own chat log and its extra panels.</summary>
+    private static readonly string[] ChatLogAddons = ["ChatLog", "ChatLogPanel_0", "ChatLogPanel_1", "ChatLogPanel_2", "ChatLogPanel_3"];
+
+    /// <summary>Shows or hides the game's own chat log windows.</summary>
+    internal unsafe void SetGameChatVisible(bool visible)
+    {
+        foreach (var name in ChatLogAddons)
+        {
+            var addon = (AtkUnitBase*)Plugin.GameGui.GetAddonByName(name);
+            if (addon != null)
+                addon->IsVisible = visible;
+        }
+    }
+
     /// <summary>
     /// The game's colour for <paramref name="type"/> as RGBA, or null when the game has no colour
     /// setting for that channel or the setting cannot be read.

@@ -1,11 +1,13 @@
 // Stand-in for Dalamud (the plug-in host): the services that report the game's state. The local
 // player is logged in on a home world; conditions are kept as set; no key is down, no game setting
 // can be read, and no other object, party member or target is around.
+using System.Runtime.InteropServices;
 using Dalamud.Game.ClientState.Conditions;
 using Dalamud.Game.ClientState.Keys;
 using Dalamud.Game.Config;
 using Dalamud.Game.Text.SeStringHandling.Payloads;
 using Dalamud.Plugin.Services;
+using FFXIVClientStructs.FFXIV.Component.GUI;
 using Lumina.Excel;
 using Lumina.Excel.Sheets;
 
@@ -70,11 +72,22 @@ public sealed class TargetManager : ITargetManager
 }
 
 /// <summary>The game's UI: no map opens.</summary>
-public sealed class GameGui : IGameGui
+public sealed unsafe class GameGui : IGameGui
 {
+    /// <summary>The game's own chat log windows, shown.</summary>
+    private readonly Dictionary<string, nint> addons = new[] { "ChatLog", "ChatLogPanel_0", "ChatLogPanel_1", "ChatLogPanel_2", "ChatLogPanel_3" }
+        .ToDictionary(name => name, _ =>
+        {
+            var addon = (AtkUnitBase*)NativeMemory.AllocZeroed((nuint)sizeof(AtkUnitBase));
+            addon->IsVisible = true;
+            return (nint)addon;
+        });
+
     public ulong HoveredItem { get; set; }
 
     public bool OpenMapWithMapLink(MapLinkPayload mapLink) => false;
+
+    public nint GetAddonByName(string name, int index = 1) => addons.GetValueOrDefault(name);
 }
 
 /// <summary>The game's settings: none readable.</summary>

@@ -1,5 +1,6 @@
 using Dalamud.Bindings.ImGui;
 using Dalamud.Game.Text;
+using FFXIVClientStructs.FFXIV.Component.GUI;
 using IxroTra.Host;
 using Xunit;
 
@@ -23,5 +24,24 @@ public class HostTests
 
         host.Dispose();
         Assert.True(Plugin.Instance.IsDisposing);
+    }
+
+    [Fact]
+    public unsafe void TheGamesOwnChatLogIsHiddenWhileTheSettingAsksAndShownAgainOnUnload()
+    {
+        var host = new StandInHost(Directory.CreateTempSubdirectory("ixrotra-host-").FullName, TextWriter.Null, TextWriter.Null);
+        host.Load(typeof(Plugin).Assembly);
+        var chatLog = (AtkUnitBase*)Plugin.GameGui.GetAddonByName("ChatLog");
+
+        host.Frame();
+        Assert.False(chatLog->IsVisible);
+        Plugin.Config.HideChat = false;
+        host.Frame();
+        Assert.True(chatLog->IsVisible);
+
+        Plugin.Config.HideChat = true;
+        host.Frame();
+        host.Dispose();
+        Assert.True(chatLog->IsVisible);
     }
 }

@@ -106,6 +106,9 @@ public interface IGameGui
     /// <summary>The item the game shows a tooltip for.</summary>
     ulong HoveredItem { get; set; }
     bool OpenMapWithMapLink(Dalamud.Game.Text.SeStringHandling.Payloads.MapLinkPayload mapLink);
+
+    /// <summary>The game's UI window (an AtkUnitBase) of that name, or zero when it has none.</summary>
+    nint GetAddonByName(string name, int index = 1);
 }
 
 /// <summary>The game's keyboard state.</summary>

@@ -142,6 +142,7 @@ namespace FFXIVClientStructs.FFXIV.Component.GUI
     {
         public short X;
         public short Y;
+        public bool IsVisible;
 
         public void SetPosition(short x, short y) => (X, Y) = (x, y);
     }
