@@ -9,10 +9,7 @@ namespace IxroTra;
 
 internal sealed class Commands
 {
-    private readonly ILogger<Commands> _logger;
-
     public Commands(ILogger<Commands> logger)
     {
-        _logger = logger;
     }
 }
