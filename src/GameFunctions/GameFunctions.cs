@@ -43,12 +43,19 @@ internal sealed class GameFunctions
         if (!_held.Add(bind.Key))
             return false;
 
+        var modifier = HeldModifiers();
+        return Plugin.Config.KeybindMode == KeybindMode.Strict
+            ? modifier == bind.Modifier
+            : (modifier & bind.Modifier) == bind.Modifier;
+    }
+
+    /// <summary>The modifier keys held down in the game's key state.</summary>
+    internal static ModifierFlag HeldModifiers()
+    {
         var modifier = ModifierFlag.None;
         if (Plugin.KeyState[VirtualKey.SHIFT]) modifier |= ModifierFlag.Shift;
         if (Plugin.KeyState[VirtualKey.CONTROL]) modifier |= ModifierFlag.Ctrl;
         if (Plugin.KeyState[VirtualKey.MENU]) modifier |= ModifierFlag.Alt;
-        return Plugin.Config.KeybindMode == KeybindMode.Strict
-            ? modifier == bind.Modifier
-            : (modifier & bind.Modifier) == bind.Modifier;
+        return modifier;
     }
 }

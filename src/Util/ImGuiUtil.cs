@@ -95,10 +95,7 @@ internal static class ImGuiUtil
         if (!capturing)
             return;
 
-        var modifier = ModifierFlag.None;
-        if (Plugin.KeyState[VirtualKey.SHIFT]) modifier |= ModifierFlag.Shift;
-        if (Plugin.KeyState[VirtualKey.CONTROL]) modifier |= ModifierFlag.Ctrl;
-        if (Plugin.KeyState[VirtualKey.MENU]) modifier |= ModifierFlag.Alt;
+        var modifier = GameFunctions.GameFunctions.HeldModifiers();
         foreach (var key in Plugin.KeyState.GetValidVirtualKeys())
         {
             // Codes below Backspace are the mouse buttons, one of which started the capture.
