@@ -25,7 +25,7 @@ namespace IxroTra;
 
 internal sealed class PayloadHandler
 {
-    private const string PopupId = "##ixrotra-link-menu";
+    private const string PopupId = "##telrotro-link-menu";
 
     private readonly IpcManager _ipc;
     private readonly InputBar _inputBar;

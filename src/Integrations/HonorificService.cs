@@ -69,15 +69,22 @@ internal sealed class HonorificService : IDisposable
         catch (IpcNotReadyError)
         {
             // Honorific is not loaded.
-            TestOnly_SetState(false, null, null);
+            Reset();
         }
 
         _logger.LogDebug("Honorific: available {Available}, API {Version}", IsAvailable, DetectedApiVersion);
     }
 
+    private void Reset()
+    {
+        IsAvailable = false;
+        DetectedApiVersion = null;
+        CurrentTitle = null;
+    }
+
     private void OnReady() => _framework.RunOnFrameworkThread(Refresh);
 
-    private void OnDisposing() => _framework.RunOnFrameworkThread(() => TestOnly_SetState(false, null, null));
+    private void OnDisposing() => _framework.RunOnFrameworkThread(Reset);
 
     private void OnLocalTitleChanged(string json)
         => _framework.RunOnFrameworkThread(() => CurrentTitle = IsAvailable ? HonorificTitleData.FromJson(json) : null);

@@ -17,7 +17,8 @@ internal readonly record struct SectionHeaderColors
 /// <param name="SpaceAbove">Gap above the header, so a section's previous body never crowds the line.</param>
 internal readonly record struct SectionHeaderStyle
 {
-    public SectionHeaderStyle() {
+    public SectionHeaderStyle()
+    {
     }
 
     public float SpaceAbove { get; init; } = 18f;

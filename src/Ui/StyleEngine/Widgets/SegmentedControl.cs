@@ -20,7 +20,8 @@ internal readonly record struct SegmentedControlColors
 /// <param name="Chamfer">Chamfer of the selected segment's fill.</param>
 internal readonly record struct SegmentedControlStyle
 {
-    public SegmentedControlStyle() {
+    public SegmentedControlStyle()
+    {
     }
 
     public float Rounding { get; init; } = 3f;
