@@ -168,14 +168,7 @@ public sealed class Plugin : IDalamudPlugin
     }
 
     /// <summary>The tab a config with no tabs starts with: every chat channel, from every source.</summary>
-    private static Tab DefaultTab()
-    {
-        const ChatSource all = (ChatSource)4094;
-        var tab = new Tab { Name = Language.Tabs_Presets_General };
-        foreach (var type in ChatTypeExt.SortOrder[0].Types)
-            tab.SelectedChannels[type] = (all, all);
-        return tab;
-    }
+    private static Tab DefaultTab() => TabsUtil.Preset(Language.Tabs_Presets_General, ChatTypeExt.SortOrder[0].Types);
 
     private ISelfTestStep[] SelfTestSteps() =>
     [

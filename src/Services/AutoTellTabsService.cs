@@ -14,7 +14,7 @@ namespace IxroTra.Services;
 internal sealed class AutoTellTabsService(Plugin plugin, MessageManager messageManager, MessageStore store, ILogger<AutoTellTabsService> logger) : IDisposable
 {
     /// <summary>Every source of a tell, so the partner filter alone decides.</summary>
-    private const ChatSource AllSources = (ChatSource)4094;
+    private const ChatSource AllSources = TabsUtil.AllSources;
 
     internal void Initialize() => messageManager.MessageProcessed += OnMessageProcessed;
 

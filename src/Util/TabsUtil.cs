@@ -10,7 +10,7 @@ namespace IxroTra.Util;
 internal static class TabsUtil
 {
     /// <summary>Every source bit of <see cref="ChatSource"/>.</summary>
-    private const ChatSource AllSources = (ChatSource)4094;
+    internal const ChatSource AllSources = (ChatSource)4094;
 
     internal static Tab TelrotroParty => Preset(TelrotroStrings.Tabs_Presets_Party,
         ChatType.Party, ChatType.CrossParty, ChatType.Alliance);
@@ -31,7 +31,7 @@ internal static class TabsUtil
     internal static Tab TelrotroBeginner => Preset(TelrotroStrings.Tabs_Presets_Beginner,
         ChatType.NoviceNetwork, ChatType.NoviceNetworkSystem);
 
-    private static Tab Preset(string name, params ChatType[] types)
+    internal static Tab Preset(string name, params ChatType[] types)
     {
         var tab = new Tab { Name = name };
         foreach (var type in types)
