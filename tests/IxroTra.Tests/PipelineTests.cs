@@ -17,10 +17,10 @@ public class PipelineTests
 
     private static string NewDir() => Directory.CreateTempSubdirectory("ixrotra-pipeline-").FullName;
 
-    private static StandInHost Start(string dir)
+    private static StandInHost Start(string dir, PluginLoadReason reason = PluginLoadReason.Boot)
     {
-        // Boot: no refill from the store runs behind the test's back.
-        var host = new StandInHost(dir, TextWriter.Null, TextWriter.Null, reason: PluginLoadReason.Boot);
+        // Boot by default: no refill from the store runs behind the test's back.
+        var host = new StandInHost(dir, TextWriter.Null, TextWriter.Null, reason: reason);
         host.Load(typeof(Plugin).Assembly);
         return host;
     }
@@ -109,12 +109,15 @@ public class PipelineTests
             Plugin.Config.FilterIncludePreviousSessions = previousSessions;
             Plugin.Instance.SaveConfig();
             first.Chat(XivChatType.Say, "Someone", "hello");
+            // Dated after the next start: that session's refill shows it when done.
+            Insert(ChatType.Say, DateTimeOffset.Now.AddHours(1));
         }
 
-        using var again = Start(dir);
-        Plugin.Instance.MessageManager.FilterAllTabs();
+        using var again = Start(dir, PluginLoadReason.Reload);
+        var say = Plugin.Config.Tabs.Single(t => t.Name == "say");
 
-        Assert.Equal(previousSessions ? ["hello"] : [], Texts(Plugin.Config.Tabs.Single(t => t.Name == "say")));
+        Assert.True(SpinWait.SpinUntil(() => Texts(say).Contains("stored"), 5000));
+        Assert.Equal(previousSessions ? ["hello", "stored"] : ["stored"], Texts(say));
     }
 
     [Fact]

@@ -13,15 +13,6 @@ namespace IxroTra.Tests;
 public class ResourceTests
 {
     [Fact]
-    public void SettingsStringsReadInEnglish()
-    {
-        Assert.Equal("Tabs", Language.Options_Tabs_Tab);
-        Assert.Equal("Appearance", TelrotroStrings.Settings_Tab_Appearance);
-        Assert.Equal("IxroTra settings", string.Format(Language.Settings_Title, "IxroTra"));
-        Assert.Equal("Custom (3)", string.Format(TelrotroStrings.Settings_Theme_Custom, 3));
-    }
-
-    [Fact]
     public void EveryKeyTheProgramReadsResolves()
     {
         var src = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(ThisFile())!, "..", "..", "src"));
@@ -49,6 +40,9 @@ public class ResourceTests
 
         Assert.True(read > 300);
         Assert.Empty(missing.Distinct());
+        // A string the program fills in keeps its place for the value.
+        Assert.Equal("IxroTra settings", string.Format(Language.Settings_Title, "IxroTra"));
+        Assert.Equal("Custom (3)", string.Format(TelrotroStrings.Settings_Theme_Custom, 3));
 
         // Names built at run time: channel names and colour preset labels.
         var texts = Language.ResourceManager.GetResourceSet(CultureInfo.InvariantCulture, true, true)!

@@ -3,6 +3,7 @@ using Dalamud.Plugin;
 using IxroTra.Code;
 using IxroTra.Host;
 using IxroTra.Privacy;
+using IxroTra.Resources;
 using IxroTra.Themes;
 using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json;
@@ -110,9 +111,13 @@ public class SettingsTests
             store.Insert(new Message { Code = new ChatCode(type, ChatSource.None, ChatSource.None) });
         Plugin.Config.PrivacyFilterEnabled = true;
         Plugin.Config.PrivacyPersistUnknownChannels = false;
-        Plugin.Config.PrivacyPersistChannels = [ChatType.TellIncoming];
+        Plugin.Config.PrivacyPersistChannels = [];
 
-        Click(host, "##tab-data-privacy", $"##telrotro-section-{ImGui.GetID("privacy.cleanup"u8)}", "Refresh preview");
+        // With none listed the cleanup would delete every row: it is not offered.
+        Click(host, "##tab-data-privacy", $"##telrotro-section-{ImGui.GetID("privacy.cleanup"u8)}");
+        Assert.Contains(TelrotroStrings.Cleanup_Unavailable_NothingListed, ImGuiStandIn.LastFrame.Select(r => r.Text));
+        Plugin.Config.PrivacyPersistChannels = [ChatType.TellIncoming];
+        Click(host, "Refresh preview");
         FrameUntil(host, "Will be deleted: 3");
         Click(host, "Per channel");
         var texts = ImGuiStandIn.LastFrame.Select(r => r.Text).ToList();
@@ -127,15 +132,6 @@ public class SettingsTests
 
         using var connection = store.OpenSecondaryConnection();
         Assert.Equal(new Dictionary<int, long> { [(int)ChatType.TellIncoming] = 1 }, store.GetMessageCountsByChatType(connection));
-    }
-
-    [Theory]
-    [InlineData(false, 3, "FilterDisabled")]
-    [InlineData(true, 0, "NothingListed")]
-    [InlineData(true, 3, "Available")]
-    public void CleanupIsOfferedOnlyWithTheFilterOnAndAChannelListed(bool filter, int listed, string expected)
-    {
-        Assert.Equal(expected, StorageRule.CleanupState(filter, listed).ToString());
     }
 
     [Fact]
