@@ -24,23 +24,21 @@ internal sealed class GameFunctions
     /// <summary>Which way a tab keybind pressed this frame steps the tabs, if one was.</summary>
     internal RotateMode PollTabKeybinds()
     {
-        var forward = Pressed(Plugin.Config.ChatTabForward);
-        var backward = Pressed(Plugin.Config.ChatTabBackward);
+        var heldLastFrame = new HashSet<VirtualKey>(_held);
+        _held.Clear();
+        var forward = Pressed(Plugin.Config.ChatTabForward, heldLastFrame);
+        var backward = Pressed(Plugin.Config.ChatTabBackward, heldLastFrame);
         return forward ? RotateMode.Forward : backward ? RotateMode.Reverse : RotateMode.None;
     }
 
     /// <summary>True when the bind's key went down this frame with its modifiers held: exactly
     /// them in Strict mode, at least them in Flexible mode.</summary>
-    private bool Pressed(ConfigKeyBind? bind)
+    private bool Pressed(ConfigKeyBind? bind, HashSet<VirtualKey> heldLastFrame)
     {
-        if (bind is null)
+        if (bind is null || !Plugin.KeyState[bind.Key])
             return false;
-        if (!Plugin.KeyState[bind.Key])
-        {
-            _held.Remove(bind.Key);
-            return false;
-        }
-        if (!_held.Add(bind.Key))
+        _held.Add(bind.Key);
+        if (heldLastFrame.Contains(bind.Key))
             return false;
 
         var modifier = HeldModifiers();
