@@ -67,6 +67,26 @@ public class SettingsTests
         Assert.True(Saved(host).ReduceMotion);
     }
 
+    [Fact]
+    public void ATabEditorEditIsSavedWhenItsPaneIsLeftAndWhenTheWindowCloses()
+    {
+        using var host = OpenSettings();
+        var tab = Plugin.Config.Tabs[0];
+
+        Click(host, "##tab-channels", $"{tab.Name}###hc-tab-node");
+        host.Type("Name", "Renamed");
+        host.Frame();
+        Click(host, "##tab-general");
+        Assert.Equal("Renamed", Saved(host).Tabs[0].Name);
+
+        Click(host, "##tab-channels");
+        host.Type("Name", "Again");
+        host.Frame();
+        Plugin.Instance.SettingsWindow.IsOpen = false;
+        host.Frame();
+        Assert.Equal("Again", Saved(host).Tabs[0].Name);
+    }
+
     [Theory]
     [InlineData("##profile-card-casual", true, 7)]
     [InlineData("##profile-card-full", false, 30)]

@@ -67,7 +67,12 @@ internal sealed class SettingsWindow : Window {
         Flags                 = ImGuiWindowFlags.NoCollapse;
         RespectCloseHotkey    = false;
         DisableWindowSounds   = true;
+
+        // The tab editor's edits are committed when its pane is left or the window closes.
+        _sidebar.OnTabSelected += _ => _channels.CommitEdits();
     }
+
+    public override void OnClose() => _channels.CommitEdits();
 
     public override void PreDraw() {
         var desired = StringExtensions.Format(Language.Settings_Title, "IxroTra") + "###chat2-settings";

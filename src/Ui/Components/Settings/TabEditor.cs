@@ -309,6 +309,16 @@ internal sealed class TabEditor
         _dirtyAt = Environment.TickCount64;
     }
 
+    /// <summary>Writes back the channel edits in progress and saves an edit still waiting for its
+    /// save; called when the editor's pane is left or the settings window closes.</summary>
+    public void CommitEdits()
+    {
+        CommitPending();
+        if (!_dirty) return;
+        _dirty = false;
+        _plugin.SaveConfig();
+    }
+
     private void FlushIfIdle()
     {
         if (!_dirty || _dirtyAt + SaveIdleMs > Environment.TickCount64) return;

@@ -27,6 +27,9 @@ internal sealed class ChannelsTab
         TelrotroStrings.Settings_Channels_TellAutoOpen_Popout,
     ];
 
+    /// <summary>Writes back the tab editor's pending edits and saves them.</summary>
+    public void CommitEdits() => _editor.CommitEdits();
+
     public void Draw()
     {
         if (_w.Section(ImGui.GetID("channels.tabs"), Language.Options_Tabs_Tab, open: true))
