@@ -1,6 +1,7 @@
 /*
  * The chat part of the game functions: the colour the game's settings give each chat channel, and
- * the game's own chat log windows, which the plug-in hides while the settings ask it to.
+ * the game's own chat log windows, which the plug-in hides while the settings ask it to, and whether
+ * the game's New Game+ window is open.
  */
 using Dalamud.Game.Config;
 using FFXIVClientStructs.FFXIV.Component.GUI;
@@ -22,6 +23,13 @@ internal sealed class Chat
             if (addon != null)
                 addon->IsVisible = visible;
         }
+    }
+
+    /// <summary>Whether the game's New Game+ window ("QuestRedo") is shown.</summary>
+    internal unsafe bool IsNewGamePlusMenuVisible()
+    {
+        var addon = (AtkUnitBase*)Plugin.GameGui.GetAddonByName("QuestRedo");
+        return addon != null && addon->IsVisible;
     }
 
     /// <summary>

@@ -74,12 +74,12 @@ public sealed class TargetManager : ITargetManager
 /// <summary>The game's UI: no map opens.</summary>
 public sealed unsafe class GameGui : IGameGui
 {
-    /// <summary>The game's own chat log windows, shown.</summary>
-    private readonly Dictionary<string, nint> addons = new[] { "ChatLog", "ChatLogPanel_0", "ChatLogPanel_1", "ChatLogPanel_2", "ChatLogPanel_3" }
-        .ToDictionary(name => name, _ =>
+    /// <summary>The game's own chat log windows, shown, and its New Game+ window, hidden.</summary>
+    private readonly Dictionary<string, nint> addons = new[] { "ChatLog", "ChatLogPanel_0", "ChatLogPanel_1", "ChatLogPanel_2", "ChatLogPanel_3", "QuestRedo" }
+        .ToDictionary(name => name, name =>
         {
             var addon = (AtkUnitBase*)NativeMemory.AllocZeroed((nuint)sizeof(AtkUnitBase));
-            addon->IsVisible = true;
+            addon->IsVisible = name != "QuestRedo";
             return (nint)addon;
         });
 

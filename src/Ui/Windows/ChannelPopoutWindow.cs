@@ -103,6 +103,9 @@ internal sealed class ChannelPopoutWindow : Window, IFocusableChatWindow
         _input.Activate = true;
     }
 
+    /// <summary>Hidden whenever the hide settings hide the main window.</summary>
+    public override bool DrawConditions() => Plugin.Instance.MainWindow.HideSettingsShowChat();
+
     public override void PreDraw()
     {
         Flags = Plugin.Config.ShowPopOutTitleBar ? ImGuiWindowFlags.None : ImGuiWindowFlags.NoTitleBar;

@@ -143,12 +143,17 @@ internal sealed class MainWindow : Window, IFocusableChatWindow {
     internal Components.TopTabBar GetTopTabsForSelfTest() => _topTabs;
 
     /// <summary>When the user has hidden the window, it is not drawn. Cleared again by
-    /// ActivateChat or Toggle. Nor is it drawn while no character is logged in or on a loading
-    /// screen, where the settings ask for that, or while ChatHideState hides the chat for battle or
-    /// a cutscene; a pending chat activation is spent on that decision.</summary>
-    public override bool DrawConditions() {
+    /// ActivateChat or Toggle. Nor is it drawn while the hide settings hide the chat.</summary>
+    public override bool DrawConditions() => !_userHidden && HideSettingsShowChat();
+
+    /// <summary>The hide settings' decision for the chat windows, the pop-outs' too: hidden while no
+    /// character is logged in, on a loading screen or in the game's New Game+ window, where the
+    /// settings ask for that, or while ChatHideState hides the chat for battle or a cutscene; a
+    /// pending chat activation is spent on that decision.</summary>
+    internal bool HideSettingsShowChat() {
         if (Plugin.Config.HideWhenNotLoggedIn && !Plugin.ClientState.IsLoggedIn) return false;
         if (Plugin.Config.HideInLoadingScreens && Plugin.Condition.Any(ConditionFlag.BetweenAreas, ConditionFlag.BetweenAreas51)) return false;
+        if (Plugin.Config.HideInNewGamePlusMenu && Plugin.Instance.Functions.Chat.IsNewGamePlusMenuVisible()) return false;
         _hideReason = ChatHideState.Next(_hideReason, new ChatHideState.Inputs(
             Plugin.Config.HideInBattle,
             Plugin.Condition[ConditionFlag.InCombat],
@@ -156,7 +161,7 @@ internal sealed class MainWindow : Window, IFocusableChatWindow {
             Plugin.Condition.Any(ConditionFlag.OccupiedInCutSceneEvent, ConditionFlag.WatchingCutscene, ConditionFlag.WatchingCutscene78),
             Plugin.Instance.ChatActivationRequested));
         Plugin.Instance.ChatActivationRequested = false;
-        return !_userHidden && !ChatHideState.Hides(_hideReason);
+        return !ChatHideState.Hides(_hideReason);
     }
 
     /// <summary>Temporarily hide the main window. Not routed through Config.MainWindowOpen,
