@@ -3,7 +3,7 @@
  * lets it, hands it to each tab that shows its channel and raises MessageProcessed for the
  * services that follow chat (tell tabs, tell routing). A matching tab that is not the active one
  * may play its notification sound. The tabs can be refilled from the store, and the retention
- * sweep deletes what is older than each channel keeps.
+ * sweep deletes what is older than each channel keeps, then refills the tabs.
  */
 using Dalamud.Game.Text;
 using Dalamud.Game.Text.SeStringHandling;
@@ -209,6 +209,9 @@ internal sealed class MessageManager : IDisposable
                 Plugin.Config.RetentionLastRunAt = now;
                 _plugin.SaveConfig();
                 _logger.LogInformation("Retention sweep deleted {Count} messages", deleted);
+                // The tabs drop the deleted lines.
+                if (deleted > 0)
+                    FilterAllTabs();
                 if (manual)
                     WrapperUtil.AddNotification(string.Format(Strings.Retention_Success, deleted), NotificationType.Success, true);
             }

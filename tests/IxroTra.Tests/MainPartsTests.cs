@@ -211,16 +211,20 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     }
 
     [Fact]
-    public void TheChatHidesOnLoadingScreensAndWhileNoOneIsLoggedIn()
+    public unsafe void TheChatHidesOnLoadingScreensInTheNewGamePlusMenuAndWhileNoOneIsLoggedIn()
     {
         var main = Plugin.Instance.MainWindow;
         var client = (ClientState)Plugin.ClientState;
-        Plugin.Config.HideInLoadingScreens = true;
+        var questRedo = (FFXIVClientStructs.FFXIV.Component.GUI.AtkUnitBase*)Plugin.GameGui.GetAddonByName("QuestRedo");
+        Plugin.Config.HideInLoadingScreens = Plugin.Config.HideInNewGamePlusMenu = true;
         try
         {
             f.Host.Condition.Set(ConditionFlag.BetweenAreas, true);
             Assert.False(main.DrawConditions());
             f.Host.Condition.Set(ConditionFlag.BetweenAreas, false);
+            questRedo->IsVisible = true;
+            Assert.False(main.DrawConditions());
+            questRedo->IsVisible = false;
             client.IsLoggedIn = false;
             Assert.False(main.DrawConditions());
             Plugin.Config.HideWhenNotLoggedIn = false;
@@ -229,18 +233,19 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         finally
         {
             client.IsLoggedIn = true;
-            Plugin.Config.HideInLoadingScreens = false;
+            Plugin.Config.HideInLoadingScreens = Plugin.Config.HideInNewGamePlusMenu = false;
             Plugin.Config.HideWhenNotLoggedIn = true;
         }
     }
 
     [Fact]
-    public void TheTabKeybindStepsTheActiveTabOncePerPressWithExactlyItsModifiersInStrictMode()
+    public void TheTabKeybindsStepTheActiveTabOncePerPressWithExactlyTheirModifiersInStrictMode()
     {
         var main = Plugin.Instance.MainWindow;
         AddTab(new Tab { Name = "Next" });
         main.ActivateTab(Plugin.Config.Tabs[0]);
         Plugin.Config.ChatTabForward = new ConfigKeyBind { Key = VirtualKey.TAB, Modifier = ModifierFlag.Ctrl };
+        Plugin.Config.ChatTabBackward = new ConfigKeyBind { Key = VirtualKey.TAB, Modifier = ModifierFlag.Ctrl | ModifierFlag.Shift };
         Plugin.Config.KeybindMode = KeybindMode.Strict;
         try
         {
@@ -251,13 +256,13 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
             f.Host.Hold();
             f.Host.Frame();
             f.Host.Hold(VirtualKey.CONTROL, VirtualKey.SHIFT, VirtualKey.TAB);
-            f.Host.Frame();
-            Assert.Same(Plugin.Config.Tabs[1], main.ActiveTab);
+            f.Host.Frame(2);
+            Assert.Same(Plugin.Config.Tabs[0], main.ActiveTab);
         }
         finally
         {
             f.Host.Hold();
-            Plugin.Config.ChatTabForward = null;
+            Plugin.Config.ChatTabForward = Plugin.Config.ChatTabBackward = null;
         }
     }
 
@@ -280,7 +285,7 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     }
 
     [Fact]
-    public void APoppedOutTabGetsItsOwnWindowThatShowsItsChannel()
+    public void APoppedOutTabGetsItsOwnWindowThatShowsItsChannelAndHidesWithTheMainWindow()
     {
         var tab = AddTab(new Tab { Name = "Shouts", SelectedChannels = { [ChatType.Shout] = (All, All) } });
         f.Host.Frame();
@@ -290,5 +295,12 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         f.Host.Frame();
 
         Assert.Contains(ImGuiStandIn.LastFrame, r => r.Window.Contains("###telrotro_popout_") && r.Text == "over here");
+
+        Plugin.Config.HideInLoadingScreens = true;
+        f.Host.Condition.Set(ConditionFlag.BetweenAreas, true);
+        f.Host.Frame();
+        f.Host.Condition.Set(ConditionFlag.BetweenAreas, false);
+        Plugin.Config.HideInLoadingScreens = false;
+        Assert.DoesNotContain(ImGuiStandIn.LastFrame, r => r.Window.Contains("###telrotro_popout_"));
     }
 }

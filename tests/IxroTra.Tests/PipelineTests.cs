@@ -118,9 +118,10 @@ public class PipelineTests
     }
 
     [Fact]
-    public void TheRetentionSweepDeletesOnlyWhatIsOlderThanItsChannelKeeps()
+    public void TheRetentionSweepDeletesOnlyWhatIsOlderThanItsChannelKeepsAndRefillsTheTabs()
     {
         using var host = Start(NewDir());
+        var say = AddTab("say", ChatType.Say);
         var now = DateTimeOffset.Now;
         Insert(ChatType.Say, now.AddDays(-10));
         Insert(ChatType.Say, now.AddDays(-1));
@@ -129,6 +130,7 @@ public class PipelineTests
         Plugin.Config.RetentionPerChannelDays[ChatType.Say] = 5;
         // 0 days keeps a channel for good.
         Plugin.Config.RetentionPerChannelDays[ChatType.Shout] = 0;
+        Plugin.Instance.MessageManager.FilterAllTabs();
 
         Assert.True(Plugin.Instance.MessageManager.StartRetentionSweep(true));
         Assert.True(SpinWait.SpinUntil(() => !Plugin.Instance.RetentionSweepRunning, 5000));
@@ -138,6 +140,7 @@ public class PipelineTests
         Assert.Equal(1, counts[(int)ChatType.TellIncoming]);
         Assert.Equal(1, counts[(int)ChatType.Shout]);
         Assert.NotEqual(DateTimeOffset.MinValue, Plugin.Config.RetentionLastRunAt);
+        Assert.Single(Texts(say));
     }
 
     [Fact]
