@@ -121,9 +121,10 @@ public class PipelineTests
     }
 
     [Fact]
-    public void TheRetentionSweepDeletesOnlyWhatIsOlderThanItsChannelKeeps()
+    public void TheRetentionSweepDeletesOnlyWhatIsOlderThanItsChannelKeepsAndRefillsTheTabs()
     {
         using var host = Start(NewDir());
+        var say = AddTab("say", ChatType.Say);
         var now = DateTimeOffset.Now;
         Insert(ChatType.Say, now.AddDays(-10));
         Insert(ChatType.Say, now.AddDays(-1));
@@ -132,6 +133,7 @@ public class PipelineTests
         Plugin.Config.RetentionPerChannelDays[ChatType.Say] = 5;
         // 0 days keeps a channel for good.
         Plugin.Config.RetentionPerChannelDays[ChatType.Shout] = 0;
+        Plugin.Instance.MessageManager.FilterAllTabs();
 
         Assert.True(Plugin.Instance.MessageManager.StartRetentionSweep(true));
         Assert.True(SpinWait.SpinUntil(() => !Plugin.Instance.RetentionSweepRunning, 5000));
@@ -141,6 +143,7 @@ public class PipelineTests
         Assert.Equal(1, counts[(int)ChatType.TellIncoming]);
         Assert.Equal(1, counts[(int)ChatType.Shout]);
         Assert.NotEqual(DateTimeOffset.MinValue, Plugin.Config.RetentionLastRunAt);
+        Assert.Single(Texts(say));
     }
 
     [Fact]
