@@ -30,6 +30,8 @@ public sealed class Tab
     public TellTarget? TellTarget = TellTarget.Empty();
     public bool IsTempTab;
     public bool IsPinned;
+    /// <summary>The answered mark a tell tab's sidebar row toggles.</summary>
+    public bool IsGreeted;
     public bool PopOut;
     public bool EnableNotificationSound;
     public uint NotificationSoundId;

@@ -42,8 +42,11 @@ internal sealed class AutoTellTabsService(Plugin plugin, MessageManager messageM
 
         lock (plugin.TabsListLock)
         {
-            // At the limit no tab opens until the user closes one.
-            if (Plugin.Config.Tabs.Count(TabLifecycleHelpers.IsInUnpinnedPool) >= Plugin.Config.AutoTellTabsLimit)
+            // At the limit no tab opens until the user closes one. Pinned and unpinned tell tabs
+            // count alike; popped-out ones do not.
+            Func<Tab, bool> poppedOut = t => plugin.ChannelPopoutPool.IsOpen(t.Identifier);
+            if (TabLifecycleHelpers.CountUnpinnedPool(Plugin.Config.Tabs, poppedOut)
+                + TabLifecycleHelpers.CountPinnedPool(Plugin.Config.Tabs, poppedOut) >= Plugin.Config.AutoTellTabsLimit)
                 return;
 
             var tab = new Tab

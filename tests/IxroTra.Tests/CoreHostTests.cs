@@ -1,3 +1,4 @@
+using Dalamud.Bindings.ImGui;
 using IxroTra.GameFunctions.Types;
 using IxroTra.Host;
 using Xunit;
@@ -49,5 +50,38 @@ public class CoreHostTests
         var pinned = Assert.Single(Plugin.Config.Tabs, t => t.Name == "pinned");
         Assert.False(pinned.PopOut);
         Assert.Equal("Partner", pinned.TellTarget?.Name);
+    }
+
+    [Fact]
+    public void TheTabMenuClosesAnUnpinnedTabPinsATellTabAndSaysWhyAPinnedOrTheLastTabStays()
+    {
+        using var host = Start(Directory.CreateTempSubdirectory().FullName);
+        var (general, ann, bob) = (Plugin.Config.Tabs[0], new Tab { IsTempTab = true }, new Tab { IsTempTab = true });
+        Plugin.Config.Tabs.AddRange([ann, bob]);
+        void Pick(Tab tab, string item)
+        {
+            host.Frame();
+            host.Click($"##telrotro-sidebar-{tab.Identifier}-menu");
+            host.Frame();
+            host.Click(item);
+            host.Frame();
+        }
+
+        Pick(ann, "Close");
+        Pick(bob, "Pin");
+        Pick(bob, "Close");
+        Pick(general, "Close");
+
+        Assert.Equal([general, bob], Plugin.Config.Tabs);
+        Assert.True(bob.IsPinned);
+        Assert.DoesNotContain(((Configuration)host.PluginInterface.GetPluginConfig()!).Tabs, t => t.Identifier == ann.Identifier);
+        var texts = ImGuiStandIn.LastFrame.Select(r => r.Text).ToList();
+        Assert.Contains("Unpin this tab to close it.", texts);
+        Assert.Contains("The last tab of your own cannot be closed.", texts);
+
+        Plugin.Config.AutoTellTabsShowGreetedToggle = true;
+        host.Click($"##telrotro-sidebar-{bob.Identifier}-greeted");
+        host.Frame(2);
+        Assert.True(bob.IsGreeted);
     }
 }

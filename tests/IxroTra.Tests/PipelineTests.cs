@@ -210,7 +210,7 @@ public class PipelineTests
     }
 
     [Fact]
-    public void AReopenedTellTabStartsWithTheStoredConversationAndNoTabOpensPastTheLimit()
+    public void AReopenedTellTabStartsWithTheStoredConversationAndNoTabOpensPastTheLimitOfInlineTellTabs()
     {
         using var host = Start(NewDir());
         var tells = Plugin.Instance.AutoTellTabsService!;
@@ -222,8 +222,17 @@ public class PipelineTests
         host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "again");
         host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "psst");
 
-        Assert.Equal(["hi", "again"], Texts(tells.FindTempTabSafe("Mira Vale", 22)!));
+        var mira = tells.FindTempTabSafe("Mira Vale", 22)!;
+        Assert.Equal(["hi", "again"], Texts(mira));
         Assert.Null(tells.FindTempTabSafe("Bo Lenn", 21));
+
+        // A pinned tab counts toward the limit; a popped-out one does not.
+        mira.IsPinned = true;
+        host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "psst");
+        Assert.Null(tells.FindTempTabSafe("Bo Lenn", 21));
+        Plugin.Instance.ChannelPopoutPool.TryOpen(mira);
+        host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "psst");
+        Assert.NotNull(tells.FindTempTabSafe("Bo Lenn", 21));
     }
 
     [Theory]

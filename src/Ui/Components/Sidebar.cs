@@ -1,8 +1,9 @@
 /*
  * The main window's tab list down its left edge: one row per inline tab in render order (editable
  * tabs, then pinned and unpinned temp tabs), each with its icon, name and unread badge, and a
- * pop-out button that shows on hover. Below the auto-switch width it shrinks to icons with an
- * unread dot. Tell tabs take their tint and glyph from AutoTellTabTint.
+ * pop-out button that shows on hover; a right click opens TabContextMenu. Below the auto-switch width
+ * it shrinks to icons with an unread dot, and so do tell tabs with the compact setting. Tell tabs take
+ * their tint and glyph from AutoTellTabTint, and with its setting a row's answered mark.
  */
 using System.Numerics;
 using Dalamud.Bindings.ImGui;
@@ -62,49 +63,65 @@ internal sealed class Sidebar
         if (!child.Success || !_fonts.FontsReady) return;
 
         foreach (var index in TabLifecycleHelpers.BuildRenderOrder(tabs, t => _pool.IsOpen(t.Identifier)))
-            DrawRow(tabs[index], iconOnly, ref active);
+            DrawRow(tabs[index], tabs, iconOnly || (Plugin.Config.AutoTellTabsCompactDisplay && tabs[index].IsTempTab), ref active);
     }
 
-    private void DrawRow(Tab tab, bool iconOnly, ref Tab? active)
+    private void DrawRow(Tab tab, IReadOnlyList<Tab> tabs, bool iconOnly, ref Tab? active)
     {
-        float scale = Metrics.Scale;
         var colors = _themes.Active.Colors;
         var dl = ImGui.GetWindowDrawList();
         bool isActive = ReferenceEquals(tab, active);
         float rowHeight = Metrics.SidebarRowHeight;
         float popOutWidth = iconOnly ? 0f : Metrics.SidebarPopOutHitWidth;
-        float rowWidth = Math.Max(ImGui.GetContentRegionAvail().X - popOutWidth, Metrics.SidebarMinDrawWidth);
+        float greetedWidth = !iconOnly && tab.IsTempTab && Plugin.Config.AutoTellTabsShowGreetedToggle ? Metrics.SidebarGreetedHitWidth : 0f;
+        // An icon-only row is no wider than the icon-only sidebar, also in a wide one.
+        float availWidth = iconOnly ? Math.Min(ImGui.GetContentRegionAvail().X, Metrics.SidebarIconOnlyWidth) : ImGui.GetContentRegionAvail().X;
+        float rowWidth = Math.Max(availWidth - popOutWidth - greetedWidth, Metrics.SidebarMinDrawWidth);
 
         var min = ImGui.GetCursorScreenPos();
-        var max = min + new Vector2(rowWidth + popOutWidth, rowHeight);
+        var max = min + new Vector2(rowWidth + greetedWidth + popOutWidth, rowHeight);
         string id = $"##telrotro-sidebar-{tab.Identifier}";
         bool clicked = ImGui.InvisibleButton(id, new Vector2(rowWidth, rowHeight));
-        bool hovered = ImGui.IsItemHovered();
+        bool hovered = ImGui.IsWindowHovered() && ImGui.IsMouseHoveringRect(min, max);
         float hover = HoverState.Query(ImGui.GetID(id), hovered);
+        TabContextMenu.Draw(id + "-menu", tab, tabs, _pool);
+        Row.Draw(min, max - min, new RowVisualState
+        {
+            IsActive = isActive,
+            HoverAmount = hover,
+            SurfaceActiveAbgr = ColourUtil.RgbaToAbgr(_resolver.Resolve(Token.SurfaceActive, colors)),
+            SurfaceHoverAbgr = ColourUtil.RgbaToAbgr(colors.SurfaceHover),
+            AccentAbgr = ColourUtil.RgbaToAbgr(colors.Primary),
+            BorderAbgr = ColourUtil.RgbaToAbgr(colors.Border),
+        });
+
+        uint textAbgr = ColourUtil.RgbaToAbgr(isActive ? colors.TextPrimary : colors.TextMuted);
+        uint accent = ColourUtil.RgbaToAbgr(colors.Accent);
+        if (greetedWidth > 0f)
+        {
+            ImGui.SameLine(0f, 0f);
+            var greeted = IconButton.Draw(ImGui.GetID(id + "-greeted"), new Vector2(greetedWidth, rowHeight),
+                tab.IsGreeted ? FontAwesomeIcon.CheckCircle : FontAwesomeIcon.Circle, tab.IsGreeted ? accent : textAbgr, accent, _fonts.FontAwesome);
+            if (greeted.Hovered) ImGui.SetTooltip(tab.IsGreeted ? TelrotroStrings.AutoTellTabs_GreetedTooltip : TelrotroStrings.AutoTellTabs_UnGreetedTooltip);
+            if (greeted.Clicked)
+            {
+                tab.IsGreeted = !tab.IsGreeted;
+                Plugin.Instance.SaveConfig();
+            }
+        }
 
         bool popOutClicked = false;
         if (!iconOnly)
         {
             ImGui.SameLine(0f, 0f);
-            popOutClicked = ImGui.InvisibleButton(id + "-popout", new Vector2(popOutWidth, rowHeight));
-            hovered |= ImGui.IsItemHovered();
+            popOutClicked = IconButton.Draw(ImGui.GetID(id + "-popout"), new Vector2(popOutWidth, rowHeight),
+                hovered ? FontAwesomeIcon.ExternalLinkAlt : null, textAbgr, accent, _fonts.FontAwesome).Clicked;
             if (ImGui.IsItemHovered()) ImGui.SetTooltip(Language.ChatLog_Tabs_PopOut);
         }
 
         string name = TabDisplayName.Resolve(tab.Name, tab.NameCameFromPartner, Plugin.Config.ScreenshotMode);
         if (iconOnly && ImGui.IsItemHovered()) ImGui.SetTooltip(name);
 
-        if (isActive)
-        {
-            dl.AddRectFilled(min, max, ColourUtil.RgbaToAbgr(_resolver.Resolve(Token.SurfaceActive, colors)));
-            dl.AddRectFilled(min, new Vector2(min.X + 2f * scale, max.Y), ColourUtil.RgbaToAbgr(colors.Primary));
-        }
-        else if (hover > 0f)
-        {
-            dl.AddRectFilled(min, max, ColourUtil.ApplyAlpha(ColourUtil.RgbaToAbgr(colors.SurfaceHover), hover));
-        }
-
-        uint textAbgr = ColourUtil.RgbaToAbgr(isActive ? colors.TextPrimary : colors.TextMuted);
         uint iconAbgr = tab.TellTarget is { } tell && tell.IsSet()
             ? ColourUtil.RgbaToAbgr(AutoTellTabTint.For(tell.Name, tell.World))
             : textAbgr;
@@ -139,18 +156,7 @@ internal sealed class Sidebar
             dl.AddText(new Vector2(textX, min.Y + Metrics.CenterY(rowHeight)), textAbgr, label);
             if (!isActive)
             {
-                uint accent = ColourUtil.RgbaToAbgr(colors.Accent);
                 Badge.Draw(new Vector2(min.X + rowWidth - Metrics.SidebarHitSlack - badge.X, min.Y + MetricsMath.Center(rowHeight, badge.Y)), unread, accent, textAbgr);
-            }
-
-            if (hovered)
-            {
-                using (_fonts.FontAwesome.Push())
-                {
-                    string popOut = FontAwesomeIcon.ExternalLinkAlt.ToIconString();
-                    var popOutSize = ImGui.CalcTextSize(popOut);
-                    dl.AddText(new Vector2(min.X + rowWidth + MetricsMath.Center(popOutWidth, popOutSize.X), min.Y + MetricsMath.Center(rowHeight, popOutSize.Y)), textAbgr, popOut);
-                }
             }
         }
 

@@ -9,6 +9,7 @@ using IxroTra.Code;
 using IxroTra.Resources;
 using IxroTra.Themes;
 using IxroTra.Ui.StyleEngine;
+using IxroTra.Ui.StyleEngine.Widgets;
 using IxroTra.Util;
 
 namespace IxroTra.Ui.Components;
@@ -19,6 +20,17 @@ internal sealed class StatusBar
     private const float ChipPaddingRaw = 6f;
     private const float DotSlotRaw = 10f;
     private const float DotRadiusRaw = 2.5f;
+
+    /// <summary>A chip is a pill whose dot fills a slot of DotSlotRaw before the label.</summary>
+    private static readonly PillStyle ChipStyle = new()
+    {
+        Height = ChipHeightRaw,
+        PaddingX = ChipPaddingRaw,
+        PaddingY = 0f,
+        Rounding = ChipHeightRaw * 0.5f,
+        DotRadius = DotRadiusRaw,
+        DotGap = DotSlotRaw - DotRadiusRaw * 2f,
+    };
 
     private readonly ThemeRegistry _themes;
     private readonly FontManager _fonts;
@@ -54,13 +66,8 @@ internal sealed class StatusBar
 
             void Chip(string label, uint dotRgba)
             {
-                var textSize = ImGui.CalcTextSize(label);
-                var min = new Vector2(x, y);
-                var max = min + new Vector2(textSize.X + padding * 2f + DotSlotRaw * scale, chipHeight);
-                dl.AddRectFilled(min, max, ColourUtil.RgbaToAbgr(colors.Surface), chipHeight * 0.5f);
-                dl.AddCircleFilled(new Vector2(min.X + padding + 2f * scale, min.Y + chipHeight * 0.5f), DotRadiusRaw * scale, ColourUtil.RgbaToAbgr(dotRgba), 10);
-                dl.AddText(new Vector2(min.X + padding + DotSlotRaw * scale, min.Y + MetricsMath.Center(chipHeight, textSize.Y)), ColourUtil.RgbaToAbgr(colors.TextPrimary), label);
-                x = max.X + padding;
+                var size = Pill.Draw(new Vector2(x, y), label, ColourUtil.RgbaToAbgr(colors.Surface), ColourUtil.RgbaToAbgr(colors.TextPrimary), ColourUtil.RgbaToAbgr(dotRgba), ChipStyle);
+                x += size.X + padding;
             }
 
             if (active is not null && active.CurrentChannel.Channel != InputChannel.Invalid)

@@ -1,12 +1,12 @@
 /*
  * The main window's tab strip along its top edge, used in the top-tabs layout: one tab per inline
  * tab in render order, with an unread badge, and an accent underline under the active one only.
- * A right click offers pop-out.
+ * A right click offers pop-out, close and, for a tell tab, pin or unpin. With the compact setting a
+ * tell tab shows only its icon.
  */
 using System.Numerics;
 using Dalamud.Bindings.ImGui;
-using Dalamud.Interface.Utility.Raii;
-using IxroTra.Resources;
+using Dalamud.Interface;
 using IxroTra.Themes;
 using IxroTra.Ui.StyleEngine;
 using IxroTra.Ui.StyleEngine.Widgets;
@@ -52,7 +52,11 @@ internal sealed class TopTabBar
             first = false;
 
             string name = TabDisplayName.Resolve(tab.Name, tab.NameCameFromPartner, Plugin.Config.ScreenshotMode);
-            var textSize = ImGui.CalcTextSize(name);
+            bool compact = Plugin.Config.AutoTellTabsCompactDisplay && tab.IsTempTab;
+            string label = compact ? Sidebar.ResolveTabIcon(tab).ToIconString() : name;
+            Vector2 textSize;
+            using (compact ? Plugin.Instance.FontManager.FontAwesome.Push() : null)
+                textSize = ImGui.CalcTextSize(label);
             int unread = isActive ? 0 : (int)tab.Unread;
             var badge = Badge.CalcSize(unread);
             float width = textSize.X + padX * 2f + (badge.X > 0f ? badge.X + Metrics.TopTabUnreadInset : 0f);
@@ -62,12 +66,9 @@ internal sealed class TopTabBar
             string id = $"##telrotro-toptab-{tab.Identifier}";
             bool clicked = ImGui.InvisibleButton(id, new Vector2(width, height));
             float hover = HoverState.Query(ImGui.GetID(id), ImGui.IsItemHovered());
+            if (compact && ImGui.IsItemHovered()) ImGui.SetTooltip(name);
 
-            using (var popup = ImRaii.ContextPopupItem(id + "-menu"))
-            {
-                if (popup.Success && ImGui.Selectable(Language.ChatLog_Tabs_PopOut))
-                    _pool.TryOpen(tab);
-            }
+            TabContextMenu.Draw(id + "-menu", tab, tabs, _pool);
 
             if (isActive)
                 dl.AddRectFilled(min, max, ColourUtil.RgbaToAbgr(_resolver.Resolve(Token.SurfaceActive, colors)));
@@ -75,7 +76,8 @@ internal sealed class TopTabBar
                 dl.AddRectFilled(min, max, ColourUtil.ApplyAlpha(ColourUtil.RgbaToAbgr(colors.SurfaceHover), hover));
 
             uint textAbgr = ColourUtil.RgbaToAbgr(isActive ? colors.TextPrimary : colors.TextMuted);
-            dl.AddText(new Vector2(min.X + padX, min.Y + Metrics.CenterY(height)), textAbgr, name);
+            using (compact ? Plugin.Instance.FontManager.FontAwesome.Push() : null)
+                dl.AddText(new Vector2(min.X + padX, min.Y + Metrics.CenterY(height)), textAbgr, label);
             Badge.Draw(new Vector2(max.X - padX - badge.X, min.Y + MetricsMath.Center(height, badge.Y)), unread, ColourUtil.RgbaToAbgr(colors.Accent), textAbgr);
 
             if (isActive)

@@ -34,6 +34,10 @@ public static unsafe class ImGui
     private static readonly Dictionary<string, Vector2> WindowSizes = [];
     private static readonly HashSet<string> SeenWindows = [], SeenLastFrame = [];
     private static readonly Stack<uint> IdStack = new();
+    /// <summary>The strings GetID hashed this frame, so an id pushed as a number keeps a name; per
+    /// pushed id, that name (null for an id pushed as a string).</summary>
+    private static readonly Dictionary<uint, string> IdNames = [];
+    private static readonly Stack<string?> IdScopeNames = new();
     private static readonly Stack<(ImGuiCol Col, Vector4 Old)> ColorStack = new();
     private static readonly Stack<(Vector2 Start, float LineStartX, Vector2 ContentMax)> Groups = new();
     private static readonly Stack<string> PopupStack = new();
@@ -66,6 +70,8 @@ public static unsafe class ImGui
         PopupsBegun.Clear();
         PopupStack.Clear();
         IdStack.Clear();
+        IdScopeNames.Clear();
+        IdNames.Clear();
         DisabledDepth = 0;
     }
 
@@ -115,6 +121,9 @@ public static unsafe class ImGui
 
     private static bool Clickable(string kind, string label, Vector2 size)
     {
+        // An item with a hidden label only, in a scope pushed as a number, goes by the scope's name.
+        if (label.StartsWith("##", StringComparison.Ordinal) && IdScopeNames.TryPeek(out var scope) && scope is not null)
+            label = scope;
         ImGuiStandIn.Record($"[{kind}] {label}");
         Item(label, size);
         return LastItemClicked();
@@ -521,14 +530,27 @@ public static unsafe class ImGui
         if (i >= 0) s = s[i..];
         var hash = IdStack.Count > 0 ? IdStack.Peek() : 2166136261u;
         foreach (var c in s) hash = (hash ^ c) * 16777619u;
+        IdNames[hash] = strId.ToString();
         return hash;
     }
 
-    public static void PushID(ImU8String strId) => IdStack.Push(GetID(strId));
+    public static void PushID(ImU8String strId)
+    {
+        IdStack.Push(GetID(strId));
+        IdScopeNames.Push(null);
+    }
 
-    public static void PushID(int intId) => IdStack.Push(GetID(intId.ToString()));
+    public static void PushID(int intId)
+    {
+        IdScopeNames.Push(IdNames.GetValueOrDefault((uint)intId));
+        IdStack.Push(GetID(intId.ToString()));
+    }
 
-    public static void PopID() => IdStack.Pop();
+    public static void PopID()
+    {
+        IdStack.Pop();
+        IdScopeNames.Pop();
+    }
 
     public static ImGuiStylePtr GetStyle() => new(Style);
 

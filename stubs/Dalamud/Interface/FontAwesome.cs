@@ -9,6 +9,8 @@ public enum FontAwesomeIcon
     ArrowUp = 0xF062,
     BookOpen = 0xF518,
     Camera = 0xF030,
+    CheckCircle = 0xF058,
+    Circle = 0xF111,
     Cog = 0xF013,
     Comments = 0xF086,
     Copy = 0xF0C5,
