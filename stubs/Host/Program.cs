@@ -4,12 +4,22 @@
 //   chat <ChatType> <sender>: <text>     a chat line; the sender may be Name or Name@World
 //   click <label>                        the labelled item reports a click on the next frame
 //   type <label> <text>                  the labelled input gets the text and Enter on the next frame
+//                                        (a slider: a number; a colour edit: #RRGGBB or #RRGGBBAA)
+//   write <label> <text>                 the labelled input gets the text, and focus, without Enter
 //   key [VirtualKey ...]                 hold these keys down until the next key command (none: let go)
+//   open main|config                     the host's buttons for the plug-in's main window and settings
+//   condition <ConditionFlag> on|off     a condition of the game (InCombat, WatchingCutscene, BetweenAreas, ...)
+//   login on|off                         the local player logs in or out
+//   logmessage <id> [name]               a log message of the game, with a player's name
+//   honorific <major.minor> [title]      Honorific loads with that API version and title (again: the title changes)
+//   honorific off                        Honorific unloads
+//   extrachat [name ...]                 ExtraChat's linkshells now (a name with spaces in "quotes")
 //   dump                                 the labels and texts the last frame drew, per window
 //   selftest                             run the registered self-test steps (again: go on after a pause)
 //   quit                                 unload the plug-in and exit
 // Usage: IxroTra.Host [config-directory]   (a new temporary folder when none is given)
 using System.Reflection;
+using Dalamud.Game.ClientState.Conditions;
 using Dalamud.Game.ClientState.Keys;
 using Dalamud.Game.Text;
 using IxroTra.Host;
@@ -49,8 +59,46 @@ while (Console.ReadLine() is { } line)
                 var (label, text) = SplitLabel(rest);
                 host.Type(label, text);
                 break;
+            case "write":
+                var (input, written) = SplitLabel(rest);
+                host.Write(input, written);
+                break;
             case "key":
                 host.Hold(rest.Split(' ', StringSplitOptions.RemoveEmptyEntries).Select(Enum.Parse<VirtualKey>).ToArray());
+                break;
+            case "open" when rest == "main":
+                host.PluginInterface.UiBuilder.RaiseOpenMainUi();
+                break;
+            case "open" when rest == "config":
+                host.PluginInterface.UiBuilder.RaiseOpenConfigUi();
+                break;
+            case "condition":
+                var (flag, state) = SplitLabel(rest);
+                host.Condition.Set(Enum.Parse<ConditionFlag>(flag, true), On(state));
+                break;
+            case "login":
+                host.ClientState.IsLoggedIn = On(rest);
+                break;
+            case "logmessage":
+                var (id, name) = SplitLabel(rest);
+                host.ChatGui.AddLogMessage(uint.Parse(id), name.Length > 0 ? name : null).GetAwaiter().GetResult();
+                break;
+            case "honorific" when rest == "off":
+                host.Honorific.Unload();
+                break;
+            case "honorific":
+                var (version, title) = SplitLabel(rest);
+                var api = Version.Parse(version);
+                host.Honorific.Load((uint)api.Major, (uint)api.Minor, title);
+                break;
+            case "extrachat":
+                var linkshells = new List<string>();
+                for (var left = rest; left.Length > 0;)
+                {
+                    (var linkshell, left) = SplitLabel(left);
+                    linkshells.Add(linkshell);
+                }
+                host.ExtraChat.SetLinkshells(linkshells);
                 break;
             case "dump":
                 Console.Write(host.Dump());
@@ -75,6 +123,14 @@ while (Console.ReadLine() is { } line)
 host.Dispose();
 Console.WriteLine("unloaded");
 return 0;
+
+// "on" or "off".
+static bool On(string state) => state switch
+{
+    "on" => true,
+    "off" => false,
+    _ => throw new FormatException($"on or off, not {state}"),
+};
 
 // A label is one word, or a "quoted" run of words; the text is what follows it.
 static (string Label, string Text) SplitLabel(string rest)

@@ -39,6 +39,12 @@ public sealed class StandInHost : IDisposable
         ["/cwl2"] = XivChatType.CrossLinkShell2, ["/cwlinkshell2"] = XivChatType.CrossLinkShell2,
     };
 
+    /// <summary>The held keys an ImGui input also reads.</summary>
+    private static readonly Dictionary<VirtualKey, ImGuiKey> InputKeys = new()
+    {
+        [VirtualKey.TAB] = ImGuiKey.Tab, [VirtualKey.UP] = ImGuiKey.UpArrow, [VirtualKey.DOWN] = ImGuiKey.DownArrow,
+    };
+
     private readonly object[] services;
 
     public StandInHost(string configDirectory, TextWriter output, TextWriter errors, string? dataFile = null, PluginLoadReason reason = PluginLoadReason.Reload)
@@ -51,9 +57,11 @@ public sealed class StandInHost : IDisposable
         PluginInterface = new PluginInterface(configDirectory, "IxroTra", reason);
         ChatGui = new ChatGui(Framework);
         SelfTests = new SelfTestRegistry(output);
+        Honorific = new HonorificPlugin(PluginInterface);
+        ExtraChat = new ExtraChatPlugin(PluginInterface);
         services =
         [
-            PluginInterface, new PluginLog(Path.Combine(configDirectory, "host.log"), errors), ChatGui, new ClientState(), new CommandManager(),
+            PluginInterface, new PluginLog(Path.Combine(configDirectory, "host.log"), errors), ChatGui, ClientState, new CommandManager(),
             Condition, Data, Framework, new GameGui(), Keys, new ObjectTable(), new PartyList(), new TargetManager(),
             new TextureProvider(), new GameInteropProvider(), new GameConfig(), new NotificationManager(output), new AddonLifecycle(),
             Player, new SeStringEvaluator(), SelfTests,
@@ -74,11 +82,19 @@ public sealed class StandInHost : IDisposable
 
     public ChatGui ChatGui { get; }
 
+    public ClientState ClientState { get; } = new();
+
     public Condition Condition { get; } = new();
 
     public KeyState Keys { get; } = new();
 
     public SelfTestRegistry SelfTests { get; }
+
+    /// <summary>The Honorific plug-in's side of its IPC.</summary>
+    public HonorificPlugin Honorific { get; }
+
+    /// <summary>The ExtraChat plug-in's side of its IPC.</summary>
+    public ExtraChatPlugin ExtraChat { get; }
 
     public IDalamudPlugin? Plugin { get; private set; }
 
@@ -151,16 +167,19 @@ public sealed class StandInHost : IDisposable
 
     public void Click(string label) => ImGuiStandIn.Click(label);
 
-    /// <summary>Holds these keys down (none: lets all go), for the game and, for Ctrl and Shift, ImGui.</summary>
+    /// <summary>Holds these keys down (none: lets all go), for the game and, for Ctrl, Shift, Tab, Up and Down, ImGui.</summary>
     public void Hold(params VirtualKey[] keys)
     {
         Keys.Down.Clear();
         Keys.Down.UnionWith(keys);
         ImGui.GetIO().KeyCtrl = Keys[VirtualKey.CONTROL];
         ImGui.GetIO().KeyShift = Keys[VirtualKey.SHIFT];
+        ImGuiStandIn.Hold(keys.Where(InputKeys.ContainsKey).Select(k => InputKeys[k]));
     }
 
     public void Type(string label, string text) => ImGuiStandIn.Type(label, text);
+
+    public void Write(string label, string text) => ImGuiStandIn.Write(label, text);
 
     public string Dump() => ImGuiStandIn.Dump();
 
@@ -171,6 +190,7 @@ public sealed class StandInHost : IDisposable
             OffFrameworkThread(plugin.Dispose);
         Plugin = null;
         UIModule.StandInChatSent = null;
+        ImGuiStandIn.DropFocus();
     }
 
     private object Service(Type type)

@@ -108,6 +108,32 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         Assert.Equal("draft", Step(CompactInputHistoryNavigator.Direction.Down, ref cursor));
         Assert.Equal("", Step(CompactInputHistoryNavigator.Direction.Down, ref cursor));
         Assert.Equal(-1, cursor);
+
+        // The same walk in the main input: Up brings back the line just sent.
+        Send(Plugin.Config.Tabs[0], "third");
+        f.Host.Hold(VirtualKey.UP);
+        f.Host.Frame();
+        f.Host.Hold();
+        Assert.Contains(ImGuiStandIn.LastFrame, r => r.Text == "[input] ##telrotro-input: third");
+    }
+
+    [Fact]
+    public void ACommandBeingWrittenShowsItsHelpOnTheChosenSideUntilItIsSent()
+    {
+        Plugin.Config.CommandHelpSide = CommandHelpSide.Left;
+        try
+        {
+            f.Host.Write("##telrotro-input", "/tell");
+            f.Host.Frame(2);
+            Assert.Contains(ImGuiStandIn.LastFrame, r => r.Window.EndsWith("##chat2-commandhelp") && r.Text.StartsWith("Send a private message"));
+            f.Host.Type("##telrotro-input", "");
+            f.Host.Frame(2);
+            Assert.DoesNotContain(ImGuiStandIn.LastFrame, r => r.Window.EndsWith("##chat2-commandhelp"));
+        }
+        finally
+        {
+            Plugin.Config.CommandHelpSide = CommandHelpSide.None;
+        }
     }
 
     [Fact]

@@ -172,10 +172,8 @@ public class RawPayload : Payload
 
     internal RawPayload(PayloadType type) => this.type = type;
 
-    private RawPayload(byte[] data) => Data = data;
-
-    /// <summary>The payload the game ends every link with.</summary>
-    public static RawPayload LinkTerminator => new([0x02, 0x27, 0x07, 0xCF, 0x01, 0x01, 0x01, 0xFF, 0x01, 0x03]);
+    /// <summary>The payload the game ends every link with; in the stand-in an empty one it does not read.</summary>
+    public static RawPayload LinkTerminator => new(PayloadType.Unknown);
 
     public override PayloadType Type => type;
 

@@ -1,6 +1,6 @@
 // Stand-in for Dalamud (the plug-in host): SeString, its builder and the payload base of
 // Dalamud.Game.Text.SeStringHandling. A string keeps its payload list; encoding writes text as
-// UTF-8 and every other payload as 0x02, type, length, data, 0x03, which Parse reads back.
+// UTF-8 and every other payload as 0x02, type, length (four bytes), data, 0x03, which Parse reads back.
 using System.Text;
 using Dalamud.Game.Text.SeStringHandling.Payloads;
 
@@ -18,6 +18,9 @@ public enum PayloadType
     AutoTranslateText,
     EmphasisItalic,
     Icon,
+
+    /// <summary>A payload the stand-in does not read, such as the end of a link.</summary>
+    Unknown,
 }
 
 /// <summary>Icons of the game's bitmap font.</summary>
@@ -70,37 +73,11 @@ public abstract class Payload
 
     protected abstract void DecodeImpl(BinaryReader reader, long endOfStream);
 
-    /// <summary>Writes an unsigned integer: one byte below 0xCF, else a marker byte of flags and the non-zero bytes.</summary>
-    protected static byte[] MakeInteger(uint value)
-    {
-        if (value < 0xCF)
-            return [(byte)(value + 1)];
-        var bytes = BitConverter.GetBytes(value);
-        var ret = new List<byte> { 0xF0 };
-        for (var i = 3; i >= 0; i--)
-        {
-            if (bytes[i] == 0)
-                continue;
-            ret.Add(bytes[i]);
-            ret[0] |= (byte)(1 << i);
-        }
-        ret[0] -= 1;
-        return ret.ToArray();
-    }
+    /// <summary>Writes an unsigned integer as four bytes, low byte first.</summary>
+    protected static byte[] MakeInteger(uint value) => [(byte)value, (byte)(value >> 8), (byte)(value >> 16), (byte)(value >> 24)];
 
     /// <summary>Reads an unsigned integer written by <see cref="MakeInteger"/>.</summary>
-    protected static uint GetInteger(BinaryReader reader)
-    {
-        var marker = reader.ReadByte();
-        if (marker < 0xD0)
-            return (uint)(marker - 1);
-        var flags = (marker + 1) & 0x0F;
-        uint value = 0;
-        for (var i = 3; i >= 0; i--)
-            if ((flags & (1 << i)) != 0)
-                value |= (uint)reader.ReadByte() << (8 * i);
-        return value;
-    }
+    protected static uint GetInteger(BinaryReader reader) => reader.ReadUInt32();
 }
 
 /// <summary>A game string: a list of payloads.</summary>

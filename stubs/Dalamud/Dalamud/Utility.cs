@@ -1,5 +1,4 @@
 // Stand-in for Dalamud (the plug-in host): the helpers of Dalamud.Utility that plug-ins call.
-using System.Diagnostics;
 using Dalamud.Game.Text.SeStringHandling;
 using Dalamud.Game.Text.SeStringHandling.Payloads;
 using Lumina.Excel;
@@ -13,8 +12,8 @@ public static class Util
     /// <summary>Whether the game runs under Wine (never, in the stand-in).</summary>
     public static bool IsWine() => false;
 
-    /// <summary>Opens the link in the system's browser.</summary>
-    public static void OpenLink(string url) => Process.Start(new ProcessStartInfo(url) { UseShellExecute = true });
+    /// <summary>Opens the link in the system's browser; the stand-in prints it as <c>link: url</c>.</summary>
+    public static void OpenLink(string url) => Console.WriteLine($"link: {url}");
 }
 
 /// <summary>Which thread the code runs on.</summary>

@@ -130,8 +130,14 @@ namespace FFXIVClientStructs.FFXIV.Client.UI
     /// <summary>Calls of the game's UI that need no instance.</summary>
     public static class UIGlobals
     {
-        /// <summary>Plays one of the chat sound effects &lt;se.1&gt; to &lt;se.16&gt;; where no game runs, nothing sounds.</summary>
-        public static bool PlayChatSoundEffect(uint effectId) => effectId is >= 1 and <= 16;
+        /// <summary>Plays one of the chat sound effects &lt;se.1&gt; to &lt;se.16&gt;; where no game runs, it is printed as <c>sound: se.n</c>.</summary>
+        public static bool PlayChatSoundEffect(uint effectId)
+        {
+            if (effectId is < 1 or > 16)
+                return false;
+            Console.WriteLine($"sound: se.{effectId}");
+            return true;
+        }
     }
 }
 

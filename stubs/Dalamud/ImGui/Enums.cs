@@ -77,6 +77,7 @@ public enum ImGuiWindowFlags
 
 public enum ImGuiKey
 {
+    None = 0,
     Tab = 512,
     UpArrow = 515,
     DownArrow = 516,

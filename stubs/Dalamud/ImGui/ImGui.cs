@@ -3,6 +3,7 @@
 // a line per item, style colour/var stacks, fonts, open popups, tree nodes and tab bars), answers
 // layout queries with plain figures (7 px per character, 16 px lines), and reports an item as
 // clicked or typed into only when ImGuiStandIn queued it. Every label and text is recorded.
+using System.Globalization;
 using System.Numerics;
 using System.Runtime.InteropServices;
 
@@ -376,47 +377,99 @@ public static unsafe class ImGui
     }
 
     public static bool ColorEdit3(ImU8String label, ref Vector3 col, ImGuiColorEditFlags flags = ImGuiColorEditFlags.None)
-        => ValueItem("colour", label.ToString(), col.ToString());
+    {
+        var typed = TakeColour(label.ToString(), out var c);
+        if (typed) col = new Vector3(c.X, c.Y, c.Z);
+        return ValueItem("colour", label.ToString(), col.ToString(), typed);
+    }
 
     public static bool ColorEdit4(ImU8String label, ref Vector4 col, ImGuiColorEditFlags flags = ImGuiColorEditFlags.None)
-        => ValueItem("colour", label.ToString(), col.ToString());
+    {
+        var typed = TakeColour(label.ToString(), out var c);
+        if (typed) col = c;
+        return ValueItem("colour", label.ToString(), col.ToString(), typed);
+    }
 
     public static bool SliderFloat(ImU8String label, ref float v, float vMin, float vMax, string format = "%.3f")
-        => ValueItem("slider", label.ToString(), v.ToString("0.###"));
+    {
+        var typed = false;
+        if (TakeValue(label.ToString(), out var text) && float.TryParse(text, CultureInfo.InvariantCulture, out var f))
+            (v, typed) = (f, true);
+        return ValueItem("slider", label.ToString(), v.ToString("0.###"), typed);
+    }
 
     public static bool SliderInt(ImU8String label, ref int v, int vMin, int vMax, string format = "%d")
-        => ValueItem("slider", label.ToString(), v.ToString());
+    {
+        var typed = false;
+        if (TakeValue(label.ToString(), out var text) && int.TryParse(text, CultureInfo.InvariantCulture, out var n))
+            (v, typed) = (n, true);
+        return ValueItem("slider", label.ToString(), v.ToString(), typed);
+    }
 
-    private static bool ValueItem(string kind, string label, string value)
+    /// <summary>A value item, recorded with its value; typed into, it reports an edit that ended.</summary>
+    private static bool ValueItem(string kind, string label, string value, bool typed)
     {
         ImGuiStandIn.Record($"[{kind}] {label}: {value}");
         Item(label, FrameSize(label));
-        return false;
+        Current.LastTyped = typed;
+        return typed;
+    }
+
+    private static bool TakeValue(string label, out string? text)
+    {
+        text = null;
+        return DisabledDepth == 0 && ImGuiStandIn.TakeType(label, out text, out _);
+    }
+
+    /// <summary>A colour typed as #RRGGBB (opaque) or #RRGGBBAA.</summary>
+    private static bool TakeColour(string label, out Vector4 col)
+    {
+        col = default;
+        if (!TakeValue(label, out var text) || !uint.TryParse(text!.TrimStart('#'), NumberStyles.HexNumber, null, out var rgba)) return false;
+        rgba = text.Length <= 7 ? (rgba << 8) | 0xFF : rgba;
+        col = new Vector4(rgba >> 24, (rgba >> 16) & 0xFF, (rgba >> 8) & 0xFF, rgba & 0xFF) / 255f;
+        return true;
     }
 
     public static bool InputText(ImU8String label, ref string input, int maxLength, ImGuiInputTextFlags flags = ImGuiInputTextFlags.None, ImGuiInputTextCallbackDelegate? callback = null)
         => InputTextWithHint(label, default, ref input, maxLength, flags, callback);
 
-    /// <summary>An input: a queued type naming it puts the text in and answers as if Enter were pressed.</summary>
+    /// <summary>
+    /// An input: a queued type or write naming it puts the text in and gives it focus; a type also
+    /// presses Enter. While it has focus, its callback gets one event a frame as the flags ask, the
+    /// first of: Tab pressed (completion), Up or Down pressed (history), the text put in (edit), or
+    /// none of these (always).
+    /// </summary>
     public static bool InputTextWithHint(ImU8String label, ImU8String hint, ref string input, int maxLength, ImGuiInputTextFlags flags = ImGuiInputTextFlags.None, ImGuiInputTextCallbackDelegate? callback = null)
     {
         var s = label.ToString();
         string? text = null;
-        var typed = DisabledDepth == 0 && ImGuiStandIn.TakeType(s, out text);
+        var enter = false;
+        var typed = DisabledDepth == 0 && ImGuiStandIn.TakeType(s, out text, out enter);
         if (typed)
         {
             input = text!.Length > maxLength ? text[..maxLength] : text;
-            if (callback is not null && flags.HasFlag(ImGuiInputTextFlags.CallbackEdit))
-            {
-                var data = new ImGuiInputTextCallbackData(ImGuiInputTextFlags.CallbackEdit, input);
-                callback(ref data);
-                input = System.Text.Encoding.UTF8.GetString(data.BufTextSpan);
-            }
+            ImGuiStandIn.Focus(s);
+        }
+        if (callback is not null && ImGuiStandIn.HasFocus(s) && CallbackEvent(flags, typed) is var (eventFlag, eventKey))
+        {
+            var data = new ImGuiInputTextCallbackData(eventFlag, input) { EventKey = eventKey };
+            callback(ref data);
+            input = System.Text.Encoding.UTF8.GetString(data.BufTextSpan);
         }
         ImGuiStandIn.Record($"[input] {s}: {input}");
         Item(s, FrameSize(s));
-        Current.LastTyped = typed;
-        return typed;
+        Current.LastTyped = typed && enter;
+        return typed && (enter || !flags.HasFlag(ImGuiInputTextFlags.EnterReturnsTrue));
+    }
+
+    private static (ImGuiInputTextFlags Flag, ImGuiKey Key)? CallbackEvent(ImGuiInputTextFlags flags, bool edited)
+    {
+        if (flags.HasFlag(ImGuiInputTextFlags.CallbackCompletion) && IsKeyPressed(ImGuiKey.Tab)) return (ImGuiInputTextFlags.CallbackCompletion, ImGuiKey.Tab);
+        foreach (var key in (ReadOnlySpan<ImGuiKey>)[ImGuiKey.UpArrow, ImGuiKey.DownArrow])
+            if (flags.HasFlag(ImGuiInputTextFlags.CallbackHistory) && IsKeyPressed(key)) return (ImGuiInputTextFlags.CallbackHistory, key);
+        if (flags.HasFlag(ImGuiInputTextFlags.CallbackEdit) && edited) return (ImGuiInputTextFlags.CallbackEdit, ImGuiKey.None);
+        return flags.HasFlag(ImGuiInputTextFlags.CallbackAlways) ? (ImGuiInputTextFlags.CallbackAlways, ImGuiKey.None) : null;
     }
 
     public static ImGuiListClipperPtr ImGuiListClipper() => new();
@@ -429,7 +482,7 @@ public static unsafe class ImGui
 
     public static bool IsItemActive() => false;
 
-    public static bool IsItemFocused() => false;
+    public static bool IsItemFocused() => Current.LastItem is { } id && ImGuiStandIn.HasFocus(id);
 
     public static bool IsItemVisible() => true;
 
@@ -439,9 +492,9 @@ public static unsafe class ImGui
 
     public static bool IsMouseHoveringRect(Vector2 rMin, Vector2 rMax) => false;
 
-    public static bool IsKeyDown(ImGuiKey key) => key is ImGuiKey.Enter or ImGuiKey.KeypadEnter && ImGuiStandIn.EnterPressed;
+    public static bool IsKeyDown(ImGuiKey key) => key is ImGuiKey.Enter or ImGuiKey.KeypadEnter && ImGuiStandIn.EnterPressed || ImGuiStandIn.IsKeyDown(key);
 
-    public static bool IsKeyPressed(ImGuiKey key) => IsKeyDown(key);
+    public static bool IsKeyPressed(ImGuiKey key) => key is ImGuiKey.Enter or ImGuiKey.KeypadEnter && ImGuiStandIn.EnterPressed || ImGuiStandIn.IsKeyPressed(key);
 
     public static void SetKeyboardFocusHere(int offset = 0) { }
 

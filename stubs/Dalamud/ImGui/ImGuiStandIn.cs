@@ -1,6 +1,6 @@
 // Stand-in for Dalamud.Bindings.ImGui (the host's ImGui bindings): the stand-in's test hook. The
-// stand-in host drives frames through it, queues clicks and typed text for the next frame, and reads
-// back what the last frame drew, per window.
+// stand-in host drives frames through it, queues clicks, typed text and held keys for the next frame,
+// and reads back what the last frame drew, per window.
 using System.Numerics;
 using System.Text;
 
@@ -9,9 +9,12 @@ namespace Dalamud.Bindings.ImGui;
 public static class ImGuiStandIn
 {
     private static readonly List<string> QueuedClicks = [];
-    private static readonly List<(string Label, string Text)> QueuedTypes = [];
+    private static readonly List<(string Label, string Text, bool Enter)> QueuedTypes = [];
     private static readonly List<string> Clicks = [];
-    private static readonly List<(string Label, string Text)> Types = [];
+    private static readonly List<(string Label, string Text, bool Enter)> Types = [];
+    private static readonly HashSet<ImGuiKey> KeysDown = [], QueuedPresses = [], Pressed = [];
+    private static (string Window, string Id)? _focused;
+    private static bool _focusDrawn;
     private static List<(string Window, string Text)> _record = [];
     private static Vector2 _glyphRunEnd = new(float.NaN);
 
@@ -32,10 +35,27 @@ public static class ImGuiStandIn
     /// invisible button whose label the last frame drew after it.</summary>
     public static void Click(string label) => QueuedClicks.Add(label);
 
-    /// <summary>On the next frame, the input with that label gets <paramref name="text"/> and Enter.</summary>
-    public static void Type(string label, string text) => QueuedTypes.Add((label, text));
+    /// <summary>On the next frame, the input with that label gets <paramref name="text"/> and Enter (a
+    /// slider takes it as its number, a colour edit as #RRGGBB or #RRGGBBAA).</summary>
+    public static void Type(string label, string text) => QueuedTypes.Add((label, text, true));
 
-    /// <summary>Starts a frame: moves the queued clicks and types into it and clears the record.</summary>
+    /// <summary>On the next frame, the input with that label gets <paramref name="text"/>, and no Enter.</summary>
+    public static void Write(string label, string text) => QueuedTypes.Add((label, text, false));
+
+    /// <summary>Holds these keys down until the next call; a key not held before counts as pressed on the next frame.</summary>
+    public static void Hold(IEnumerable<ImGuiKey> keys)
+    {
+        var held = keys.ToHashSet();
+        QueuedPresses.UnionWith(held.Except(KeysDown));
+        KeysDown.Clear();
+        KeysDown.UnionWith(held);
+    }
+
+    /// <summary>No input has focus (the plug-in was unloaded).</summary>
+    public static void DropFocus() => _focused = null;
+
+    /// <summary>Starts a frame: moves the queued clicks, types and key presses into it and clears the
+    /// record. A click, or a frame that did not draw the focused input, takes its focus away.</summary>
     public static void NewFrame()
     {
         FrameCount++;
@@ -45,7 +65,12 @@ public static class ImGuiStandIn
         Types.Clear();
         Types.AddRange(QueuedTypes);
         QueuedTypes.Clear();
-        EnterPressed = Types.Count > 0;
+        EnterPressed = Types.Any(t => t.Enter);
+        Pressed.Clear();
+        Pressed.UnionWith(QueuedPresses);
+        QueuedPresses.Clear();
+        if (Clicks.Count > 0 || !_focusDrawn) _focused = null;
+        _focusDrawn = false;
         _record = [];
         _glyphRunEnd = new Vector2(float.NaN);
         ImGui.NewFrame();
@@ -95,12 +120,27 @@ public static class ImGuiStandIn
         return true;
     }
 
-    internal static bool TakeType(string id, out string? text)
+    internal static bool TakeType(string id, out string? text, out bool enter)
     {
         var i = Types.FindIndex(t => Matches(id, t.Label));
-        text = i < 0 ? null : Types[i].Text;
+        (text, enter) = i < 0 ? (null, false) : (Types[i].Text, Types[i].Enter);
         if (i >= 0) Types.RemoveAt(i);
         return i >= 0;
+    }
+
+    internal static bool IsKeyDown(ImGuiKey key) => KeysDown.Contains(key);
+
+    internal static bool IsKeyPressed(ImGuiKey key) => Pressed.Contains(key);
+
+    /// <summary>Gives the input <paramref name="id"/> of the current window focus.</summary>
+    internal static void Focus(string id) => _focused = (ImGui.CurrentWindowName, id);
+
+    /// <summary>Whether the input <paramref name="id"/> of the current window has focus; it is drawn.</summary>
+    internal static bool HasFocus(string id)
+    {
+        var focused = _focused == (ImGui.CurrentWindowName, id);
+        _focusDrawn |= focused;
+        return focused;
     }
 
     internal static void Record(string text)

@@ -1,5 +1,6 @@
 // Stand-in for Dalamud (the plug-in host): Dalamud.Interface.IUiBuilder, the plug-in's hook into the
-// host's drawing, and UiBuilder, which the stand-in host creates and drives frame by frame.
+// host's drawing, and UiBuilder, which the stand-in host creates and drives frame by frame, and whose
+// buttons for the plug-in's main window and settings it presses on command.
 using Dalamud.Interface.ManagedFontAtlas;
 
 namespace Dalamud.Interface;
@@ -51,4 +52,10 @@ public sealed class UiBuilder : IUiBuilder
         FrameCount++;
         Draw?.Invoke();
     }
+
+    /// <summary>The host's button for the plug-in's main window.</summary>
+    public void RaiseOpenMainUi() => OpenMainUi?.Invoke();
+
+    /// <summary>The host's button for the plug-in's settings.</summary>
+    public void RaiseOpenConfigUi() => OpenConfigUi?.Invoke();
 }
