@@ -109,4 +109,13 @@ public class Configuration : IPluginConfiguration
         RetentionPerChannelDays.TryGetValue(type, out var days) ? days
         : PrivacyDefaults.DefaultRetentionDays.TryGetValue(type, out var spec) ? spec
         : RetentionDefaultDays;
+
+    /// <summary>A copy of these settings with another tab list, for a file that leaves out tabs
+    /// the live list keeps.</summary>
+    internal Configuration WithTabs(List<Tab> tabs)
+    {
+        var copy = (Configuration)MemberwiseClone();
+        copy.Tabs = tabs;
+        return copy;
+    }
 }

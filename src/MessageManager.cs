@@ -29,11 +29,11 @@ internal sealed class MessageManager : IDisposable
     /// <summary>Where "this session" starts when previous sessions are left out of a refill.</summary>
     private readonly DateTimeOffset _sessionStart = DateTimeOffset.Now;
 
-    public MessageManager(Plugin plugin, ILogger<MessageManager> logger, ILoggerFactory loggerFactory)
+    public MessageManager(Plugin plugin, ILogger<MessageManager> logger, CustomAudioPlayer audio)
     {
         _plugin = plugin;
         _logger = logger;
-        _audio = new CustomAudioPlayer(loggerFactory.CreateLogger<CustomAudioPlayer>());
+        _audio = audio;
         Store = new MessageStore(DatabasePath());
         Plugin.ChatGui.ChatMessage += OnChatMessage;
         // The daily sweep, when retention is on and the last run is a day old.

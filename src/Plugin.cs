@@ -3,7 +3,8 @@
  * constructor, which loads the saved configuration, builds the service host, takes the windows and
  * services the rest of the plug-in reaches through this class, and starts the host before the
  * first frame. Each frame draws the window system and the file dialog and records how long that
- * took. Dispose stops and disposes the host once.
+ * took. Dispose stops and disposes the host once. A config saved with an older schema is brought
+ * up to date, and saved, as it loads.
  */
 using System.Diagnostics;
 using System.Globalization;
@@ -15,6 +16,7 @@ using Dalamud.Plugin.SelfTest;
 using Dalamud.Plugin.Services;
 using IxroTra.Code;
 using IxroTra.GameFunctions.Types;
+using IxroTra.Privacy;
 using IxroTra.Resources;
 using IxroTra.SelfTests;
 using IxroTra.Services;
@@ -62,6 +64,8 @@ public sealed class Plugin : IDalamudPlugin
     internal WindowSystem WindowSystem { get; } = new("IxroTra");
     internal IHost Host { get; }
     private readonly PluginLifecycle _lifecycle;
+    /// <summary>Whether the last frame hid the game's own chat log.</summary>
+    private bool _hidingGameChat;
 
     internal MainWindow MainWindow { get; }
     internal SettingsWindow SettingsWindow { get; }
@@ -111,11 +115,16 @@ public sealed class Plugin : IDalamudPlugin
         Interface = pluginInterface;
 
         Config = Interface.GetPluginConfig() as Configuration ?? new Configuration();
+        var migrating = Config.Version < 28;
+        if (migrating)
+            MigrateConfig(Config);
         // Unpinned temp tabs last one session, and every tab starts inline.
         Config.Tabs.RemoveAll(TabLifecycleHelpers.ShouldStripOnLoad);
         TabLifecycleHelpers.ResetPopOutOnLoad(Config.Tabs);
         if (Config.Tabs.Count == 0)
             Config.Tabs.Add(DefaultTab());
+        if (migrating)
+            SaveConfig();
 
         LanguageChanged(Interface.UiLanguage);
 
@@ -147,9 +156,8 @@ public sealed class Plugin : IDalamudPlugin
         PayloadHandlerLender = services.GetRequiredService<Lender<PayloadHandler>>();
         InputBar = services.GetRequiredService<InputBar>();
         Functions = services.GetRequiredService<GameFunctions.GameFunctions>();
-        // Nothing else asks for these two, so they would never be created.
+        // Nothing else asks for it, so it would never be created.
         services.GetRequiredService<Commands>();
-        services.GetRequiredService<CustomAudioPlayer>();
 
         _lifecycle = services.GetRequiredService<PluginLifecycle>();
         _lifecycle.Host = Host;
@@ -175,6 +183,24 @@ public sealed class Plugin : IDalamudPlugin
         foreach (var type in ChatTypeExt.SortOrder[0].Types)
             tab.SelectedChannels[type] = (all, all);
         return tab;
+    }
+
+    /// <summary>
+    /// Brings a config saved with an older schema up to 28, in order: below 24 a privacy filter that
+    /// would store nothing is turned off; below 26 the tabs bound to a tell are marked as named after
+    /// the partner; below 27 the tab list is emptied, to be seeded again as a new config's is.
+    /// </summary>
+    private static void MigrateConfig(Configuration config)
+    {
+        if (config.Version < 24 && StorageRule.ShouldDisableFilterOnV24(
+                config.PrivacyFilterEnabled, config.PrivacyPersistUnknownChannels, config.PrivacyPersistChannels.Count))
+            config.PrivacyFilterEnabled = false;
+        if (config.Version < 26)
+            foreach (var tab in config.Tabs.Where(t => t.IsTempTab || (t.TellTarget?.IsSet() ?? false)))
+                tab.NameCameFromPartner = true;
+        if (config.Version < 27)
+            config.Tabs.Clear();
+        config.Version = 28;
     }
 
     private ISelfTestStep[] SelfTestSteps() =>
@@ -223,7 +249,10 @@ public sealed class Plugin : IDalamudPlugin
         var stopwatch = Stopwatch.StartNew();
         HoverState.BeginFrame();
         Interface.UiBuilder.DisableUserUiHide = !Config.HideWhenUiHidden;
-        Functions.Chat.SetGameChatVisible(!Config.HideChat);
+        // The game's chat is shown again once when the setting is turned off, and left to the game after.
+        if (Config.HideChat || _hidingGameChat)
+            Functions.Chat.SetGameChatVisible(!Config.HideChat);
+        _hidingGameChat = Config.HideChat;
         if (Functions.PollTabKeybinds() is var rotate and not RotateMode.None)
             MainWindow.ChangeTabDelta(rotate == RotateMode.Forward ? 1 : -1);
         using (GlobalStyleScope.Push(ThemeRegistry.Active, ThemeRegistry, Config.WindowOpacity))
@@ -236,7 +265,12 @@ public sealed class Plugin : IDalamudPlugin
 
     private void OnOpenConfigUi() => SettingsWindow.Toggle();
 
-    internal void SaveConfig() => Interface.SavePluginConfig(Config);
+    /// <summary>Saves the config without the tabs that last one session; the live list keeps them.</summary>
+    internal void SaveConfig()
+    {
+        lock (TabsListLock)
+            Interface.SavePluginConfig(Config.WithTabs(Config.Tabs.Where(t => !TabLifecycleHelpers.ShouldStripOnSave(t)).ToList()));
+    }
 
     internal bool StartRetentionSweep(bool manual) => MessageManager.StartRetentionSweep(manual);
 

@@ -240,7 +240,7 @@ internal static class PluginHostFactory
         services.AddSingleton(sp => new MessageManager(
             sp.GetRequiredService<Plugin>(),
             sp.GetRequiredService<ILogger<MessageManager>>(),
-            sp.GetRequiredService<ILoggerFactory>()));
+            sp.GetRequiredService<CustomAudioPlayer>()));
         services.AddSingleton(sp =>
         {
             var plugin_ = sp.GetRequiredService<Plugin>();

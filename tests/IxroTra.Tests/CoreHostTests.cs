@@ -1,5 +1,7 @@
+using Dalamud.Plugin.SelfTest;
 using IxroTra.GameFunctions.Types;
 using IxroTra.Host;
+using IxroTra.SelfTests;
 using Xunit;
 
 namespace IxroTra.Tests;
@@ -28,8 +30,9 @@ public class CoreHostTests
     public void SavedSettingsComeBackWithoutTheSessionOnlyTabs()
     {
         var dir = Directory.CreateTempSubdirectory().FullName;
-        using (Start(dir))
+        using (var host = Start(dir))
         {
+            Plugin.Instance.MainWindow.Toggle();
             Plugin.Config.FirstRunCompleted = true;
             Plugin.Config.SidebarWidth = 222;
             Plugin.Config.Tabs.Add(new Tab { Name = "unpinned", IsTempTab = true });
@@ -39,15 +42,34 @@ public class CoreHostTests
                 TellTarget = new TellTarget("Partner", 21, 0, TellReason.Direct),
             });
             Plugin.Instance.SaveConfig();
+            Assert.Contains(Plugin.Config.Tabs, t => t.Name == "unpinned");
+            Assert.DoesNotContain(((Configuration)host.PluginInterface.GetPluginConfig()!).Tabs, t => t.Name == "unpinned");
         }
 
         using var again = Start(dir);
 
         Assert.False(Plugin.Instance.FirstRunWizard.IsOpen);
+        Assert.False(Plugin.Instance.MainWindow.IsOpen);
         Assert.Equal(222, Plugin.Config.SidebarWidth);
         Assert.DoesNotContain(Plugin.Config.Tabs, t => t.Name == "unpinned");
         var pinned = Assert.Single(Plugin.Config.Tabs, t => t.Name == "pinned");
         Assert.False(pinned.PopOut);
         Assert.Equal("Partner", pinned.TellTarget?.Name);
+    }
+
+    [Fact]
+    public void AConfigOfAnOlderSchemaComesUpAs28WithTheStepsAppliedAndSaved()
+    {
+        using var host = new StandInHost(Directory.CreateTempSubdirectory().FullName, TextWriter.Null, TextWriter.Null);
+        host.PluginInterface.SavePluginConfig(new Configuration
+        {
+            Version = 23, PrivacyFilterEnabled = true, PrivacyPersistUnknownChannels = false, Tabs = [new Tab { Name = "old" }],
+        });
+        host.Load(typeof(Plugin).Assembly);
+
+        Assert.Equal(28, ((Configuration)host.PluginInterface.GetPluginConfig()!).Version);
+        Assert.False(Plugin.Config.PrivacyFilterEnabled);
+        Assert.DoesNotContain(Plugin.Config.Tabs, t => t.Name == "old");
+        Assert.Equal(SelfTestStepResult.Pass, host.SelfTests.Steps.OfType<ConfigMigrationV27Step>().Single().RunStep());
     }
 }

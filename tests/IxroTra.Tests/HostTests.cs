@@ -38,6 +38,9 @@ public class HostTests
         Plugin.Config.HideChat = false;
         host.Frame();
         Assert.True(chatLog->IsVisible);
+        chatLog->IsVisible = false;
+        host.Frame();
+        Assert.False(chatLog->IsVisible);
 
         Plugin.Config.HideChat = true;
         host.Frame();

@@ -361,8 +361,9 @@ internal sealed class InputBar
         {
             if (_activatePos != -1)
             {
-                data.CursorPos = _activatePos;
-                data.SelectionStart = data.SelectionEnd = _activatePos;
+                // _activatePos counts the UTF-16 chars of _pendingMessage; the cursor counts UTF-8 bytes.
+                data.CursorPos = Encoding.UTF8.GetByteCount(_pendingMessage.AsSpan(0, _activatePos));
+                data.SelectionStart = data.SelectionEnd = data.CursorPos;
                 _activatePos = -1;
             }
             return 0;

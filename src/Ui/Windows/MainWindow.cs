@@ -63,7 +63,7 @@ internal sealed class MainWindow : Window, IFocusableChatWindow {
             MinimumSize = new Vector2(MinWidth, MinHeight),
             MaximumSize = new Vector2(float.MaxValue, float.MaxValue),
         };
-        IsOpen = true;
+        IsOpen = Plugin.Config.MainWindowOpen;
         RespectCloseHotkey = false;
     }
 
@@ -172,6 +172,7 @@ internal sealed class MainWindow : Window, IFocusableChatWindow {
         if (!IsOpen) {
             IsOpen = true;
             Plugin.Config.MainWindowOpen = true;
+            Plugin.Instance.SaveConfig();
         }
         BringToFront();
         _input.Activate = true;
@@ -182,16 +183,18 @@ internal sealed class MainWindow : Window, IFocusableChatWindow {
     public void RequestInputFocus() { BringToFront(); _input.Activate = true; }
 
     /// <summary>Toggle the main window, treating a user-hidden window as not visible.
-    /// Opening clears the hide suppression; the open state is stored in the config.</summary>
+    /// Opening clears the hide suppression; the open state is saved in the config.</summary>
     public void Toggle() {
         var effectivelyVisible = IsOpen && !_userHidden;
         IsOpen = !effectivelyVisible;
         if (IsOpen) _userHidden = false;
         Plugin.Config.MainWindowOpen = IsOpen;
+        Plugin.Instance.SaveConfig();
     }
 
     public override void OnClose() {
         Plugin.Config.MainWindowOpen = false;
+        Plugin.Instance.SaveConfig();
     }
 
     public override unsafe void Draw() {
