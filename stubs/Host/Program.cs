@@ -3,7 +3,8 @@
 //   frame [n]                            draw n frames (default 1)
 //   chat <ChatType> <sender>: <text>     a chat line; the sender may be Name or Name@World
 //   click <label>                        the labelled item reports a click on the next frame
-//   type <label> <text>                  the labelled input gets the text and Enter on the next frame
+//   type <label> <text>                  the labelled input gets the text and Enter on the next frame (Tab
+//                                        instead when the text ends with a tab)
 //   key [VirtualKey ...]                 hold these keys down until the next key command (none: let go)
 //   dump                                 the labels and texts the last frame drew, per window
 //   selftest                             run the registered self-test steps (again: go on after a pause)
@@ -22,12 +23,12 @@ Console.WriteLine("loaded");
 
 while (Console.ReadLine() is { } line)
 {
-    line = line.Trim();
+    line = line.Trim(' ', '\r');
     if (line.Length == 0 || line.StartsWith('#'))
         continue;
     var space = line.IndexOf(' ');
     var command = space < 0 ? line : line[..space];
-    var rest = space < 0 ? string.Empty : line[(space + 1)..].Trim();
+    var rest = space < 0 ? string.Empty : line[(space + 1)..].Trim(' ');
     try
     {
         switch (command)

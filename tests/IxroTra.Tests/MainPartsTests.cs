@@ -136,6 +136,17 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         Assert.Equal(" there", Assert.IsType<TextPayload>(payloads[1]).Text);
     }
 
+    [Fact]
+    public void APickedAutoTranslatePhraseLeavesTheCaretAfterItsMarker()
+    {
+        f.Host.Type("##telrotro-input", "Grüße th\t");
+        f.Host.Frame(2);
+        f.Host.Click("Thank you.");
+        f.Host.Frame(3);
+
+        Assert.Contains("[input] ##telrotro-input: Grüße <at:1,103>", ImGuiStandIn.LastFrame.Select(r => r.Text));
+    }
+
     [Theory]
     [InlineData(MainWindowLayoutMode.Sidebar, "sidebar")]
     [InlineData(MainWindowLayoutMode.TopTabs, "toptab")]

@@ -1,8 +1,9 @@
 // Stand-in for Dalamud.Bindings.ImGui (the host's ImGui bindings): the ImGui calls the plug-in makes.
 // It draws nothing. It keeps the state code relies on (window stack, id stack, a cursor that moves
-// a line per item, style colour/var stacks, fonts, open popups, tree nodes and tab bars), answers
-// layout queries with plain figures (7 px per character, 16 px lines), and reports an item as
-// clicked or typed into only when ImGuiStandIn queued it. Every label and text is recorded.
+// a line per item, style colour/var stacks, fonts, open popups, tree nodes, tab bars, and the input
+// with the keyboard and its caret), answers layout queries with plain figures (7 px per character,
+// 16 px lines), and reports an item as clicked or typed into only when ImGuiStandIn queued it. Every
+// label and text is recorded.
 using System.Numerics;
 using System.Runtime.InteropServices;
 
@@ -38,7 +39,13 @@ public static unsafe class ImGui
     private static readonly Stack<(Vector2 Start, float LineStartX, Vector2 ContentMax)> Groups = new();
     private static readonly Stack<string> PopupStack = new();
     private static readonly Dictionary<string, int> OpenPopups = [];
-    private static readonly HashSet<string> PopupsBegun = [];
+    private static readonly HashSet<string> PopupsBegun = [], PopupsBegunLastFrame = [];
+    /// <summary>Where an input's caret is, in UTF-8 bytes, when it is not at the end.</summary>
+    private static readonly Dictionary<string, int> Carets = [];
+    /// <summary>The input that has the keyboard (typed into, or aimed at by SetKeyboardFocusHere a frame
+    /// before), and the one a focus request gives it to next.</summary>
+    private static string? _activeInput, _focusRequest;
+    private static bool _focusNextItem;
     private static readonly HashSet<uint> OpenTreeNodes = [];
     private static readonly Dictionary<string, string> SelectedTabs = [];
     private static readonly Stack<string> TabBars = new();
@@ -63,8 +70,13 @@ public static unsafe class ImGui
         SeenWindows.Clear();
         foreach (var (id, opened) in OpenPopups.ToList())
             if (opened < ImGuiStandIn.FrameCount - 1 && !PopupsBegun.Contains(id)) OpenPopups.Remove(id);
+        PopupsBegunLastFrame.Clear();
+        PopupsBegunLastFrame.UnionWith(PopupsBegun);
         PopupsBegun.Clear();
         PopupStack.Clear();
+        _activeInput = _focusRequest ?? _activeInput;
+        _focusRequest = null;
+        _focusNextItem = false;
         IdStack.Clear();
         DisabledDepth = 0;
     }
@@ -177,7 +189,9 @@ public static unsafe class ImGui
 
     internal static ImGuiViewportPtr MainViewport => new(Viewport);
 
-    public static bool IsWindowAppearing() => Windows.Count > 0 && !SeenLastFrame.Contains(Windows[0].Name);
+    public static bool IsWindowAppearing() => PopupStack.TryPeek(out var popup)
+        ? !PopupsBegunLastFrame.Contains(popup)
+        : Windows.Count > 0 && !SeenLastFrame.Contains(Windows[0].Name);
 
     public static bool IsWindowDocked() => false;
 
@@ -397,26 +411,51 @@ public static unsafe class ImGui
     public static bool InputText(ImU8String label, ref string input, int maxLength, ImGuiInputTextFlags flags = ImGuiInputTextFlags.None, ImGuiInputTextCallbackDelegate? callback = null)
         => InputTextWithHint(label, default, ref input, maxLength, flags, callback);
 
-    /// <summary>An input: a queued type naming it puts the text in and answers as if Enter were pressed.</summary>
+    /// <summary>An input: a queued type naming it puts the text in and answers as if Enter were pressed;
+    /// a tab ends the text and is pressed instead of Enter, which asks an input that completes on Tab
+    /// for completion. While it has the keyboard, its always-callback runs each frame; the caret it
+    /// places is kept, and recorded as '|' where it is not at the end.</summary>
     public static bool InputTextWithHint(ImU8String label, ImU8String hint, ref string input, int maxLength, ImGuiInputTextFlags flags = ImGuiInputTextFlags.None, ImGuiInputTextCallbackDelegate? callback = null)
     {
         var s = label.ToString();
         string? text = null;
         var typed = DisabledDepth == 0 && ImGuiStandIn.TakeType(s, out text);
+        if (_focusNextItem) (_focusRequest, _focusNextItem) = (s, false);
         if (typed)
         {
-            input = text!.Length > maxLength ? text[..maxLength] : text;
+            _activeInput = s;
+            var tab = text!.EndsWith('\t');
+            text = text.TrimEnd('\t');
+            input = text.Length > maxLength ? text[..maxLength] : text;
+            Carets.Remove(s);
             if (callback is not null && flags.HasFlag(ImGuiInputTextFlags.CallbackEdit))
-            {
-                var data = new ImGuiInputTextCallbackData(ImGuiInputTextFlags.CallbackEdit, input);
-                callback(ref data);
-                input = System.Text.Encoding.UTF8.GetString(data.BufTextSpan);
-            }
+                input = RunCallback(callback, ImGuiInputTextFlags.CallbackEdit, input, s);
+            if (tab && callback is not null && flags.HasFlag(ImGuiInputTextFlags.CallbackCompletion))
+                input = RunCallback(callback, ImGuiInputTextFlags.CallbackCompletion, input, s);
+            typed = !tab;
         }
-        ImGuiStandIn.Record($"[input] {s}: {input}");
+        if (callback is not null && flags.HasFlag(ImGuiInputTextFlags.CallbackAlways) && _activeInput == s)
+            input = RunCallback(callback, ImGuiInputTextFlags.CallbackAlways, input, s);
+        var bytes = System.Text.Encoding.UTF8.GetBytes(input);
+        ImGuiStandIn.Record(Carets.TryGetValue(s, out var caret)
+            ? $"[input] {s}: {System.Text.Encoding.UTF8.GetString(bytes[..caret])}|{System.Text.Encoding.UTF8.GetString(bytes[caret..])}"
+            : $"[input] {s}: {input}");
         Item(s, FrameSize(s));
         Current.LastTyped = typed;
         return typed;
+    }
+
+    /// <summary>Runs an input's callback on its text from its kept caret; keeps the caret it leaves
+    /// short of the end, and returns the text it leaves.</summary>
+    private static string RunCallback(ImGuiInputTextCallbackDelegate callback, ImGuiInputTextFlags flag, string input, string id)
+    {
+        var data = new ImGuiInputTextCallbackData(flag, input);
+        if (Carets.TryGetValue(id, out var caret))
+            data.CursorPos = data.SelectionStart = data.SelectionEnd = Math.Min(caret, data.BufTextLen);
+        callback(ref data);
+        if (data.CursorPos < data.BufTextLen) Carets[id] = data.CursorPos;
+        else Carets.Remove(id);
+        return System.Text.Encoding.UTF8.GetString(data.BufTextSpan);
     }
 
     public static ImGuiListClipperPtr ImGuiListClipper() => new();
@@ -443,7 +482,12 @@ public static unsafe class ImGui
 
     public static bool IsKeyPressed(ImGuiKey key) => IsKeyDown(key);
 
-    public static void SetKeyboardFocusHere(int offset = 0) { }
+    /// <summary>Gives the keyboard, from the next frame, to the next input (offset 0) or the last item.</summary>
+    public static void SetKeyboardFocusHere(int offset = 0)
+    {
+        if (offset < 0) _focusRequest = Current.LastItem;
+        else _focusNextItem = true;
+    }
 
     public static void SetMouseCursor(ImGuiMouseCursor cursorType) { }
 

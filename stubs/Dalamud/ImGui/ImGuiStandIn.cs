@@ -21,7 +21,7 @@ public static class ImGuiStandIn
     /// <summary>The last text given to SetClipboardText.</summary>
     public static string Clipboard { get; internal set; } = string.Empty;
 
-    /// <summary>Whether Enter counts as pressed this frame (a queued type is due).</summary>
+    /// <summary>Whether Enter counts as pressed this frame (a queued type that ends without a tab is due).</summary>
     internal static bool EnterPressed { get; private set; }
 
     /// <summary>Every label and text the last frame drew, with the window it was drawn in.</summary>
@@ -32,7 +32,8 @@ public static class ImGuiStandIn
     /// invisible button whose label the last frame drew after it.</summary>
     public static void Click(string label) => QueuedClicks.Add(label);
 
-    /// <summary>On the next frame, the input with that label gets <paramref name="text"/> and Enter.</summary>
+    /// <summary>On the next frame, the input with that label gets <paramref name="text"/> and Enter (Tab
+    /// instead, when the text ends with one).</summary>
     public static void Type(string label, string text) => QueuedTypes.Add((label, text));
 
     /// <summary>Starts a frame: moves the queued clicks and types into it and clears the record.</summary>
@@ -45,7 +46,7 @@ public static class ImGuiStandIn
         Types.Clear();
         Types.AddRange(QueuedTypes);
         QueuedTypes.Clear();
-        EnterPressed = Types.Count > 0;
+        EnterPressed = Types.Any(t => !t.Text.EndsWith('\t'));
         _record = [];
         _glyphRunEnd = new Vector2(float.NaN);
         ImGui.NewFrame();
