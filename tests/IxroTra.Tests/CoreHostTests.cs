@@ -1,6 +1,8 @@
 using Dalamud.Bindings.ImGui;
+using Dalamud.Plugin.SelfTest;
 using IxroTra.GameFunctions.Types;
 using IxroTra.Host;
+using IxroTra.SelfTests;
 using Xunit;
 
 namespace IxroTra.Tests;
@@ -29,8 +31,9 @@ public class CoreHostTests
     public void SavedSettingsComeBackWithoutTheSessionOnlyTabs()
     {
         var dir = Directory.CreateTempSubdirectory().FullName;
-        using (Start(dir))
+        using (var host = Start(dir))
         {
+            Plugin.Instance.MainWindow.Toggle();
             Plugin.Config.FirstRunCompleted = true;
             Plugin.Config.SidebarWidth = 222;
             Plugin.Config.Tabs.Add(new Tab { Name = "unpinned", IsTempTab = true });
@@ -40,11 +43,14 @@ public class CoreHostTests
                 TellTarget = new TellTarget("Partner", 21, 0, TellReason.Direct),
             });
             Plugin.Instance.SaveConfig();
+            Assert.Contains(Plugin.Config.Tabs, t => t.Name == "unpinned");
+            Assert.DoesNotContain(((Configuration)host.PluginInterface.GetPluginConfig()!).Tabs, t => t.Name == "unpinned");
         }
 
         using var again = Start(dir);
 
         Assert.False(Plugin.Instance.FirstRunWizard.IsOpen);
+        Assert.False(Plugin.Instance.MainWindow.IsOpen);
         Assert.Equal(222, Plugin.Config.SidebarWidth);
         Assert.DoesNotContain(Plugin.Config.Tabs, t => t.Name == "unpinned");
         var pinned = Assert.Single(Plugin.Config.Tabs, t => t.Name == "pinned");
@@ -83,5 +89,21 @@ public class CoreHostTests
         host.Click($"##telrotro-sidebar-{bob.Identifier}-greeted");
         host.Frame(2);
         Assert.True(bob.IsGreeted);
+    }
+
+    [Fact]
+    public void AConfigOfAnOlderSchemaComesUpAs28WithTheStepsAppliedAndSaved()
+    {
+        using var host = new StandInHost(Directory.CreateTempSubdirectory().FullName, TextWriter.Null, TextWriter.Null);
+        host.PluginInterface.SavePluginConfig(new Configuration
+        {
+            Version = 23, PrivacyFilterEnabled = true, PrivacyPersistUnknownChannels = false, Tabs = [new Tab { Name = "old" }],
+        });
+        host.Load(typeof(Plugin).Assembly);
+
+        Assert.Equal(28, ((Configuration)host.PluginInterface.GetPluginConfig()!).Version);
+        Assert.False(Plugin.Config.PrivacyFilterEnabled);
+        Assert.DoesNotContain(Plugin.Config.Tabs, t => t.Name == "old");
+        Assert.Equal(SelfTestStepResult.Pass, host.SelfTests.Steps.OfType<ConfigMigrationV27Step>().Single().RunStep());
     }
 }

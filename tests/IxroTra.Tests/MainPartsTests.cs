@@ -162,6 +162,20 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         Assert.Equal(" there", Assert.IsType<TextPayload>(payloads[1]).Text);
     }
 
+    [Fact]
+    public void APickedAutoTranslatePhraseLeavesTheCaretAfterItsMarker()
+    {
+        f.Host.Write("##telrotro-input", "Grüße th");
+        f.Host.Frame();
+        f.Host.Hold(VirtualKey.TAB);
+        f.Host.Frame(2);
+        f.Host.Hold();
+        f.Host.Click("Thank you.");
+        f.Host.Frame(3);
+
+        Assert.Contains("[input] ##telrotro-input: Grüße <at:1,103>", ImGuiStandIn.LastFrame.Select(r => r.Text));
+    }
+
     [Theory]
     [InlineData(MainWindowLayoutMode.Sidebar, "sidebar")]
     [InlineData(MainWindowLayoutMode.TopTabs, "toptab")]

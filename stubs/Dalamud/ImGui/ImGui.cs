@@ -35,6 +35,9 @@ public static unsafe class ImGui
     private static readonly Dictionary<string, Vector2> WindowSizes = [];
     private static readonly HashSet<string> SeenWindows = [], SeenLastFrame = [];
     private static readonly Stack<uint> IdStack = new();
+    /// <summary>Where an input's caret is, in UTF-8 bytes, when a callback left it short of the end.</summary>
+    private static readonly Dictionary<string, int> Carets = [];
+    private static bool _focusNextInput;
     /// <summary>The strings GetID hashed this frame, so an id pushed as a number keeps a name; per
     /// pushed id, that name (null for an id pushed as a string).</summary>
     private static readonly Dictionary<uint, string> IdNames = [];
@@ -74,6 +77,7 @@ public static unsafe class ImGui
         IdScopeNames.Clear();
         IdNames.Clear();
         DisabledDepth = 0;
+        _focusNextInput = false;
     }
 
     // -- Items ---------------------------------------------------------------------------
@@ -458,15 +462,26 @@ public static unsafe class ImGui
         if (typed)
         {
             input = text!.Length > maxLength ? text[..maxLength] : text;
+            Carets.Remove(s);
             ImGuiStandIn.Focus(s);
         }
+        else if (_focusNextInput)
+            ImGuiStandIn.RequestFocus(s);
+        _focusNextInput = false;
         if (callback is not null && ImGuiStandIn.HasFocus(s) && CallbackEvent(flags, typed) is var (eventFlag, eventKey))
         {
             var data = new ImGuiInputTextCallbackData(eventFlag, input) { EventKey = eventKey };
+            if (Carets.TryGetValue(s, out var kept))
+                data.CursorPos = data.SelectionStart = data.SelectionEnd = Math.Min(kept, data.BufTextLen);
             callback(ref data);
             input = System.Text.Encoding.UTF8.GetString(data.BufTextSpan);
+            if (data.CursorPos < data.BufTextLen) Carets[s] = data.CursorPos;
+            else Carets.Remove(s);
         }
-        ImGuiStandIn.Record($"[input] {s}: {input}");
+        var bytes = System.Text.Encoding.UTF8.GetBytes(input);
+        ImGuiStandIn.Record(Carets.TryGetValue(s, out var caret) && caret < bytes.Length
+            ? $"[input] {s}: {System.Text.Encoding.UTF8.GetString(bytes[..caret])}|{System.Text.Encoding.UTF8.GetString(bytes[caret..])}"
+            : $"[input] {s}: {input}");
         Item(s, FrameSize(s));
         Current.LastTyped = typed && enter;
         return typed && (enter || !flags.HasFlag(ImGuiInputTextFlags.EnterReturnsTrue));
@@ -505,7 +520,12 @@ public static unsafe class ImGui
 
     public static bool IsKeyPressed(ImGuiKey key) => key is ImGuiKey.Enter or ImGuiKey.KeypadEnter && ImGuiStandIn.EnterPressed || ImGuiStandIn.IsKeyPressed(key);
 
-    public static void SetKeyboardFocusHere(int offset = 0) { }
+    /// <summary>Gives focus, from the next frame on, to the next input drawn (offset 0) or to the last item (offset -1).</summary>
+    public static void SetKeyboardFocusHere(int offset = 0)
+    {
+        if (offset >= 0) _focusNextInput = true;
+        else if (Current.LastItem is { } id) ImGuiStandIn.RequestFocus(id);
+    }
 
     public static void SetMouseCursor(ImGuiMouseCursor cursorType) { }
 

@@ -13,7 +13,7 @@ public static class ImGuiStandIn
     private static readonly List<string> Clicks = [];
     private static readonly List<(string Label, string Text, bool Enter)> Types = [];
     private static readonly HashSet<ImGuiKey> KeysDown = [], QueuedPresses = [], Pressed = [];
-    private static (string Window, string Id)? _focused;
+    private static (string Window, string Id)? _focused, _focusRequest;
     private static bool _focusDrawn;
     private static List<(string Window, string Text)> _record = [];
     private static Vector2 _glyphRunEnd = new(float.NaN);
@@ -55,7 +55,8 @@ public static class ImGuiStandIn
     public static void DropFocus() => _focused = null;
 
     /// <summary>Starts a frame: moves the queued clicks, types and key presses into it and clears the
-    /// record. A click, or a frame that did not draw the focused input, takes its focus away.</summary>
+    /// record. A click, or a frame that did not draw the focused input, takes its focus away; a focus
+    /// requested in the last frame is given.</summary>
     public static void NewFrame()
     {
         FrameCount++;
@@ -70,6 +71,7 @@ public static class ImGuiStandIn
         Pressed.UnionWith(QueuedPresses);
         QueuedPresses.Clear();
         if (Clicks.Count > 0 || !_focusDrawn) _focused = null;
+        if (_focusRequest is not null) (_focused, _focusRequest) = (_focusRequest, null);
         _focusDrawn = false;
         _record = [];
         _glyphRunEnd = new Vector2(float.NaN);
@@ -134,6 +136,9 @@ public static class ImGuiStandIn
 
     /// <summary>Gives the input <paramref name="id"/> of the current window focus.</summary>
     internal static void Focus(string id) => _focused = (ImGui.CurrentWindowName, id);
+
+    /// <summary>Gives the input <paramref name="id"/> of the current window focus from the next frame on.</summary>
+    internal static void RequestFocus(string id) => _focusRequest = (ImGui.CurrentWindowName, id);
 
     /// <summary>Whether the input <paramref name="id"/> of the current window has focus; it is drawn.</summary>
     internal static bool HasFocus(string id)
