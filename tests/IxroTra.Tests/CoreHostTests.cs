@@ -1,5 +1,8 @@
 using Dalamud.Bindings.ImGui;
+using Dalamud.Game.Text;
+using Dalamud.Plugin;
 using Dalamud.Plugin.SelfTest;
+using FFXIVClientStructs.FFXIV.Component.GUI;
 using IxroTra.GameFunctions.Types;
 using IxroTra.Host;
 using IxroTra.SelfTests;
@@ -7,24 +10,59 @@ using Xunit;
 
 namespace IxroTra.Tests;
 
-/// <summary>The plug-in's start and its saved settings, through the stand-in host.</summary>
+/// <summary>The whole program in the stand-in host: its start, its saved settings, chat and unload.</summary>
 public class CoreHostTests
 {
-    private static StandInHost Start(string dir)
+    /// <summary>Loads the plug-in as the host does; Boot by default, so no refill from the store runs behind the test's back.</summary>
+    internal static StandInHost Start(string? dir = null, PluginLoadReason reason = PluginLoadReason.Boot, TextWriter? output = null)
     {
-        var host = new StandInHost(dir, TextWriter.Null, TextWriter.Null);
+        output ??= TextWriter.Null;
+        var host = new StandInHost(dir ?? Directory.CreateTempSubdirectory("ixrotra-host-").FullName, output, output, reason: reason);
         host.Load(typeof(Plugin).Assembly);
         return host;
     }
 
+    internal static Configuration Saved(StandInHost host) => (Configuration)host.PluginInterface.GetPluginConfig()!;
+
     [Fact]
-    public void AFirstStartOpensTheWizardWithAStarterTab()
+    public void AFirstStartOpensTheWizardWithAStarterTabAndRegistersEverySelfTestStepWithTheHost()
     {
-        using var host = Start(Directory.CreateTempSubdirectory().FullName);
+        using var host = Start();
 
         Assert.True(Plugin.Instance.FirstRunWizard.IsOpen);
         Assert.NotEmpty(Plugin.Config.Tabs);
         Assert.Same(Plugin.Config.Tabs[0], Plugin.Instance.CurrentTab);
+
+        var stepTypes = typeof(Plugin).Assembly.GetTypes()
+            .Where(t => typeof(ISelfTestStep).IsAssignableFrom(t) && !t.IsAbstract);
+        Assert.Equal(25, host.SelfTests.Steps.Count);
+        Assert.Equal(stepTypes.ToHashSet(), host.SelfTests.Steps.Select(s => s.GetType()).ToHashSet());
+        Assert.All(host.SelfTests.Steps, s => Assert.StartsWith("IxroTra - ", s.Name));
+    }
+
+    [Fact]
+    public unsafe void TheMainWindowShowsAChatLineTheGamesOwnChatLogIsHiddenWhileTheSettingAsksAndTheHostUnloadsThePlugin()
+    {
+        var host = Start();
+        var chatLog = (AtkUnitBase*)Plugin.GameGui.GetAddonByName("ChatLog");
+
+        host.Frame();
+        Assert.False(chatLog->IsVisible);
+        host.Chat(XivChatType.Say, "Someone", "hello");
+        Plugin.Config.HideChat = false;
+        host.Frame(3);
+        var main = ImGuiStandIn.LastFrame.Where(r => r.Window.EndsWith("###telrotro-main")).Select(r => r.Text).ToList();
+        Assert.Contains("hello", main);
+        Assert.True(chatLog->IsVisible);
+        chatLog->IsVisible = false;
+        host.Frame();
+        Assert.False(chatLog->IsVisible);
+
+        Plugin.Config.HideChat = true;
+        host.Frame();
+        host.Dispose();
+        Assert.True(Plugin.Instance.IsDisposing);
+        Assert.True(chatLog->IsVisible);
     }
 
     [Fact]
@@ -44,7 +82,7 @@ public class CoreHostTests
             });
             Plugin.Instance.SaveConfig();
             Assert.Contains(Plugin.Config.Tabs, t => t.Name == "unpinned");
-            Assert.DoesNotContain(((Configuration)host.PluginInterface.GetPluginConfig()!).Tabs, t => t.Name == "unpinned");
+            Assert.DoesNotContain(Saved(host).Tabs, t => t.Name == "unpinned");
         }
 
         using var again = Start(dir);
@@ -61,7 +99,7 @@ public class CoreHostTests
     [Fact]
     public void TheTabMenuClosesAnUnpinnedTabPinsATellTabAndSaysWhyAPinnedOrTheLastTabStays()
     {
-        using var host = Start(Directory.CreateTempSubdirectory().FullName);
+        using var host = Start();
         var (general, ann, bob) = (Plugin.Config.Tabs[0], new Tab { IsTempTab = true }, new Tab { IsTempTab = true });
         Plugin.Config.Tabs.AddRange([ann, bob]);
         void Pick(Tab tab, string item)
@@ -80,7 +118,7 @@ public class CoreHostTests
 
         Assert.Equal([general, bob], Plugin.Config.Tabs);
         Assert.True(bob.IsPinned);
-        Assert.DoesNotContain(((Configuration)host.PluginInterface.GetPluginConfig()!).Tabs, t => t.Identifier == ann.Identifier);
+        Assert.DoesNotContain(Saved(host).Tabs, t => t.Identifier == ann.Identifier);
         var texts = ImGuiStandIn.LastFrame.Select(r => r.Text).ToList();
         Assert.Contains("Unpin this tab to close it.", texts);
         Assert.Contains("The last tab of your own cannot be closed.", texts);
@@ -101,7 +139,7 @@ public class CoreHostTests
         });
         host.Load(typeof(Plugin).Assembly);
 
-        Assert.Equal(28, ((Configuration)host.PluginInterface.GetPluginConfig()!).Version);
+        Assert.Equal(28, Saved(host).Version);
         Assert.False(Plugin.Config.PrivacyFilterEnabled);
         Assert.DoesNotContain(Plugin.Config.Tabs, t => t.Name == "old");
         Assert.Equal(SelfTestStepResult.Pass, host.SelfTests.Steps.OfType<ConfigMigrationV27Step>().Single().RunStep());

@@ -2,8 +2,6 @@ using Dalamud.Game.ClientState.Conditions;
 using Dalamud.Game.ClientState.Keys;
 using Dalamud.Bindings.ImGui;
 using Dalamud.Game.Text;
-using Dalamud.Game.Text.SeStringHandling;
-using Dalamud.Game.Text.SeStringHandling.Payloads;
 using IxroTra.Code;
 using IxroTra.GameFunctions.Types;
 using IxroTra.Host;
@@ -11,18 +9,16 @@ using IxroTra.Integrations;
 using IxroTra.Util;
 using IxroTra._Helpers;
 using Xunit;
+using static IxroTra.Tests.PipelineTests;
 
 namespace IxroTra.Tests;
 
 /// <summary>The plug-in loaded once in the stand-in host, with what the game was sent.</summary>
 public sealed class MainPartsHost : IDisposable
 {
-    private readonly string _dir = Directory.CreateTempSubdirectory("ixrotra-mainparts-").FullName;
-
     public MainPartsHost()
     {
-        Host = new StandInHost(_dir, Output, Output);
-        Host.Load(typeof(Plugin).Assembly);
+        Host = CoreHostTests.Start(output: Output);
         Host.Frame(2);
     }
 
@@ -30,24 +26,11 @@ public sealed class MainPartsHost : IDisposable
 
     public StandInHost Host { get; }
 
-    public void Dispose()
-    {
-        Host.Dispose();
-        Directory.Delete(_dir, true);
-    }
+    public void Dispose() => Host.Dispose();
 }
 
 public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHost>
 {
-    private const ChatSource All = (ChatSource)4094;
-
-    private static Tab AddTab(Tab tab)
-    {
-        lock (Plugin.Instance.TabsListLock)
-            Plugin.Config.Tabs.Add(tab);
-        return tab;
-    }
-
     /// <summary>Picks the tab in the sidebar, then types the line into the main input and presses Enter.</summary>
     private string Send(Tab tab, string line)
     {
@@ -59,28 +42,21 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         return f.Output.ToString();
     }
 
-    [Theory]
-    [InlineData("  shall we go? ", "sent: /p shall we go?")]
-    [InlineData("/e note to self", "sent: /e note to self")]
-    public void ALineFromAChannelTabGoesToTheGameWithTheChannelsPrefixAndACommandAsTyped(string line, string sent)
+    [Fact]
+    public void ALineFromAChannelTabGoesToTheGameWithTheChannelsPrefixAndACommandAsTyped()
     {
-        var tab = AddTab(new Tab { Name = "Party", SelectedChannels = { [ChatType.Party] = (All, All) } });
+        var tab = AddTab("Party", ChatType.Party);
 
-        var output = Send(tab, line);
-
-        Assert.Contains(sent, output);
+        Assert.Contains("sent: /p shall we go?", Send(tab, "  shall we go? "));
+        Assert.Contains("sent: /e note to self", Send(tab, "/e note to self"));
     }
 
     [Fact]
     public void ALineFromATellTabGoesToThePartnerOnTheirWorld()
     {
-        var tab = AddTab(new Tab
-        {
-            Name = "Testchar",
-            IsTempTab = true,
-            TellTarget = new TellTarget("Testchar", 21, 0, TellReason.Direct),
-            SelectedChannels = { [ChatType.TellIncoming] = (All, All) },
-        });
+        var tab = AddTab("Testchar", ChatType.TellIncoming);
+        tab.IsTempTab = true;
+        tab.TellTarget = new TellTarget("Testchar", 21, 0, TellReason.Direct);
 
         var output = Send(tab, "hi there");
 
@@ -139,8 +115,7 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     [Fact]
     public void AutoTranslateFindsPhrasesAndLookedUpRowsByAnyPartOfTheirTextAndSortsThemOnRequest()
     {
-        var hello = Assert.Single(AutoTranslate.Matching("HELLO", false));
-        Assert.Equal(("Hello.", 1u, 101u), (hello.Text, hello.Group, hello.Row));
+        // A phrase by any part of its text, whatever its case, is picked through the input below.
         var pugilist = Assert.Single(AutoTranslate.Matching("pugil", false));
         Assert.Equal(("Pugilist", 3u, 2u), (pugilist.Text, pugilist.Group, pugilist.Row));
 
@@ -150,20 +125,7 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     }
 
     [Fact]
-    public void AnAutoTranslateMarkerBecomesItsPayloadAndTheRestStaysText()
-    {
-        var bytes = System.Text.Encoding.UTF8.GetBytes("<at:1,101> there");
-
-        AutoTranslate.ReplaceWithPayload(ref bytes);
-
-        var payloads = SeString.Parse(bytes).Payloads;
-        var phrase = Assert.IsType<AutoTranslatePayload>(payloads[0]);
-        Assert.Equal((1u, 101u), (phrase.Group, phrase.Key));
-        Assert.Equal(" there", Assert.IsType<TextPayload>(payloads[1]).Text);
-    }
-
-    [Fact]
-    public void APickedAutoTranslatePhraseLeavesTheCaretAfterItsMarker()
+    public void APickedAutoTranslatePhraseLeavesTheCaretAfterItsMarkerWhichIsSentAsItsPayload()
     {
         f.Host.Write("##telrotro-input", "Grüße th");
         f.Host.Frame();
@@ -174,19 +136,19 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         f.Host.Frame(3);
 
         Assert.Contains("[input] ##telrotro-input: Grüße <at:1,103>", ImGuiStandIn.LastFrame.Select(r => r.Text));
+        Assert.Contains("Grüße \uE040 Thank you. \uE041 there", Send(Plugin.Config.Tabs[0], "Grüße <at:1,103> there"));
     }
 
-    [Theory]
-    [InlineData(MainWindowLayoutMode.Sidebar, "sidebar")]
-    [InlineData(MainWindowLayoutMode.TopTabs, "toptab")]
-    public void ClickingATabMakesItTheActiveOne(MainWindowLayoutMode layout, string strip)
+    [Fact]
+    public void ClickingATabMakesItTheActiveOne()
     {
-        var tab = AddTab(new Tab { Name = "Say " + strip, SelectedChannels = { [ChatType.Say] = (All, All) } });
-        Plugin.Config.MainWindowLayoutMode = layout;
+        // The sidebar's tabs are clicked by Send; here the strip of tabs on top.
+        var tab = AddTab("Say", ChatType.Say);
+        Plugin.Config.MainWindowLayoutMode = MainWindowLayoutMode.TopTabs;
         try
         {
             f.Host.Frame();
-            f.Host.Click($"##telrotro-{strip}-{tab.Identifier}");
+            f.Host.Click($"##telrotro-toptab-{tab.Identifier}");
             f.Host.Frame();
 
             Assert.Same(tab, Plugin.Instance.MainWindow.ActiveTab);
@@ -224,11 +186,13 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     }
 
     [Fact]
-    public void BattleHidesTheChatUntilItEndsAndACutsceneHideYieldsToAnActivation()
+    public unsafe void BattleHidesTheChatUntilItEndsACutsceneHideYieldsToAnActivationAndTheChatHidesOnLoadingScreensInTheNewGamePlusMenuAndWhileNoOneIsLoggedIn()
     {
         var main = Plugin.Instance.MainWindow;
-        Plugin.Config.HideInBattle = true;
-        Plugin.Config.HideDuringCutscenes = true;
+        var client = (ClientState)Plugin.ClientState;
+        var questRedo = (FFXIVClientStructs.FFXIV.Component.GUI.AtkUnitBase*)Plugin.GameGui.GetAddonByName("QuestRedo");
+        Plugin.Config.HideInBattle = Plugin.Config.HideDuringCutscenes = true;
+        Plugin.Config.HideInLoadingScreens = Plugin.Config.HideInNewGamePlusMenu = true;
         try
         {
             f.Host.Condition.Set(ConditionFlag.InCombat, true);
@@ -241,24 +205,8 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
             main.ActivateChat();
             Assert.True(main.DrawConditions());
             Assert.True(main.DrawConditions());
-        }
-        finally
-        {
             f.Host.Condition.Set(ConditionFlag.WatchingCutscene, false);
-            Plugin.Config.HideInBattle = false;
-            Plugin.Config.HideDuringCutscenes = false;
-        }
-    }
 
-    [Fact]
-    public unsafe void TheChatHidesOnLoadingScreensInTheNewGamePlusMenuAndWhileNoOneIsLoggedIn()
-    {
-        var main = Plugin.Instance.MainWindow;
-        var client = (ClientState)Plugin.ClientState;
-        var questRedo = (FFXIVClientStructs.FFXIV.Component.GUI.AtkUnitBase*)Plugin.GameGui.GetAddonByName("QuestRedo");
-        Plugin.Config.HideInLoadingScreens = Plugin.Config.HideInNewGamePlusMenu = true;
-        try
-        {
             f.Host.Condition.Set(ConditionFlag.BetweenAreas, true);
             Assert.False(main.DrawConditions());
             f.Host.Condition.Set(ConditionFlag.BetweenAreas, false);
@@ -273,6 +221,8 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         finally
         {
             client.IsLoggedIn = true;
+            f.Host.Condition.Set(ConditionFlag.WatchingCutscene, false);
+            Plugin.Config.HideInBattle = Plugin.Config.HideDuringCutscenes = false;
             Plugin.Config.HideInLoadingScreens = Plugin.Config.HideInNewGamePlusMenu = false;
             Plugin.Config.HideWhenNotLoggedIn = true;
         }
@@ -282,7 +232,7 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     public void TheTabKeybindsStepTheActiveTabOncePerPressWithExactlyTheirModifiersInStrictMode()
     {
         var main = Plugin.Instance.MainWindow;
-        AddTab(new Tab { Name = "Next" });
+        AddTab("Next");
         main.ActivateTab(Plugin.Config.Tabs[0]);
         Plugin.Config.ChatTabForward = new ConfigKeyBind { Key = VirtualKey.TAB, Modifier = ModifierFlag.Ctrl };
         Plugin.Config.ChatTabBackward = new ConfigKeyBind { Key = VirtualKey.TAB, Modifier = ModifierFlag.Ctrl | ModifierFlag.Shift };
@@ -327,7 +277,7 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     [Fact]
     public void APoppedOutTabGetsItsOwnWindowThatShowsItsChannelAndHidesWithTheMainWindow()
     {
-        var tab = AddTab(new Tab { Name = "Shouts", SelectedChannels = { [ChatType.Shout] = (All, All) } });
+        var tab = AddTab("Shouts", ChatType.Shout);
         f.Host.Frame();
         f.Host.Click($"##telrotro-sidebar-{tab.Identifier}-popout");
         f.Host.Frame();

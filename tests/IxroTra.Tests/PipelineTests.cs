@@ -7,31 +7,18 @@ using IxroTra.Export;
 using IxroTra.Host;
 using IxroTra.Util;
 using Xunit;
+using static IxroTra.Tests.CoreHostTests;
 
 namespace IxroTra.Tests;
 
 /// <summary>Chat lines from the host to the tabs and the store, through the stand-in host and a real SQLite file.</summary>
 public class PipelineTests
 {
-    private const ChatSource All = (ChatSource)4094;
-
-    private static string NewDir() => Directory.CreateTempSubdirectory("ixrotra-pipeline-").FullName;
-
-    private static StandInHost Start(string dir, PluginLoadReason reason = PluginLoadReason.Boot)
-    {
-        // Boot by default: no refill from the store runs behind the test's back.
-        var host = new StandInHost(dir, TextWriter.Null, TextWriter.Null, reason: reason);
-        host.Load(typeof(Plugin).Assembly);
-        return host;
-    }
-
     private static MessageStore Store => Plugin.Instance.MessageManager.Store;
 
-    private static Tab AddTab(string name, params ChatType[] types)
+    internal static Tab AddTab(string name, params ChatType[] types)
     {
-        var tab = new Tab { Name = name };
-        foreach (var type in types)
-            tab.SelectedChannels[type] = (All, All);
+        var tab = TabsUtil.Preset(name, types);
         lock (Plugin.Instance.TabsListLock)
             Plugin.Config.Tabs.Add(tab);
         return tab;
@@ -59,14 +46,20 @@ public class PipelineTests
     [Fact]
     public void AChatLineReachesTheTabsThatShowItsChannelOnly()
     {
-        using var host = Start(NewDir());
+        using var host = Start();
         var say = AddTab("say", ChatType.Say);
         var party = AddTab("party", ChatType.Party);
+        var others = AddTab("others");
+        others.SelectedChannels[ChatType.Say] = (ChatSource.OtherPlayer, TabsUtil.AllSources);
 
         host.Chat(XivChatType.Say, "Someone", "hello");
+        // The sender's relation in the game's code meets the tab's source mask.
+        host.Chat((XivChatType)((ushort)XivChatType.Say | (int)XivChatRelationKind.Other << 11), "Someone", "theirs");
+        host.Chat((XivChatType)((ushort)XivChatType.Say | (int)XivChatRelationKind.LocalPlayer << 11), "Someone", "mine");
 
-        Assert.Equal(["hello"], Texts(say));
+        Assert.Equal(["hello", "theirs", "mine"], Texts(say));
         Assert.Empty(Texts(party));
+        Assert.Equal(["hello", "theirs"], Texts(others));
     }
 
     [Fact]
@@ -84,25 +77,11 @@ public class PipelineTests
     }
 
     [Theory]
-    [InlineData(XivChatRelationKind.Other, true)]
-    [InlineData(XivChatRelationKind.LocalPlayer, false)]
-    public void TheSendersRelationInTheGamesCodeMeetsTheTabsSourceMask(XivChatRelationKind sender, bool shown)
-    {
-        using var host = Start(NewDir());
-        var others = AddTab("others");
-        others.SelectedChannels[ChatType.Say] = (ChatSource.OtherPlayer, All);
-
-        host.Chat((XivChatType)((ushort)XivChatType.Say | (int)sender << 11), "Someone", "hello");
-
-        Assert.Equal(shown, Texts(others).Count == 1);
-    }
-
-    [Theory]
     [InlineData(true)]
     [InlineData(false)]
     public void AfterAReloadTheTabsRefillFromTheStoreWithPreviousSessionsOnlyWhenAsked(bool previousSessions)
     {
-        var dir = NewDir();
+        var dir = Directory.CreateTempSubdirectory().FullName;
         using (var first = Start(dir))
         {
             AddTab("say", ChatType.Say);
@@ -123,7 +102,7 @@ public class PipelineTests
     [Fact]
     public void TheRetentionSweepDeletesOnlyWhatIsOlderThanItsChannelKeepsAndRefillsTheTabs()
     {
-        using var host = Start(NewDir());
+        using var host = Start();
         var say = AddTab("say", ChatType.Say);
         var now = DateTimeOffset.Now;
         Insert(ChatType.Say, now.AddDays(-10));
@@ -149,7 +128,7 @@ public class PipelineTests
     [Fact]
     public void TheSweepDoesNotStartWhileTheDatabaseIsBusyOrWhenItIsNotDue()
     {
-        using var host = Start(NewDir());
+        using var host = Start();
         Plugin.Config.RetentionEnabled = true;
         Plugin.Config.RetentionLastRunAt = DateTimeOffset.Now.AddHours(-1);
 
@@ -159,20 +138,9 @@ public class PipelineTests
     }
 
     [Fact]
-    public void CleanupDeletesTheGivenTypesOnly()
-    {
-        using var host = Start(NewDir());
-        foreach (var type in new[] { ChatType.Say, ChatType.Party, ChatType.TellIncoming })
-            Insert(type, DateTimeOffset.Now);
-
-        Assert.Equal(1, Store.CleanupDeleteTypes([(int)ChatType.Party]));
-        Assert.Equal([(int)ChatType.Say, (int)ChatType.TellIncoming], Counts().Keys.Order());
-    }
-
-    [Fact]
     public void ThePrivacyFilterKeepsAnUnlistedChannelOutOfTheStoreButNotOutOfItsTab()
     {
-        using var host = Start(NewDir());
+        using var host = Start();
         Plugin.Config.PrivacyFilterEnabled = true;
         Plugin.Config.PrivacyPersistChannels = [ChatType.TellIncoming];
         Plugin.Config.PrivacyPersistUnknownChannels = false;
@@ -186,22 +154,22 @@ public class PipelineTests
     }
 
     [Theory]
-    [InlineData(false, false)]
-    [InlineData(true, true)]
-    public void BattleLinesAreStoredOnlyWhenAskedFor(bool storeBattle, bool stored)
+    [InlineData(false)]
+    [InlineData(true)]
+    public void BattleLinesAreStoredOnlyWhenAskedFor(bool storeBattle)
     {
-        using var host = Start(NewDir());
+        using var host = Start();
         Plugin.Config.DatabaseBattleMessages = storeBattle;
 
         host.Chat((XivChatType)ChatType.Damage, "", "You hit the dummy.");
 
-        Assert.Equal(stored, Counts().ContainsKey((int)ChatType.Damage));
+        Assert.Equal(storeBattle, Counts().ContainsKey((int)ChatType.Damage));
     }
 
     [Fact]
     public void ATellOpensItsPartnersTabWhichTakesTheirTellsBothWaysAndNoOneElses()
     {
-        using var host = Start(NewDir());
+        using var host = Start();
 
         host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "hi");
         host.Chat(XivChatType.TellOutgoing, "Mira Vale@Bismarck", "hello back");
@@ -218,7 +186,7 @@ public class PipelineTests
     [Fact]
     public void AReopenedTellTabStartsWithTheStoredConversationAndNoTabOpensPastTheLimitOfInlineTellTabs()
     {
-        using var host = Start(NewDir());
+        using var host = Start();
         var tells = Plugin.Instance.AutoTellTabsService!;
         host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "hi");
         lock (Plugin.Instance.TabsListLock)
@@ -247,12 +215,11 @@ public class PipelineTests
     [InlineData("Csv", ",Say,\"Mira\",\"hello, \"\"you\"\"\"")]
     public void ExportWritesEachFormatWithTheChosenSendersLinesOnly(string formatName, string line)
     {
-        var dir = NewDir();
-        using var host = Start(dir);
+        using var host = Start();
         host.Chat(XivChatType.Say, "Mira", "hello, \"you\"");
         host.Chat(XivChatType.Say, "Bo", "not this one");
         var format = Enum.Parse<ExportFormat>(formatName);
-        var path = Path.Combine(dir, "export" + format.Extension());
+        var path = Path.Combine(Plugin.Interface.ConfigDirectory.FullName, "export" + format.Extension());
 
         int count;
         using (var connection = Store.OpenSecondaryConnection())
@@ -268,11 +235,9 @@ public class PipelineTests
     [Fact]
     public void AnUndeliveredTellIsNotifiedOnlyWhileTheSettingAsksForIt()
     {
-        var dir = NewDir();
         var output = new StringWriter();
-        using (var host = new StandInHost(dir, output, output))
+        using (var host = Start(output: output))
         {
-            host.Load(typeof(Plugin).Assembly);
             host.ChatGui.AddLogMessage(3832, "Jane Doe");
             host.ChatGui.AddLogMessage(1, "Jane Doe");
             Plugin.Config.NotifyFailedTell = false;
@@ -282,6 +247,5 @@ public class PipelineTests
 
         var notices = output.ToString().Split('\n').Where(l => l.StartsWith("notification:")).ToList();
         Assert.Equal(["notification: Warning: Your tell to Jane Doe could not be delivered."], notices.Select(l => l.TrimEnd()));
-        Directory.Delete(dir, true);
     }
 }

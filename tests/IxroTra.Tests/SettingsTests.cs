@@ -1,5 +1,4 @@
 using Dalamud.Bindings.ImGui;
-using Dalamud.Plugin;
 using IxroTra.Code;
 using IxroTra.Host;
 using IxroTra.Privacy;
@@ -8,23 +7,13 @@ using IxroTra.Themes;
 using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json;
 using Xunit;
+using static IxroTra.Tests.CoreHostTests;
 
 namespace IxroTra.Tests;
 
 /// <summary>The settings window, its tabs and the first-run wizard, through the stand-in host.</summary>
 public class SettingsTests
 {
-    private static StandInHost Start()
-    {
-        var host = new StandInHost(Directory.CreateTempSubdirectory("ixrotra-settings-").FullName, TextWriter.Null, TextWriter.Null,
-            reason: PluginLoadReason.Boot);
-        host.Load(typeof(Plugin).Assembly);
-        host.Frame();
-        return host;
-    }
-
-    private static Configuration Saved(StandInHost host) => (Configuration)host.PluginInterface.GetPluginConfig()!;
-
     private static void Click(StandInHost host, params string[] labels)
     {
         foreach (var label in labels)
@@ -58,21 +47,14 @@ public class SettingsTests
     }
 
     [Fact]
-    public void AToggleRowFlipsItsSettingAndSavesTheConfig()
-    {
-        using var host = OpenSettings();
-
-        Click(host, $"##hc-sw-{ImGui.GetID("general.behaviour.reducemotion"u8)}");
-
-        Assert.True(Plugin.Config.ReduceMotion);
-        Assert.True(Saved(host).ReduceMotion);
-    }
-
-    [Fact]
-    public void ATabEditorEditIsSavedWhenItsPaneIsLeftAndWhenTheWindowCloses()
+    public void AToggleRowFlipsItsSettingAndSavesTheConfigAndATabEditorEditIsSavedWhenItsPaneIsLeftAndWhenTheWindowCloses()
     {
         using var host = OpenSettings();
         var tab = Plugin.Config.Tabs[0];
+
+        Click(host, $"##hc-sw-{ImGui.GetID("general.behaviour.reducemotion"u8)}");
+        Assert.True(Plugin.Config.ReduceMotion);
+        Assert.True(Saved(host).ReduceMotion);
 
         Click(host, "##tab-channels", $"{tab.Name}###hc-tab-node");
         host.Type("Name", "Renamed");
