@@ -41,18 +41,20 @@ public class CoreHostTests
     }
 
     [Fact]
-    public unsafe void TheMainWindowShowsAChatLineTheGamesOwnChatLogIsHiddenWhileTheSettingAsksAndTheHostUnloadsThePlugin()
+    public unsafe void TheMainWindowShowsAChatLineWithItsSenderInTheChosenNameFormTheGamesOwnChatLogIsHiddenWhileTheSettingAsksAndTheHostUnloadsThePlugin()
     {
         var host = Start();
         var chatLog = (AtkUnitBase*)Plugin.GameGui.GetAddonByName("ChatLog");
 
         host.Frame();
         Assert.False(chatLog->IsVisible);
-        host.Chat(XivChatType.Say, "Someone", "hello");
+        Plugin.Config.NameFormMode = NameFormMode.Initials;
+        host.Chat(XivChatType.Say, "Test Tester", "hello");
         Plugin.Config.HideChat = false;
         host.Frame(3);
         var main = ImGuiStandIn.LastFrame.Where(r => r.Window.EndsWith("###telrotro-main")).Select(r => r.Text).ToList();
         Assert.Contains("hello", main);
+        Assert.Contains("T. T.", main);
         Assert.True(chatLog->IsVisible);
         chatLog->IsVisible = false;
         host.Frame();

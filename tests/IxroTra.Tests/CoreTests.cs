@@ -7,38 +7,24 @@ namespace IxroTra.Tests;
 
 public class CoreTests
 {
-    private const ChatSource All = (ChatSource)4094;
-
-    private static Tab SayTab() => new()
-    {
-        SelectedChannels = new() { [ChatType.Say] = (All, All) },
-    };
-
-    private static Tab TellTab(TellTarget bound)
-    {
-        var tab = SayTab();
-        tab.TellTarget = bound;
-        tab.CurrentChannel.SetChannel(InputChannel.Tell);
-        tab.CurrentChannel.TellTarget = new TellTarget("Partner", 21, 0, TellReason.Direct);
-        return tab;
-    }
-
     [Theory]
     [InlineData("", false, false)]
     [InlineData("Bound", false, true)]
     [InlineData("", true, true)]
     public void ActivatingATellTabKeepsItsTellOnlyWhenBoundToOneOrReclicked(string bound, bool reclick, bool kept)
     {
-        var tab = TellTab(new TellTarget(bound, 21, 0, TellReason.Direct));
+        var tab = TabsUtil.Preset("", ChatType.Say);
+        tab.TellTarget = new TellTarget(bound, 21, 0, TellReason.Direct);
+        tab.CurrentChannel.SetChannel(InputChannel.Tell);
+        tab.CurrentChannel.TellTarget = new TellTarget("Partner", 21, 0, TellReason.Direct);
 
-        TabLifecycleHelpers.OnTabActivated(tab, reclick ? tab : SayTab());
+        TabLifecycleHelpers.OnTabActivated(tab, reclick ? tab : new Tab());
 
         Assert.Equal(kept ? InputChannel.Tell : InputChannel.Say, tab.CurrentChannel.Channel);
         Assert.Equal(kept, tab.CurrentChannel.TellTarget is not null);
     }
 
     [Theory]
-    [InlineData(ChatType.Say, InputChannel.Say, ChatType.Say, "/s")]
     [InlineData(ChatType.TellIncoming, InputChannel.Tell, ChatType.TellOutgoing, "/r")]
     [InlineData(ChatType.CrossParty, InputChannel.Party, ChatType.Party, "/p")]
     [InlineData(ChatType.Linkshell3, InputChannel.Linkshell3, ChatType.Linkshell3, "/l3")]

@@ -181,7 +181,7 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         f.Host.Frame();
 
         Assert.Equal(expected, HonorificStatus.Resolve(service.IsAvailable, service.DetectedApiVersion).ToString());
-        var shown = Dalamud.Bindings.ImGui.ImGuiStandIn.LastFrame.Any(r => r.Text == "«Sky Pirate»");
+        var shown = ImGuiStandIn.LastFrame.Any(r => r.Text == "«Sky Pirate»");
         Assert.Equal(expected == "Detected", shown);
     }
 
@@ -253,24 +253,6 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         {
             f.Host.Hold();
             Plugin.Config.ChatTabForward = Plugin.Config.ChatTabBackward = null;
-        }
-    }
-
-    [Fact]
-    public void SendersAreShownInTheChosenNameForm()
-    {
-        Plugin.Instance.MainWindow.ActivateTab(Plugin.Config.Tabs[0]);
-        Plugin.Config.NameFormMode = NameFormMode.Initials;
-        try
-        {
-            f.Host.Chat(XivChatType.Say, "Test Tester", "hello there");
-            f.Host.Frame();
-
-            Assert.Contains(ImGuiStandIn.LastFrame, r => r.Text == "T. T.");
-        }
-        finally
-        {
-            Plugin.Config.NameFormMode = NameFormMode.Full;
         }
     }
 

@@ -167,46 +167,40 @@ public class PipelineTests
     }
 
     [Fact]
-    public void ATellOpensItsPartnersTabWhichTakesTheirTellsBothWaysAndNoOneElses()
+    public void ATellOpensItsPartnersTabWhichTakesTheirTellsBothWaysAndNoOneElsesAndAReopenedTellTabStartsWithTheStoredConversationAndNoTabOpensPastTheLimitOfInlineTellTabs()
     {
         using var host = Start();
+        var tells = Plugin.Instance.AutoTellTabsService!;
 
         host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "hi");
         host.Chat(XivChatType.TellOutgoing, "Mira Vale@Bismarck", "hello back");
         host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "psst");
 
-        var mira = Plugin.Instance.AutoTellTabsService!.FindTempTabSafe("Mira Vale", 22);
+        var mira = tells.FindTempTabSafe("Mira Vale", 22);
         Assert.NotNull(mira);
         Assert.True(mira.IsTempTab);
         Assert.Equal("Mira Vale", mira.TellTarget?.Name);
         Assert.Equal(["hi", "hello back"], Texts(mira));
-        Assert.Equal(["psst"], Texts(Plugin.Instance.AutoTellTabsService.FindTempTabSafe("Bo Lenn", 21)!));
-    }
+        Assert.Equal(["psst"], Texts(tells.FindTempTabSafe("Bo Lenn", 21)!));
 
-    [Fact]
-    public void AReopenedTellTabStartsWithTheStoredConversationAndNoTabOpensPastTheLimitOfInlineTellTabs()
-    {
-        using var host = Start();
-        var tells = Plugin.Instance.AutoTellTabsService!;
-        host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "hi");
         lock (Plugin.Instance.TabsListLock)
-            Plugin.Config.Tabs.Remove(tells.FindTempTabSafe("Mira Vale", 22)!);
+            Plugin.Config.Tabs.RemoveAll(t => t.IsTempTab);
         Plugin.Config.AutoTellTabsLimit = 1;
 
-        host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "again");
-        host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "psst");
+        host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "again");
+        host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "hi");
 
-        var mira = tells.FindTempTabSafe("Mira Vale", 22)!;
-        Assert.Equal(["hi", "again"], Texts(mira));
-        Assert.Null(tells.FindTempTabSafe("Bo Lenn", 21));
+        var bo = tells.FindTempTabSafe("Bo Lenn", 21)!;
+        Assert.Equal(["psst", "again"], Texts(bo));
+        Assert.Null(tells.FindTempTabSafe("Mira Vale", 22));
 
         // A pinned tab counts toward the limit; a popped-out one does not.
-        mira.IsPinned = true;
-        host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "psst");
-        Assert.Null(tells.FindTempTabSafe("Bo Lenn", 21));
-        Plugin.Instance.ChannelPopoutPool.TryOpen(mira);
-        host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "psst");
-        Assert.NotNull(tells.FindTempTabSafe("Bo Lenn", 21));
+        bo.IsPinned = true;
+        host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "hi");
+        Assert.Null(tells.FindTempTabSafe("Mira Vale", 22));
+        Plugin.Instance.ChannelPopoutPool.TryOpen(bo);
+        host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "hi");
+        Assert.NotNull(tells.FindTempTabSafe("Mira Vale", 22));
     }
 
     [Theory]

@@ -24,14 +24,13 @@ public class SettingsTests
     }
 
     /// <summary>Draws frames until the last one drew <paramref name="text"/>.</summary>
-    private static List<string> FrameUntil(StandInHost host, string text)
+    private static void FrameUntil(StandInHost host, string text)
     {
         for (var i = 0; i < 500; i++)
         {
             host.Frame();
-            var texts = ImGuiStandIn.LastFrame.Select(r => r.Text).ToList();
-            if (texts.Contains(text))
-                return texts;
+            if (ImGuiStandIn.LastFrame.Any(r => r.Text == text))
+                return;
             Thread.Sleep(10);
         }
         throw new TimeoutException($"never drew '{text}'");

@@ -88,15 +88,6 @@ public sealed class ThemeTests : IDisposable
     }
 
     [Theory]
-    [InlineData("night-blue_fork_2", true)]
-    [InlineData("", false)]
-    [InlineData("a/b", false)]
-    public void OnlyFileSafeSlugsAreAccepted(string slug, bool safe)
-    {
-        Assert.Equal(safe, ThemeRegistry.IsSafeThemeSlug(slug));
-    }
-
-    [Theory]
     [InlineData("{ not json")]
     [InlineData("[]")]
     [InlineData("""{ "Slug": "x", "Name": "X", "Colors": { "Primary": "#12" }, "Layout": {} }""")]
@@ -111,6 +102,8 @@ public sealed class ThemeTests : IDisposable
         Assert.Null(ThemeJsonLoader.LoadFromString("""{ "Name": "No slug" }""", NullLogger.Instance));
 
         File.WriteAllText(Path.Combine(_dir, "bad.json"), "{ not json");
+        // A slug doubles as the file name: one that is not file-safe is skipped too.
+        File.WriteAllText(Path.Combine(_dir, "unsafe.json"), ThemeJsonWriter.Serialize(NewRegistry().Active with { Slug = "a/b" }));
         Assert.Empty(NewRegistry().AllCustom());
     }
 }
