@@ -43,24 +43,16 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     }
 
     [Fact]
-    public void ALineFromAChannelTabGoesToTheGameWithTheChannelsPrefixAndACommandAsTyped()
+    public void ALineFromAChannelTabGoesToTheGameWithTheChannelsPrefixAndACommandAsTypedAndALineFromATellTabGoesToThePartnerOnTheirWorld()
     {
         var tab = AddTab("Party", ChatType.Party);
+        var tell = AddTab("Testchar", ChatType.TellIncoming);
+        tell.IsTempTab = true;
+        tell.TellTarget = new TellTarget("Testchar", 21, 0, TellReason.Direct);
 
         Assert.Contains("sent: /p shall we go?", Send(tab, "  shall we go? "));
         Assert.Contains("sent: /e note to self", Send(tab, "/e note to self"));
-    }
-
-    [Fact]
-    public void ALineFromATellTabGoesToThePartnerOnTheirWorld()
-    {
-        var tab = AddTab("Testchar", ChatType.TellIncoming);
-        tab.IsTempTab = true;
-        tab.TellTarget = new TellTarget("Testchar", 21, 0, TellReason.Direct);
-
-        var output = Send(tab, "hi there");
-
-        Assert.Contains("sent: /tell Testchar@Ravana hi there", output);
+        Assert.Contains("sent: /tell Testchar@Ravana hi there", Send(tell, "hi there"));
     }
 
     [Fact]
@@ -232,8 +224,9 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     public void TheTabKeybindsStepTheActiveTabOncePerPressWithExactlyTheirModifiersInStrictMode()
     {
         var main = Plugin.Instance.MainWindow;
-        AddTab("Next");
-        main.ActivateTab(Plugin.Config.Tabs[0]);
+        // The last tab: the tabs other tests add or pop out do not come between.
+        var next = AddTab("Next");
+        main.ActivateTab(next);
         Plugin.Config.ChatTabForward = new ConfigKeyBind { Key = VirtualKey.TAB, Modifier = ModifierFlag.Ctrl };
         Plugin.Config.ChatTabBackward = new ConfigKeyBind { Key = VirtualKey.TAB, Modifier = ModifierFlag.Ctrl | ModifierFlag.Shift };
         Plugin.Config.KeybindMode = KeybindMode.Strict;
@@ -241,13 +234,13 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         {
             f.Host.Hold(VirtualKey.CONTROL, VirtualKey.TAB);
             f.Host.Frame(2);
-            Assert.Same(Plugin.Config.Tabs[1], main.ActiveTab);
+            Assert.Same(Plugin.Config.Tabs[0], main.ActiveTab);
 
             f.Host.Hold();
             f.Host.Frame();
             f.Host.Hold(VirtualKey.CONTROL, VirtualKey.SHIFT, VirtualKey.TAB);
             f.Host.Frame(2);
-            Assert.Same(Plugin.Config.Tabs[0], main.ActiveTab);
+            Assert.Same(next, main.ActiveTab);
         }
         finally
         {

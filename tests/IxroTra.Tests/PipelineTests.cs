@@ -100,7 +100,7 @@ public class PipelineTests
     }
 
     [Fact]
-    public void TheRetentionSweepDeletesOnlyWhatIsOlderThanItsChannelKeepsAndRefillsTheTabs()
+    public void TheRetentionSweepDeletesOnlyWhatIsOlderThanItsChannelKeepsAndRefillsTheTabsAndDoesNotStartWhileTheDatabaseIsBusyOrWhenItIsNotDue()
     {
         using var host = Start();
         var say = AddTab("say", ChatType.Say);
@@ -123,47 +123,31 @@ public class PipelineTests
         Assert.Equal(1, counts[(int)ChatType.Shout]);
         Assert.NotEqual(DateTimeOffset.MinValue, Plugin.Config.RetentionLastRunAt);
         Assert.Single(Texts(say));
-    }
 
-    [Fact]
-    public void TheSweepDoesNotStartWhileTheDatabaseIsBusyOrWhenItIsNotDue()
-    {
-        using var host = Start();
         Plugin.Config.RetentionEnabled = true;
-        Plugin.Config.RetentionLastRunAt = DateTimeOffset.Now.AddHours(-1);
-
         Assert.False(Plugin.Instance.MessageManager.StartRetentionSweep(false));
         Assert.True(Plugin.Instance.DbOperations.TryBegin(DbOperation.Export));
         Assert.False(Plugin.Instance.MessageManager.StartRetentionSweep(true));
     }
 
     [Fact]
-    public void ThePrivacyFilterKeepsAnUnlistedChannelOutOfTheStoreButNotOutOfItsTab()
+    public void ThePrivacyFilterKeepsAnUnlistedChannelOutOfTheStoreButNotOutOfItsTabAndBattleLinesAreStoredOnlyWhenAskedFor()
     {
         using var host = Start();
         Plugin.Config.PrivacyFilterEnabled = true;
-        Plugin.Config.PrivacyPersistChannels = [ChatType.TellIncoming];
+        Plugin.Config.PrivacyPersistChannels = [ChatType.TellIncoming, ChatType.Damage];
         Plugin.Config.PrivacyPersistUnknownChannels = false;
         var say = AddTab("say", ChatType.Say);
 
         host.Chat(XivChatType.Say, "Someone", "public");
         host.Chat(XivChatType.TellIncoming, "Someone", "private");
-
-        Assert.Equal(["public"], Texts(say));
+        host.Chat((XivChatType)ChatType.Damage, "", "You hit the dummy.");
         Assert.Equal([(int)ChatType.TellIncoming], Counts().Keys);
-    }
-
-    [Theory]
-    [InlineData(false)]
-    [InlineData(true)]
-    public void BattleLinesAreStoredOnlyWhenAskedFor(bool storeBattle)
-    {
-        using var host = Start();
-        Plugin.Config.DatabaseBattleMessages = storeBattle;
-
+        Plugin.Config.DatabaseBattleMessages = true;
         host.Chat((XivChatType)ChatType.Damage, "", "You hit the dummy.");
 
-        Assert.Equal(storeBattle, Counts().ContainsKey((int)ChatType.Damage));
+        Assert.Equal(["public"], Texts(say));
+        Assert.Equal([(int)ChatType.TellIncoming, (int)ChatType.Damage], Counts().Keys.Order());
     }
 
     [Fact]

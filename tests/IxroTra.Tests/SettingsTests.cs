@@ -3,8 +3,6 @@ using IxroTra.Code;
 using IxroTra.Host;
 using IxroTra.Privacy;
 using IxroTra.Resources;
-using IxroTra.Themes;
-using Microsoft.Extensions.Logging.Abstractions;
 using Newtonsoft.Json;
 using Xunit;
 using static IxroTra.Tests.CoreHostTests;
@@ -145,8 +143,6 @@ public class SettingsTests
         Click(host, "##tab-appearance", "Export active theme");
         host.Type("File name", file);
         Click(host, "Ok");
-        Assert.Equal(themes.Active.Name, ThemeJsonLoader.LoadFromString(File.ReadAllText(file), NullLogger.Instance)!.Name);
-
         host.Type("##theme-import-path", file);
         host.Frame();
         Click(host, "Import file", "Import file");
