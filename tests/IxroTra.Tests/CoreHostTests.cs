@@ -13,9 +13,9 @@ namespace IxroTra.Tests;
 /// <summary>The whole program in the stand-in host: its start, its saved settings, chat and unload.</summary>
 public class CoreHostTests
 {
-    /// <summary>Loads the plug-in as the host does; Boot by default, so no refill from the store runs behind the test's back.</summary>
     internal static StandInHost Start(string? dir = null, PluginLoadReason reason = PluginLoadReason.Boot, TextWriter? output = null)
     {
+        // Boot by default: no refill from the store runs behind the test's back.
         output ??= TextWriter.Null;
         var host = new StandInHost(dir ?? Directory.CreateTempSubdirectory("ixrotra-host-").FullName, output, output, reason: reason);
         host.Load(typeof(Plugin).Assembly);
@@ -23,6 +23,15 @@ public class CoreHostTests
     }
 
     internal static Configuration Saved(StandInHost host) => (Configuration)host.PluginInterface.GetPluginConfig()!;
+
+    internal static void Click(StandInHost host, params string[] labels)
+    {
+        foreach (var label in labels)
+        {
+            host.Click(label);
+            host.Frame();
+        }
+    }
 
     [Fact]
     public void AFirstStartOpensTheWizardWithAStarterTabAndRegistersEverySelfTestStepWithTheHost()
@@ -107,10 +116,7 @@ public class CoreHostTests
         void Pick(Tab tab, string item)
         {
             host.Frame();
-            host.Click($"##telrotro-sidebar-{tab.Identifier}-menu");
-            host.Frame();
-            host.Click(item);
-            host.Frame();
+            Click(host, $"##telrotro-sidebar-{tab.Identifier}-menu", item);
         }
 
         Pick(ann, "Close");

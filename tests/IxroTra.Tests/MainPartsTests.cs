@@ -7,7 +7,6 @@ using IxroTra.GameFunctions.Types;
 using IxroTra.Host;
 using IxroTra.Integrations;
 using IxroTra.Util;
-using IxroTra._Helpers;
 using Xunit;
 using static IxroTra.Tests.PipelineTests;
 
@@ -58,31 +57,24 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     [Fact]
     public void UpWalksBackThroughSentLinesAndDownReturnsToTheDraft()
     {
-        InputHistoryService.Push("first");
-        InputHistoryService.Push("second");
-
-        string Step(CompactInputHistoryNavigator.Direction direction, ref int cursor)
+        string Press(VirtualKey key)
         {
-            var (next, text) = CompactInputHistoryNavigator.Navigate(direction, cursor, "draft",
-                () => InputHistoryService.Count, InputHistoryService.Push, InputHistoryService.GetByCursor);
-            cursor = next;
-            return text!;
+            f.Host.Hold(key);
+            f.Host.Frame();
+            f.Host.Hold();
+            return ImGuiStandIn.LastFrame.Single(r => r.Window.EndsWith("###telrotro-main") && r.Text.StartsWith("[input] ")).Text[26..];
         }
 
-        var cursor = -1;
-        Assert.Equal("second", Step(CompactInputHistoryNavigator.Direction.Up, ref cursor));
-        Assert.Equal("first", Step(CompactInputHistoryNavigator.Direction.Up, ref cursor));
-        Assert.Equal("second", Step(CompactInputHistoryNavigator.Direction.Down, ref cursor));
-        Assert.Equal("draft", Step(CompactInputHistoryNavigator.Direction.Down, ref cursor));
-        Assert.Equal("", Step(CompactInputHistoryNavigator.Direction.Down, ref cursor));
-        Assert.Equal(-1, cursor);
-
-        // The same walk in the main input: Up brings back the line just sent.
-        Send(Plugin.Config.Tabs[0], "third");
-        f.Host.Hold(VirtualKey.UP);
+        Send(Plugin.Config.Tabs[0], "first");
+        Send(Plugin.Config.Tabs[0], "second");
+        f.Host.Write("##telrotro-input", "draft");
         f.Host.Frame();
-        f.Host.Hold();
-        Assert.Contains(ImGuiStandIn.LastFrame, r => r.Text == "[input] ##telrotro-input: third");
+
+        Assert.Equal("second", Press(VirtualKey.UP));
+        Assert.Equal("first", Press(VirtualKey.UP));
+        Assert.Equal("second", Press(VirtualKey.DOWN));
+        Assert.Equal("draft", Press(VirtualKey.DOWN));
+        Assert.Equal("", Press(VirtualKey.DOWN));
     }
 
     [Fact]
@@ -158,15 +150,10 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     [InlineData(3u, 1u, "Detected")]
     public void TheHonorificHandshakeDecidesTheStatusAndTheTitleShown(uint major, uint minor, string expected)
     {
-        var pi = f.Host.PluginInterface;
-        var version = pi.GetIpcProvider<(uint, uint)>("Honorific.ApiVersion");
-        var title = pi.GetIpcProvider<string>("Honorific.GetLocalCharacterTitle");
-        title.RegisterFunc(() => """{"Title":"Sky Pirate","Color":{"X":1.0,"Y":0.5,"Z":0.0}}""");
         if (major == 0)
-            version.UnregisterFunc();
+            f.Host.Honorific.Unload();
         else
-            version.RegisterFunc(() => (major, minor));
-        pi.GetIpcProvider<object>("Honorific.Ready").SendMessage();
+            f.Host.Honorific.Load(major, minor, "Sky Pirate");
         Plugin.Config.ShowHonorificTitleInHeader = true;
 
         var service = Plugin.Instance.MainWindow.GetHonorificHeaderForSelfTest().GetServiceForSelfTest()!;
@@ -197,7 +184,6 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
             main.ActivateChat();
             Assert.True(main.DrawConditions());
             Assert.True(main.DrawConditions());
-            f.Host.Condition.Set(ConditionFlag.WatchingCutscene, false);
 
             f.Host.Condition.Set(ConditionFlag.BetweenAreas, true);
             Assert.False(main.DrawConditions());

@@ -12,15 +12,6 @@ namespace IxroTra.Tests;
 /// <summary>The settings window, its tabs and the first-run wizard, through the stand-in host.</summary>
 public class SettingsTests
 {
-    private static void Click(StandInHost host, params string[] labels)
-    {
-        foreach (var label in labels)
-        {
-            host.Click(label);
-            host.Frame();
-        }
-    }
-
     /// <summary>Draws frames until the last one drew <paramref name="text"/>.</summary>
     private static void FrameUntil(StandInHost host, string text)
     {

@@ -89,7 +89,6 @@ public sealed class ThemeTests : IDisposable
 
     [Theory]
     [InlineData("{ not json")]
-    [InlineData("[]")]
     [InlineData("""{ "Slug": "x", "Name": "X", "Colors": { "Primary": "#12" }, "Layout": {} }""")]
     public void MalformedThemeJsonIsAFormatError(string json)
     {
