@@ -86,7 +86,7 @@ internal sealed class MessageStore : IDisposable
         var typeList = types is null ? "" : string.Join(", ", types.Select((_, i) => $"$t{i}"));
         command.CommandText = $"SELECT {Columns} FROM messages WHERE Date >= $from AND Date < $to"
                               + (types is null ? "" : $" AND ChatType IN ({typeList})")
-                              + " ORDER BY Date";
+                              + " ORDER BY Date, rowid";
         command.Parameters.AddWithValue("$from", from?.ToUnixTimeMilliseconds() ?? long.MinValue);
         command.Parameters.AddWithValue("$to", to?.ToUnixTimeMilliseconds() ?? long.MaxValue);
         for (var i = 0; i < (types?.Count ?? 0); i++)
@@ -178,7 +178,7 @@ internal sealed class MessageStore : IDisposable
         lock (_connection)
         {
             using var command = _connection.CreateCommand();
-            command.CommandText = $"SELECT {Columns} FROM messages {where} ORDER BY Date DESC LIMIT $limit";
+            command.CommandText = $"SELECT {Columns} FROM messages {where} ORDER BY Date DESC, rowid DESC LIMIT $limit";
             command.Parameters.AddWithValue("$limit", limit);
             foreach (var (name, value) in parameters)
                 command.Parameters.AddWithValue(name, value);

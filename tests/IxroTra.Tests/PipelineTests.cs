@@ -171,20 +171,20 @@ public class PipelineTests
             Plugin.Config.Tabs.RemoveAll(t => t.IsTempTab);
         Plugin.Config.AutoTellTabsLimit = 1;
 
-        host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "again");
-        host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "hi");
+        host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "again");
+        host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "psst");
 
-        var bo = tells.FindTempTabSafe("Bo Lenn", 21)!;
-        Assert.Equal(["psst", "again"], Texts(bo));
-        Assert.Null(tells.FindTempTabSafe("Mira Vale", 22));
+        mira = tells.FindTempTabSafe("Mira Vale", 22)!;
+        Assert.Equal(["hi", "hello back", "again"], Texts(mira));
+        Assert.Null(tells.FindTempTabSafe("Bo Lenn", 21));
 
         // A pinned tab counts toward the limit; a popped-out one does not.
-        bo.IsPinned = true;
-        host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "hi");
-        Assert.Null(tells.FindTempTabSafe("Mira Vale", 22));
-        Plugin.Instance.ChannelPopoutPool.TryOpen(bo);
-        host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "hi");
-        Assert.NotNull(tells.FindTempTabSafe("Mira Vale", 22));
+        mira.IsPinned = true;
+        host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "psst");
+        Assert.Null(tells.FindTempTabSafe("Bo Lenn", 21));
+        Plugin.Instance.ChannelPopoutPool.TryOpen(mira);
+        host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "psst");
+        Assert.NotNull(tells.FindTempTabSafe("Bo Lenn", 21));
     }
 
     [Theory]
