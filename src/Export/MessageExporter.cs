@@ -14,14 +14,26 @@ internal static class MessageExporter
     /// <summary>What the user asked to export.</summary>
     internal sealed record FilterDescription(List<int>? Types, DateTimeOffset? From, DateTimeOffset? To, string? Sender);
 
-    /// <summary>Writes the messages that pass the sender filter to <paramref name="path"/>; returns how many.</summary>
+    /// <summary>
+    /// Writes the messages that pass the sender filter to <paramref name="path"/>; returns how many.
+    /// When none pass, the file is not touched.
+    /// </summary>
     internal static int ExportToFile(string path, ExportFormat format, IEnumerable<Message> messages, FilterDescription filter)
     {
-        var rows = messages
+        using var passing = messages
             .Where(m => filter.Sender is null || m.SenderSource.TextValue.Contains(filter.Sender, StringComparison.OrdinalIgnoreCase))
             .Select(m => (Date: m.Date.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture), Channel: m.Code.Type.ToString(),
-                Sender: m.SenderSource.TextValue, Text: m.ContentSource.TextValue));
+                Sender: m.SenderSource.TextValue, Text: m.ContentSource.TextValue))
+            .GetEnumerator();
+        if (!passing.MoveNext()) return 0;
 
+        IEnumerable<(string Date, string Channel, string Sender, string Text)> Rows()
+        {
+            do yield return passing.Current;
+            while (passing.MoveNext());
+        }
+
+        var rows = Rows();
         using var writer = new StreamWriter(path, false, new UTF8Encoding(false));
         var count = 0;
         switch (format)

@@ -108,19 +108,37 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         Assert.Contains("Looking for party members?", sorted);
     }
 
-    [Fact]
-    public void APickedAutoTranslatePhraseLeavesTheCaretAfterItsMarkerWhichIsSentAsItsPayload()
+    private void PickThankYouAfter(string text)
     {
-        f.Host.Write("##telrotro-input", "Grüße th");
+        f.Host.Write("##telrotro-input", text);
         f.Host.Frame();
         f.Host.Hold(VirtualKey.TAB);
         f.Host.Frame(2);
         f.Host.Hold();
         f.Host.Click("Thank you.");
-        f.Host.Frame(3);
+        f.Host.Frame(2);
+    }
+
+    [Fact]
+    public void APickedAutoTranslatePhraseLeavesTheCaretAfterItsMarkerWhichIsSentAsItsPayload()
+    {
+        PickThankYouAfter("Grüße th");
+        f.Host.Frame();
 
         Assert.Contains("[input] ##telrotro-input: Grüße <at:1,103>", ImGuiStandIn.LastFrame.Select(r => r.Text));
         Assert.Contains("Grüße \uE040 Thank you. \uE041 there", Send(Plugin.Config.Tabs[0], "Grüße <at:1,103> there"));
+    }
+
+    [Fact]
+    public void AShorterHistoryLineTakenBeforeTheInputHasItsFocusBackAfterAPickKeepsTheCaretInIt()
+    {
+        Send(Plugin.Config.Tabs[0], "x");
+        PickThankYouAfter("Grüße th");
+        f.Host.Hold(VirtualKey.UP);
+        f.Host.Frame(2);
+        f.Host.Hold();
+
+        Assert.Contains("[input] ##telrotro-input: x", ImGuiStandIn.LastFrame.Select(r => r.Text));
     }
 
     [Fact]

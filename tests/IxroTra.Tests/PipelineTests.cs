@@ -170,6 +170,12 @@ public class PipelineTests
         lock (Plugin.Instance.TabsListLock)
             Plugin.Config.Tabs.RemoveAll(t => t.IsTempTab);
         Plugin.Config.AutoTellTabsLimit = 1;
+        using (var connection = Store.OpenSecondaryConnection())
+        using (var sameTime = connection.CreateCommand())
+        {
+            sameTime.CommandText = "UPDATE messages SET Date = (SELECT MAX(Date) FROM messages)";
+            sameTime.ExecuteNonQuery();
+        }
 
         host.Chat(XivChatType.TellIncoming, "Mira Vale@Bismarck", "again");
         host.Chat(XivChatType.TellIncoming, "Bo Lenn@Ravana", "psst");
@@ -191,7 +197,7 @@ public class PipelineTests
     [InlineData("Markdown", "| Say | Mira | hello, \"you\" |")]
     [InlineData("Json", "\"message\": \"hello, \\\"you\\\"\"")]
     [InlineData("Csv", ",Say,\"Mira\",\"hello, \"\"you\"\"\"")]
-    public void ExportWritesEachFormatWithTheChosenSendersLinesOnly(string formatName, string line)
+    public void ExportWritesEachFormatWithTheChosenSendersLinesOnlyAndAnExportThatMatchesNothingLeavesTheFileAsItWas(string formatName, string line)
     {
         using var host = Start();
         host.Chat(XivChatType.Say, "Mira", "hello, \"you\"");
@@ -199,13 +205,17 @@ public class PipelineTests
         var format = Enum.Parse<ExportFormat>(formatName);
         var path = Path.Combine(Plugin.Interface.ConfigDirectory.FullName, "export" + format.Extension());
 
-        int count;
-        using (var connection = Store.OpenSecondaryConnection())
-        using (var messages = Store.StreamForExport(connection, [(int)ChatType.Say], null, null))
-            count = MessageExporter.ExportToFile(path, format, messages, new MessageExporter.FilterDescription(null, null, null, "mir"));
+        int Export(string sender)
+        {
+            using var connection = Store.OpenSecondaryConnection();
+            using var messages = Store.StreamForExport(connection, [(int)ChatType.Say], null, null);
+            return MessageExporter.ExportToFile(path, format, messages, new MessageExporter.FilterDescription(null, null, null, sender));
+        }
+
+        Assert.Equal(1, Export("mir"));
+        Assert.Equal(0, Export("nobody-at-all"));
 
         var text = File.ReadAllText(path);
-        Assert.Equal(1, count);
         Assert.Contains(line, text);
         Assert.DoesNotContain("not this one", text);
     }

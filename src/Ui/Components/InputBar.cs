@@ -361,8 +361,10 @@ internal sealed class InputBar
         {
             if (_activatePos != -1)
             {
-                // _activatePos counts the UTF-16 chars of _pendingMessage; the cursor counts UTF-8 bytes.
-                data.CursorPos = Encoding.UTF8.GetByteCount(_pendingMessage.AsSpan(0, _activatePos));
+                // _activatePos counts UTF-16 chars, the cursor UTF-8 bytes; the text may have become
+                // shorter since (history), so the caret stops at its end.
+                var text = Encoding.UTF8.GetString(data.BufTextSpan);
+                data.CursorPos = Encoding.UTF8.GetByteCount(text.AsSpan(0, Math.Min(_activatePos, text.Length)));
                 data.SelectionStart = data.SelectionEnd = data.CursorPos;
                 _activatePos = -1;
             }

@@ -13,8 +13,8 @@ namespace IxroTra.Ui.Components;
 internal static class TabContextMenu
 {
     /// <summary>
-    /// Draws the menu of the last item. Closing removes the tab, closes its pop-out and saves the
-    /// config; pinning and unpinning save it too. <paramref name="tabs"/> is every tab.
+    /// Draws the menu of the last item, an inline tab's. Closing removes the tab and saves the config;
+    /// pinning and unpinning save it too. <paramref name="tabs"/> is every tab.
     /// </summary>
     internal static void Draw(string id, Tab tab, IReadOnlyList<Tab> tabs, ChannelPopoutPool pool)
     {
@@ -28,7 +28,7 @@ internal static class TabContextMenu
         using (ImRaii.Disabled(closeability != TabLifecycleHelpers.TabCloseability.Allowed))
         {
             if (ImGui.Selectable(TelrotroStrings.Tabs_Close_MenuItem))
-                Close(tab, pool);
+                Close(tab);
         }
 
         if (closeability == TabLifecycleHelpers.TabCloseability.BlockedByPin)
@@ -47,11 +47,10 @@ internal static class TabContextMenu
             ImGui.SetTooltip(tab.IsPinned ? TelrotroStrings.PinTab_PinnedTooltip : TelrotroStrings.PinTab_PinTooltip);
     }
 
-    private static void Close(Tab tab, ChannelPopoutPool pool)
+    private static void Close(Tab tab)
     {
         lock (Plugin.Instance.TabsListLock)
             Plugin.Config.Tabs.Remove(tab);
-        pool.TryClose(tab.Identifier);
         Plugin.Instance.MainWindow.ResetActiveTabIfRemoved(tab);
         Plugin.Instance.SaveConfig();
     }
