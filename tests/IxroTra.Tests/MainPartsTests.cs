@@ -8,6 +8,7 @@ using IxroTra.Host;
 using IxroTra.Integrations;
 using IxroTra.Util;
 using Xunit;
+using static IxroTra.Tests.CoreHostTests;
 using static IxroTra.Tests.PipelineTests;
 
 namespace IxroTra.Tests;
@@ -34,8 +35,7 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     private string Send(Tab tab, string line)
     {
         f.Host.Frame();
-        f.Host.Click($"##telrotro-sidebar-{tab.Identifier}");
-        f.Host.Frame();
+        Click(f.Host, $"##telrotro-sidebar-{tab.Identifier}");
         f.Host.Type("##telrotro-input", line);
         f.Host.Frame();
         return f.Output.ToString();
@@ -150,8 +150,7 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
         try
         {
             f.Host.Frame();
-            f.Host.Click($"##telrotro-toptab-{tab.Identifier}");
-            f.Host.Frame();
+            Click(f.Host, $"##telrotro-toptab-{tab.Identifier}");
 
             Assert.Same(tab, Plugin.Instance.MainWindow.ActiveTab);
             Assert.Equal(InputChannel.Say, tab.CurrentChannel.Channel);
@@ -258,8 +257,7 @@ public sealed class MainPartsTests(MainPartsHost f) : IClassFixture<MainPartsHos
     {
         var tab = AddTab("Shouts", ChatType.Shout);
         f.Host.Frame();
-        f.Host.Click($"##telrotro-sidebar-{tab.Identifier}-popout");
-        f.Host.Frame();
+        Click(f.Host, $"##telrotro-sidebar-{tab.Identifier}-popout");
         f.Host.Chat(XivChatType.Shout, "Loud Person", "over here");
         f.Host.Frame();
 

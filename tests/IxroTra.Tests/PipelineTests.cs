@@ -30,13 +30,13 @@ public class PipelineTests
         return messages.Select(m => m.ContentSource.TextValue).ToList();
     }
 
-    private static Dictionary<int, long> Counts()
+    internal static Dictionary<int, long> Counts()
     {
         using var connection = Store.OpenSecondaryConnection();
         return Store.GetMessageCountsByChatType(connection);
     }
 
-    private static void Insert(ChatType type, DateTimeOffset date) => Store.Insert(new Message
+    internal static void Insert(ChatType type, DateTimeOffset date) => Store.Insert(new Message
     {
         Code = new ChatCode(type, ChatSource.None, ChatSource.None),
         Date = date,

@@ -1,4 +1,5 @@
 using Dalamud.Bindings.ImGui;
+using Dalamud.Game.ClientState.Keys;
 using IxroTra.Code;
 using IxroTra.Host;
 using IxroTra.Privacy;
@@ -6,6 +7,7 @@ using IxroTra.Resources;
 using Newtonsoft.Json;
 using Xunit;
 using static IxroTra.Tests.CoreHostTests;
+using static IxroTra.Tests.PipelineTests;
 
 namespace IxroTra.Tests;
 
@@ -96,9 +98,8 @@ public class SettingsTests
     public void TheCleanupPreviewCountsPerChannelAndApplyDeletesExactlyThoseRows()
     {
         using var host = OpenSettings();
-        var store = Plugin.Instance.MessageManager.Store;
         foreach (var type in new[] { ChatType.Say, ChatType.Say, ChatType.Shout, ChatType.TellIncoming })
-            store.Insert(new Message { Code = new ChatCode(type, ChatSource.None, ChatSource.None) });
+            Insert(type, DateTimeOffset.Now);
         Plugin.Config.PrivacyFilterEnabled = true;
         Plugin.Config.PrivacyPersistUnknownChannels = false;
         Plugin.Config.PrivacyPersistChannels = [];
@@ -115,13 +116,12 @@ public class SettingsTests
         Assert.Contains($"[delete] {ChatType.Shout.Name()}: 1", texts);
         Assert.Contains($"[keep] {ChatType.TellIncoming.Name()}: 1", texts);
 
-        ImGui.GetIO().KeyCtrl = ImGui.GetIO().KeyShift = true;
+        host.Hold(VirtualKey.CONTROL, VirtualKey.SHIFT);
         Click(host, "Delete now");
-        ImGui.GetIO().KeyCtrl = ImGui.GetIO().KeyShift = false;
+        host.Hold();
         FrameUntil(host, "No preview yet.");
 
-        using var connection = store.OpenSecondaryConnection();
-        Assert.Equal(new Dictionary<int, long> { [(int)ChatType.TellIncoming] = 1 }, store.GetMessageCountsByChatType(connection));
+        Assert.Equal(new Dictionary<int, long> { [(int)ChatType.TellIncoming] = 1 }, Counts());
     }
 
     [Fact]
