@@ -47,16 +47,12 @@ public sealed class CommandManager : ICommandManager
     public IReadOnlyDictionary<string, IReadOnlyCommandInfo> Commands { get; } = new Dictionary<string, IReadOnlyCommandInfo>();
 }
 
-/// <summary>Addon events: listeners are kept; no game addon raises them.</summary>
+/// <summary>Addon events: none, as no game addon raises them.</summary>
 public sealed class AddonLifecycle : IAddonLifecycle
 {
-    private readonly List<(AddonEvent Event, string AddonName, IAddonLifecycle.AddonEventDelegate Handler)> listeners = [];
+    public void RegisterListener(AddonEvent eventType, string addonName, IAddonLifecycle.AddonEventDelegate handler) { }
 
-    public void RegisterListener(AddonEvent eventType, string addonName, IAddonLifecycle.AddonEventDelegate handler)
-        => listeners.Add((eventType, addonName, handler));
-
-    public void UnregisterListener(params IAddonLifecycle.AddonEventDelegate[] handlers)
-        => listeners.RemoveAll(l => handlers.Contains(l.Handler));
+    public void UnregisterListener(params IAddonLifecycle.AddonEventDelegate[] handlers) { }
 }
 
 /// <summary>Hooks: none, as no game runs.</summary>

@@ -1,22 +1,5 @@
 // Stand-in for Dalamud (the plug-in host): a console program that loads the real plug-in and reads
-// commands from standard input, one a line:
-//   frame [n]                            draw n frames (default 1)
-//   chat <ChatType> <sender>: <text>     a chat line; the sender may be Name or Name@World
-//   click <label>                        the labelled item reports a click on the next frame
-//   type <label> <text>                  the labelled input gets the text and Enter on the next frame
-//                                        (a slider: a number; a colour edit: #RRGGBB or #RRGGBBAA)
-//   write <label> <text>                 the labelled input gets the text, and focus, without Enter
-//   key [VirtualKey ...]                 hold these keys down until the next key command (none: let go)
-//   open main|config                     the host's buttons for the plug-in's main window and settings
-//   condition <ConditionFlag> on|off     a condition of the game (InCombat, WatchingCutscene, BetweenAreas, ...)
-//   login on|off                         the local player logs in or out
-//   logmessage <id> [name]               a log message of the game, with a player's name
-//   honorific <major.minor> [title]      Honorific loads with that API version and title (again: the title changes)
-//   honorific off                        Honorific unloads
-//   extrachat [name ...]                 ExtraChat's linkshells now (a name with spaces in "quotes")
-//   dump                                 the labels and texts the last frame drew, per window
-//   selftest                             run the registered self-test steps (again: go on after a pause)
-//   quit                                 unload the plug-in and exit
+// commands from standard input, one a line, as the README's table lists them.
 // Usage: IxroTra.Host [config-directory]   (a new temporary folder when none is given)
 using System.Reflection;
 using Dalamud.Game.ClientState.Conditions;

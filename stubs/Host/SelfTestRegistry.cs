@@ -15,11 +15,10 @@ public sealed class SelfTestRegistry(TextWriter output) : ISelfTestRegistry
     private readonly List<ISelfTestStep> steps = [];
     private int current = -1;
     private long stepStarted;
+    // The result of each step of the last run, in order.
+    private readonly List<(string Name, SelfTestStepResult Result)> results = [];
 
     public IReadOnlyList<ISelfTestStep> Steps => steps;
-
-    /// <summary>The result of each step of the last run, in order.</summary>
-    public List<(string Name, SelfTestStepResult Result)> Results { get; } = [];
 
     public bool Running => current >= 0 && current < steps.Count;
 
@@ -32,7 +31,7 @@ public sealed class SelfTestRegistry(TextWriter output) : ISelfTestRegistry
 
     public void Start()
     {
-        Results.Clear();
+        results.Clear();
         current = 0;
         stepStarted = Stopwatch.GetTimestamp();
     }
@@ -53,14 +52,14 @@ public sealed class SelfTestRegistry(TextWriter output) : ISelfTestRegistry
             output.WriteLine($"selftest: {step.Name}: threw {e.GetType().Name}: {e.Message}");
             result = SelfTestStepResult.Fail;
         }
-        if (result == SelfTestStepResult.Waiting && Stopwatch.GetElapsedTime(stepStarted) < MaxWaitPerStep)
+        if (result == SelfTestStepResult.Waiting && CurrentStepWaited < MaxWaitPerStep)
             return;
         step.CleanUp();
-        Results.Add((step.Name, result == SelfTestStepResult.Waiting ? SelfTestStepResult.Fail : result));
-        output.WriteLine($"selftest: {step.Name}: {Results[^1].Result}{(result == SelfTestStepResult.Waiting ? " (timed out)" : "")}");
+        results.Add((step.Name, result == SelfTestStepResult.Waiting ? SelfTestStepResult.Fail : result));
+        output.WriteLine($"selftest: {step.Name}: {results[^1].Result}{(result == SelfTestStepResult.Waiting ? " (timed out)" : "")}");
         current++;
         stepStarted = Stopwatch.GetTimestamp();
         if (!Running)
-            output.WriteLine($"selftest: {Results.Count(r => r.Result == SelfTestStepResult.Pass)} passed, {Results.Count(r => r.Result != SelfTestStepResult.Pass)} failed");
+            output.WriteLine($"selftest: {results.Count(r => r.Result == SelfTestStepResult.Pass)} passed, {results.Count(r => r.Result != SelfTestStepResult.Pass)} failed");
     }
 }

@@ -47,11 +47,11 @@ public sealed class StandInHost : IDisposable
 
     private readonly object[] services;
 
-    public StandInHost(string configDirectory, TextWriter output, TextWriter errors, string? dataFile = null, PluginLoadReason reason = PluginLoadReason.Reload)
+    public StandInHost(string configDirectory, TextWriter output, TextWriter errors, PluginLoadReason reason = PluginLoadReason.Reload)
     {
         Output = output;
         Framework.BindToCurrentThread();
-        Data = new DataManager(dataFile ?? DataManager.DefaultDataFile);
+        Data = new DataManager(DataManager.DefaultDataFile);
         var homeWorld = Data.Excel.GetSheet<World>().First(w => w.IsPublic).RowId;
         Player = new PlayerState("Ash Rowan", new RowRef<World>(Data.Excel, homeWorld));
         PluginInterface = new PluginInterface(configDirectory, "IxroTra", reason);

@@ -1,6 +1,7 @@
 // Stand-in for Dalamud (the plug-in host): the IPC call gates of Dalamud.Plugin.Ipc. A gate is one
-// named channel shared by every provider and subscriber of that name: the provider registers an
-// action or a function and sends messages; subscribers invoke them and receive the messages.
+// named channel shared by every provider and subscriber of that name: the provider registers a
+// function and sends messages; subscribers invoke it and receive the messages. A registered action
+// is not kept, as no subscriber here calls one.
 using Dalamud.Plugin.Ipc.Exceptions;
 
 namespace Dalamud.Plugin.Ipc.Exceptions
@@ -45,12 +46,10 @@ namespace Dalamud.Plugin.Ipc
         void Unsubscribe(Action<T1> action);
     }
 
-    /// <summary>One named channel: the registered action or function and the subscribers.</summary>
+    /// <summary>One named channel: the registered function and the subscribers.</summary>
     public sealed class CallGateChannel(string name)
     {
         private static readonly Dictionary<string, CallGateChannel> Channels = [];
-
-        public Delegate? Action { get; set; }
 
         public Delegate? Func { get; set; }
 
@@ -92,8 +91,8 @@ namespace Dalamud.Plugin.Ipc
     public sealed class CallGatePubSub<T1, TRet>(string name) : ICallGateProvider<T1, TRet>, ICallGateSubscriber<T1, TRet>
     {
         private readonly CallGateChannel channel = CallGateChannel.Get(name);
-        public void RegisterAction(Action<T1> action) => channel.Action = action;
-        public void UnregisterAction() => channel.Action = null;
+        public void RegisterAction(Action<T1> action) { }
+        public void UnregisterAction() { }
         public void SendMessage(T1 arg1) => channel.Send(arg1);
         public void Subscribe(Action<T1> action) => channel.Subscriptions.Add(action);
         public void Unsubscribe(Action<T1> action) => channel.Subscriptions.Remove(action);

@@ -53,13 +53,12 @@ public static unsafe class ImGui
     internal static readonly Stack<ImFontPtr> Fonts = new();
     private static (Vector2 Size, ImGuiCond Cond)? _nextWindowSize;
     private static WindowState? _root;
-    internal static int StyleVarDepth;
     internal static int DisabledDepth;
 
     /// <summary>Name of the innermost window begun, for the frame record.</summary>
     internal static string CurrentWindowName => Windows.LastOrDefault(w => !w.Child)?.Name ?? "##root";
 
-    private static WindowState Current => Windows.Count > 0 ? Windows[^1] : _root ??= new WindowState("##root", Vector2.Zero, IO.DisplaySize);
+    private static WindowState Current => Windows.Count > 0 ? Windows[^1] : _root ??= new WindowState("##root", Vector2.Zero, new Vector2(1920, 1080));
 
     /// <summary>Frame housekeeping: drops what the last frame left and closes popups no one drew.</summary>
     internal static void NewFrame()
@@ -113,7 +112,7 @@ public static unsafe class ImGui
     {
         var w = Current;
         if (w.LastClicked is { } known) return known;
-        w.LastClicked = w.LastItem is not null && DisabledDepth == 0 && ImGuiStandIn.TakeClick(w.LastItem);
+        w.LastClicked = w.LastItem is not null && ImGuiStandIn.TakeClick(w.LastItem);
         if (w.LastClicked == true && PopupStack.Count == 0)
             foreach (var (id, opened) in OpenPopups.ToList())
                 if (opened < ImGuiStandIn.FrameCount) OpenPopups.Remove(id);
@@ -281,7 +280,7 @@ public static unsafe class ImGui
 
     public static ImFontPtr GetFont() => Fonts.Count > 0 ? Fonts.Peek() : new ImFontPtr(DefaultFont);
 
-    public static float GetFontSize() => GetFont().FontSize * IO.FontGlobalScale;
+    public static float GetFontSize() => GetFont().FontSize;
 
     public static float GetTextLineHeight() => GetFontSize();
 
@@ -382,7 +381,7 @@ public static unsafe class ImGui
         Item(s, FrameSize(s) + new Vector2(GetFrameHeight(), 0));
         for (var i = 0; i < items.Length; i++)
         {
-            if (DisabledDepth > 0 || !ImGuiStandIn.TakeClick(items[i])) continue;
+            if (!ImGuiStandIn.TakeClick(items[i])) continue;
             currentItem = i;
             return true;
         }
@@ -428,11 +427,7 @@ public static unsafe class ImGui
         return typed;
     }
 
-    private static bool TakeValue(string label, out string? text)
-    {
-        text = null;
-        return DisabledDepth == 0 && ImGuiStandIn.TakeType(label, out text, out _);
-    }
+    private static bool TakeValue(string label, out string? text) => ImGuiStandIn.TakeType(label, out text, out _);
 
     /// <summary>A colour typed as #RRGGBB (opaque) or #RRGGBBAA.</summary>
     private static bool TakeColour(string label, out Vector4 col)
@@ -458,7 +453,7 @@ public static unsafe class ImGui
         var s = label.ToString();
         string? text = null;
         var enter = false;
-        var typed = DisabledDepth == 0 && ImGuiStandIn.TakeType(s, out text, out enter);
+        var typed = ImGuiStandIn.TakeType(s, out text, out enter);
         if (typed)
         {
             input = text!.Length > maxLength ? text[..maxLength] : text;
@@ -529,7 +524,7 @@ public static unsafe class ImGui
 
     public static void SetMouseCursor(ImGuiMouseCursor cursorType) { }
 
-    public static void SetClipboardText(ImU8String text) => ImGuiStandIn.Clipboard = text.ToString();
+    public static void SetClipboardText(ImU8String text) { }
 
     // -- Popups, trees and tab bars ------------------------------------------------------
 
@@ -540,7 +535,7 @@ public static unsafe class ImGui
     public static bool BeginPopup(ImU8String strId, ImGuiWindowFlags flags = ImGuiWindowFlags.None)
     {
         var id = strId.ToString();
-        if (!OpenPopups.ContainsKey(id) && !(DisabledDepth == 0 && ImGuiStandIn.TakeClick(id))) return false;
+        if (!OpenPopups.ContainsKey(id) && !ImGuiStandIn.TakeClick(id)) return false;
         OpenPopups.TryAdd(id, ImGuiStandIn.FrameCount);
         PopupsBegun.Add(id);
         PopupStack.Push(id);
@@ -657,11 +652,11 @@ public static unsafe class ImGui
         }
     }
 
-    public static void PushStyleVar(ImGuiStyleVar idx, float val) => StyleVarDepth++;
+    public static void PushStyleVar(ImGuiStyleVar idx, float val) { }
 
-    public static void PushStyleVar(ImGuiStyleVar idx, Vector2 val) => StyleVarDepth++;
+    public static void PushStyleVar(ImGuiStyleVar idx, Vector2 val) { }
 
-    public static void PopStyleVar(int count = 1) => StyleVarDepth -= count;
+    public static void PopStyleVar(int count = 1) { }
 }
 
 /// <summary>ImGui's list clipper; with nothing scrolled out, every row is visible.</summary>

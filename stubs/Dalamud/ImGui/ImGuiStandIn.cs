@@ -21,8 +21,6 @@ public static class ImGuiStandIn
     /// <summary>Frames begun so far.</summary>
     public static int FrameCount { get; private set; }
 
-    /// <summary>The last text given to SetClipboardText.</summary>
-    public static string Clipboard { get; internal set; } = string.Empty;
 
     /// <summary>Whether Enter counts as pressed this frame (a queued type is due).</summary>
     internal static bool EnterPressed { get; private set; }
@@ -111,20 +109,22 @@ public static class ImGuiStandIn
     private static bool Matches(string id, string label)
     {
         var hash = id.IndexOf("##", StringComparison.Ordinal);
-        return id == label || (hash != 0 && (hash < 0 ? id : id[..hash]) == label);
+        return id == label || (hash > 0 && id[..hash] == label);
     }
 
+    /// <summary>Takes the queued click naming <paramref name="id"/>; a disabled item takes none.</summary>
     internal static bool TakeClick(string id)
     {
-        var i = Clicks.FindIndex(c => Matches(id, c));
+        var i = ImGui.DisabledDepth > 0 ? -1 : Clicks.FindIndex(c => Matches(id, c));
         if (i < 0) return false;
         Clicks.RemoveAt(i);
         return true;
     }
 
+    /// <summary>Takes the queued text naming <paramref name="id"/>; a disabled item takes none.</summary>
     internal static bool TakeType(string id, out string? text, out bool enter)
     {
-        var i = Types.FindIndex(t => Matches(id, t.Label));
+        var i = ImGui.DisabledDepth > 0 ? -1 : Types.FindIndex(t => Matches(id, t.Label));
         (text, enter) = i < 0 ? (null, false) : (Types[i].Text, Types[i].Enter);
         if (i >= 0) Types.RemoveAt(i);
         return i >= 0;

@@ -91,8 +91,6 @@ public readonly struct ImGuiStylePtr(ImGuiStyle style)
 public sealed class ImGuiIO
 {
     public float DeltaTime = 1f / 60f;
-    public Vector2 DisplaySize = new(1920, 1080);
-    public float FontGlobalScale = 1f;
     public bool KeyCtrl;
     public bool KeyShift;
     public int MetricsRenderVertices;

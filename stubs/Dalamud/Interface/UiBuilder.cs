@@ -37,7 +37,7 @@ public sealed class UiBuilder : IUiBuilder
 
     public event Action? OpenConfigUi;
 
-    public ulong FrameCount { get; private set; }
+    public ulong FrameCount => (ulong)Bindings.ImGui.ImGuiStandIn.FrameCount;
 
     public bool DisableUserUiHide { get; set; }
 
@@ -45,11 +45,10 @@ public sealed class UiBuilder : IUiBuilder
 
     public IFontHandle IconFontHandle { get; } = new FontHandle(16f);
 
-    /// <summary>Draws one frame: starts the ImGui frame, counts it and raises Draw.</summary>
+    /// <summary>Draws one frame: starts (and counts) the ImGui frame and raises Draw.</summary>
     public void RaiseDraw()
     {
         Bindings.ImGui.ImGuiStandIn.NewFrame();
-        FrameCount++;
         Draw?.Invoke();
     }
 
