@@ -76,8 +76,8 @@ internal sealed class MessageManager : IDisposable
         var message = new Message
         {
             Code = code,
-            Sender = ChunkUtil.ToChunks(sender, ChunkSource.Sender, code.Type).ToList(),
-            Content = ChunkUtil.ToChunks(content, ChunkSource.Content, code.Type).ToList(),
+            Sender = ChunkUtil.ToChunks(sender, ChunkSource.Sender, code.Type),
+            Content = ChunkUtil.ToChunks(content, ChunkSource.Content, code.Type),
             SenderSource = sender,
             ContentSource = content,
         };
@@ -136,7 +136,7 @@ internal sealed class MessageManager : IDisposable
             return false;
         if (message.Code.Type is not (ChatType.TellIncoming or ChatType.TellOutgoing) || tab.TellTarget is not { } target || !target.IsSet())
             return true;
-        var partner = ChunkUtil.TryGetPlayerPayload(message.Sender) ?? ChunkUtil.TryGetPlayerPayload(message.SenderSource);
+        var partner = ChunkUtil.TryGetPlayerPayload(message);
         return partner is not null && partner.PlayerName == target.Name && partner.World.RowId == target.World;
     }
 

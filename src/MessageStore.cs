@@ -173,22 +173,21 @@ internal sealed class MessageStore : IDisposable
             types.Select((type, i) => (names[i], (object)type)).ToArray());
     }
 
+    /// <summary>A long read (a tab refill reads up to ten thousand rows): it takes a connection of its own.</summary>
     private List<Message> ReadNewest(string where, int limit, params (string Name, object Value)[] parameters)
     {
-        lock (_connection)
-        {
-            using var command = _connection.CreateCommand();
-            command.CommandText = $"SELECT {Columns} FROM messages {where} ORDER BY Date DESC, rowid DESC LIMIT $limit";
-            command.Parameters.AddWithValue("$limit", limit);
-            foreach (var (name, value) in parameters)
-                command.Parameters.AddWithValue(name, value);
-            using var reader = command.ExecuteReader();
-            var messages = new List<Message>();
-            while (reader.Read())
-                messages.Add(ReadMessage(reader));
-            messages.Reverse();
-            return messages;
-        }
+        using var connection = OpenSecondaryConnection();
+        using var command = connection.CreateCommand();
+        command.CommandText = $"SELECT {Columns} FROM messages {where} ORDER BY Date DESC, rowid DESC LIMIT $limit";
+        command.Parameters.AddWithValue("$limit", limit);
+        foreach (var (name, value) in parameters)
+            command.Parameters.AddWithValue(name, value);
+        using var reader = command.ExecuteReader();
+        var messages = new List<Message>();
+        while (reader.Read())
+            messages.Add(ReadMessage(reader));
+        messages.Reverse();
+        return messages;
     }
 
     private int Execute(string sql, params (string Name, object Value)[] parameters)
@@ -215,8 +214,8 @@ internal sealed class MessageStore : IDisposable
             Id = new Guid((byte[])reader["Id"]),
             Date = DateTimeOffset.FromUnixTimeMilliseconds(reader.GetInt64(1)).ToLocalTime(),
             Code = new ChatCode(type, (ChatSource)reader.GetInt32(3), (ChatSource)reader.GetInt32(4)),
-            Sender = ChunkUtil.ToChunks(sender, ChunkSource.Sender, type).ToList(),
-            Content = ChunkUtil.ToChunks(content, ChunkSource.Content, type).ToList(),
+            Sender = ChunkUtil.ToChunks(sender, ChunkSource.Sender, type),
+            Content = ChunkUtil.ToChunks(content, ChunkSource.Content, type),
             SenderSource = sender,
             ContentSource = content,
         };

@@ -156,8 +156,6 @@ public sealed class Plugin : IDalamudPlugin
         PayloadHandlerLender = services.GetRequiredService<Lender<PayloadHandler>>();
         InputBar = services.GetRequiredService<InputBar>();
         Functions = services.GetRequiredService<GameFunctions.GameFunctions>();
-        // Nothing else asks for it, so it would never be created.
-        services.GetRequiredService<Commands>();
 
         _lifecycle = services.GetRequiredService<PluginLifecycle>();
         _lifecycle.Host = Host;

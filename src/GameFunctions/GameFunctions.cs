@@ -12,7 +12,9 @@ namespace IxroTra.GameFunctions;
 internal sealed class GameFunctions
 {
     /// <summary>Keys that were down last frame, so a held key fires its bind once.</summary>
-    private readonly HashSet<VirtualKey> _held = [];
+    // The bind keys held this frame and last frame; the two sets swap each poll.
+    private HashSet<VirtualKey> _held = [];
+    private HashSet<VirtualKey> _heldLastFrame = [];
 
     public GameFunctions(Plugin plugin, ILogger<GameFunctions> logger, ILoggerFactory loggerFactory)
     {
@@ -24,21 +26,21 @@ internal sealed class GameFunctions
     /// <summary>Which way a tab keybind pressed this frame steps the tabs, if one was.</summary>
     internal RotateMode PollTabKeybinds()
     {
-        var heldLastFrame = new HashSet<VirtualKey>(_held);
+        (_heldLastFrame, _held) = (_held, _heldLastFrame);
         _held.Clear();
-        var forward = Pressed(Plugin.Config.ChatTabForward, heldLastFrame);
-        var backward = Pressed(Plugin.Config.ChatTabBackward, heldLastFrame);
+        var forward = Pressed(Plugin.Config.ChatTabForward);
+        var backward = Pressed(Plugin.Config.ChatTabBackward);
         return forward ? RotateMode.Forward : backward ? RotateMode.Reverse : RotateMode.None;
     }
 
     /// <summary>True when the bind's key went down this frame with its modifiers held: exactly
     /// them in Strict mode, at least them in Flexible mode.</summary>
-    private bool Pressed(ConfigKeyBind? bind, HashSet<VirtualKey> heldLastFrame)
+    private bool Pressed(ConfigKeyBind? bind)
     {
         if (bind is null || !Plugin.KeyState[bind.Key])
             return false;
         _held.Add(bind.Key);
-        if (heldLastFrame.Contains(bind.Key))
+        if (_heldLastFrame.Contains(bind.Key))
             return false;
 
         var modifier = HeldModifiers();

@@ -13,9 +13,6 @@ namespace IxroTra.Services;
 
 internal sealed class AutoTellTabsService(Plugin plugin, MessageManager messageManager, MessageStore store, ILogger<AutoTellTabsService> logger) : IDisposable
 {
-    /// <summary>Every source of a tell, so the partner filter alone decides.</summary>
-    private const ChatSource AllSources = TabsUtil.AllSources;
-
     internal void Initialize() => messageManager.MessageProcessed += OnMessageProcessed;
 
     public void Dispose() => messageManager.MessageProcessed -= OnMessageProcessed;
@@ -32,7 +29,7 @@ internal sealed class AutoTellTabsService(Plugin plugin, MessageManager messageM
     {
         if (!Plugin.Config.EnableAutoTellTabs || message.Code.Type is not (ChatType.TellIncoming or ChatType.TellOutgoing))
             return;
-        if ((ChunkUtil.TryGetPlayerPayload(message.Sender) ?? ChunkUtil.TryGetPlayerPayload(message.SenderSource)) is not { } partner)
+        if (ChunkUtil.TryGetPlayerPayload(message) is not { } partner)
             return;
 
         var name = partner.PlayerName;
@@ -49,19 +46,12 @@ internal sealed class AutoTellTabsService(Plugin plugin, MessageManager messageM
                 + TabLifecycleHelpers.CountPinnedPool(Plugin.Config.Tabs, poppedOut) >= Plugin.Config.AutoTellTabsLimit)
                 return;
 
-            var tab = new Tab
-            {
-                Name = name,
-                NameCameFromPartner = true,
-                IsTempTab = true,
-                Channel = InputChannel.Tell,
-                TellTarget = new TellTarget(name, world, 0, TellReason.Direct),
-                SelectedChannels =
-                {
-                    [ChatType.TellIncoming] = (AllSources, AllSources),
-                    [ChatType.TellOutgoing] = (AllSources, AllSources),
-                },
-            };
+            // Every source of a tell, so the partner filter alone decides.
+            var tab = TabsUtil.Preset(name, ChatType.TellIncoming, ChatType.TellOutgoing);
+            tab.NameCameFromPartner = true;
+            tab.IsTempTab = true;
+            tab.Channel = InputChannel.Tell;
+            tab.TellTarget = new TellTarget(name, world, 0, TellReason.Direct);
 
             try
             {

@@ -45,9 +45,7 @@ internal sealed class TellRouterService : IDisposable {
 
         // Falls back to SenderSource when Sender carries no player payload. If neither has one,
         // the tell is ignored.
-        PlayerPayload? sender =
-            ChunkUtil.TryGetPlayerPayload(message.Sender)
-            ?? ChunkUtil.TryGetPlayerPayload(message.SenderSource);
+        PlayerPayload? sender = ChunkUtil.TryGetPlayerPayload(message);
         if (sender is null) return;
 
         // Name and world id are copied into locals, and the deferred callback captures those

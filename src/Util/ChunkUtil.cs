@@ -20,7 +20,7 @@ internal static partial class ChunkUtil
     /// The chunks of <paramref name="msg"/>, each tagged with <paramref name="source"/> and drawn in
     /// <paramref name="chatType"/>'s colour where the string sets none.
     /// </summary>
-    internal static IEnumerable<Chunk> ToChunks(SeString msg, ChunkSource source, ChatType? chatType)
+    internal static List<Chunk> ToChunks(SeString msg, ChunkSource source, ChatType? chatType)
     {
         var chunks = new List<Chunk>();
         uint? foreground = null;
@@ -88,4 +88,8 @@ internal static partial class ChunkUtil
     /// <summary>The first player linked in <paramref name="str"/>.</summary>
     internal static PlayerPayload? TryGetPlayerPayload(SeString str) =>
         str.Payloads.OfType<PlayerPayload>().FirstOrDefault();
+
+    /// <summary>The player linked in the message's sender chunks, else in its sender as received.</summary>
+    internal static PlayerPayload? TryGetPlayerPayload(Message message) =>
+        TryGetPlayerPayload(message.Sender) ?? TryGetPlayerPayload(message.SenderSource);
 }

@@ -168,7 +168,6 @@ internal static class ImGuiUtil
         if (!node.Success)
             return;
 
-        var allSources = Enum.GetValues<ChatSource>().Aggregate((a, b) => a | b);
         foreach (var (groupName, types) in ChatTypeExt.SortOrder)
         {
             using var group = ImRaii.TreeNode(groupName);
@@ -177,7 +176,7 @@ internal static class ImGuiUtil
 
             if (ImGui.Button($"{Language.ChannelSelector_Select}##{groupName}"))
                 foreach (var type in types)
-                    channels.TryAdd(type, (allSources, allSources));
+                    channels.TryAdd(type, (TabsUtil.AllSources, TabsUtil.AllSources));
             ImGui.SameLine();
             if (ImGui.Button($"{Language.ChannelSelector_Unselect}##{groupName}"))
                 foreach (var type in types)
@@ -189,7 +188,7 @@ internal static class ImGuiUtil
                 if (ImGui.Checkbox($"##{type}", ref enabled))
                 {
                     if (enabled)
-                        channels[type] = (allSources, allSources);
+                        channels[type] = (TabsUtil.AllSources, TabsUtil.AllSources);
                     else
                         channels.Remove(type);
                 }
