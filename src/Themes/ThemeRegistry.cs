@@ -45,7 +45,7 @@ internal sealed class ThemeRegistry
             try
             {
                 var theme = ThemeJsonLoader.LoadFromString(File.ReadAllText(path), logger);
-                if (theme is null || !IsSafeThemeSlug(theme.Slug) || BuiltinSlugs.Contains(theme.Slug, StringComparer.OrdinalIgnoreCase))
+                if (!IsUsableCustomTheme(theme))
                 {
                     _logger.LogWarning("Skipped custom theme {Path}: not a usable theme", path);
                     continue;
@@ -141,7 +141,7 @@ internal sealed class ThemeRegistry
     {
         path = null;
         var theme = EditingThemeBuffer;
-        if (theme is null || !IsSafeThemeSlug(theme.Slug) || BuiltinSlugs.Contains(theme.Slug, StringComparer.OrdinalIgnoreCase))
+        if (!IsUsableCustomTheme(theme))
             return false;
 
         var target = Path.Combine(CustomThemesDir, theme.Slug + ".json");
@@ -166,6 +166,10 @@ internal sealed class ThemeRegistry
 
     /// <summary>Drops the buffer; the active theme is left as it was.</summary>
     public void DiscardEditingBuffer() => EditingThemeBuffer = null;
+
+    /// <summary>A custom theme needs a safe slug that no built-in theme has.</summary>
+    private bool IsUsableCustomTheme([NotNullWhen(true)] Theme? theme) =>
+        theme is not null && IsSafeThemeSlug(theme.Slug) && !BuiltinSlugs.Contains(theme.Slug, StringComparer.OrdinalIgnoreCase);
 
     /// <summary>
     /// A slug doubles as a file name, so only lower-case letters, digits, '-' and '_' are allowed.

@@ -34,7 +34,7 @@ internal sealed class DbViewer : Window
     private volatile bool _loading;
     private volatile QueryResult? _result;
 
-    private sealed record QueryResult(List<Message> Page, int Total);
+    private sealed record QueryResult(List<(Message Message, string Sender, string Content)> Page, int Total);
 
     internal DbViewer(Plugin plugin, ILogger<DbViewer> logger) : base("Database Viewer###telrotro-db-viewer")
     {
@@ -109,11 +109,8 @@ internal sealed class DbViewer : Window
             Language.DbViewer_TableField_Sender, Language.DbViewer_TableField_Content);
         ImGui.Separator();
         using var rows = ImRaii.Child("##db-rows");
-        foreach (var message in result.Page)
-        {
-            DrawRow(message.Date.LocalDateTime.ToString("G", CultureInfo.CurrentCulture), message.Code.Type.Name(),
-                PlainText(message.Sender), PlainText(message.Content));
-        }
+        foreach (var (message, sender, content) in result.Page)
+            DrawRow(message.Date.LocalDateTime.ToString("G", CultureInfo.CurrentCulture), message.Code.Type.Name(), sender, content);
     }
 
     private static void DrawRow(string date, string type, string sender, string content)
@@ -146,7 +143,7 @@ internal sealed class DbViewer : Window
         {
             try
             {
-                var matches = new List<Message>();
+                var matches = new List<(Message, string, string)>();
                 var total = 0;
                 using var connection = _plugin.MessageManager.Store.OpenSecondaryConnection();
                 using var messages = _plugin.MessageManager.Store.StreamForExport(connection, null, from, until);
@@ -156,8 +153,9 @@ internal sealed class DbViewer : Window
                         && !PlainText(message.Sender).Contains(search, StringComparison.OrdinalIgnoreCase)
                         && !PlainText(message.Content).Contains(search, StringComparison.OrdinalIgnoreCase))
                         continue;
+                    // The page's texts are joined here once, not on every frame that draws them.
                     if (total / PageSize == wanted)
-                        matches.Add(message);
+                        matches.Add((message, PlainText(message.Sender), PlainText(message.Content)));
                     total++;
                 }
 
