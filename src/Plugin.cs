@@ -252,7 +252,7 @@ public sealed class Plugin : IDalamudPlugin
         LastDrawMs = stopwatch.Elapsed.TotalMilliseconds;
     }
 
-    private void OnOpenMainUi() => MainWindow.Toggle();
+    internal void OnOpenMainUi() => MainWindow.Toggle();
 
     private void OnOpenConfigUi() => SettingsWindow.Toggle();
 

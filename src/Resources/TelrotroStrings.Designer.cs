@@ -1256,6 +1256,12 @@ namespace IxroTra.Resources {
             }
         }
         
+        internal static string Settings_Database_MaintenanceError {
+            get {
+                return Get("Settings_Database_MaintenanceError");
+            }
+        }
+        
         internal static string Settings_Database_Op_RetentionSweep {
             get {
                 return Get("Settings_Database_Op_RetentionSweep");

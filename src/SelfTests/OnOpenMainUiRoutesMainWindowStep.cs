@@ -21,12 +21,12 @@ internal sealed class OnOpenMainUiRoutesMainWindowStep : ISelfTestStep {
         var settingsWasOpen = _plugin.SettingsWindow.IsOpen;
         var mainWasOpen = _plugin.MainWindow.IsOpen;
 
-        _plugin.MainWindow.Toggle();
+        _plugin.OnOpenMainUi();
         var mainAfterToggle = _plugin.MainWindow.IsOpen;
         var settingsAfterOpenMainUi = _plugin.SettingsWindow.IsOpen;
 
         // Restore.
-        _plugin.MainWindow.Toggle();
+        _plugin.OnOpenMainUi();
 
         if (mainAfterToggle == mainWasOpen) {
             ImGui.Text("MainWindow did not toggle");

@@ -310,7 +310,7 @@ public sealed class FirstRunWizard : Window
     private void DrawFooter(bool showBack, bool showSkip, string primaryLabel, Action onPrimary)
     {
         float spacingY = ImGui.GetStyle().ItemSpacing.Y;
-        float primaryW = ImGui.CalcTextSize(primaryLabel).X + (ImGui.GetStyle().FramePadding.X * 2f) + (4f * 4f);
+        float primaryW = ImGui.CalcTextSize(primaryLabel).X + (36f * Metrics.Scale);
         var avail = ImGui.GetContentRegionAvail();
         float footerH = ImGui.GetFrameHeightWithSpacing();
         float filler = avail.Y - footerH - spacingY;

@@ -53,14 +53,14 @@ internal sealed class DalamudLogger : ILogger
             errorBuilder.Append($"[{_name}]\u200B{{{(int)logLevel}}} {state} {exception?.Message}");
 
             if (!string.IsNullOrWhiteSpace(exception?.StackTrace))
-                errorBuilder.AppendLine(exception.StackTrace);
+                errorBuilder.AppendLine().AppendLine(exception.StackTrace);
 
             var innerException = exception?.InnerException;
             // Follows InnerException links until null, adding the type and message line, then the
             // stack trace, for each level of nesting.
             while (innerException != null)
             {
-                errorBuilder.AppendLine($"InnerException {innerException}: {innerException.Message}");
+                errorBuilder.AppendLine($"InnerException {innerException.GetType()}: {innerException.Message}");
                 errorBuilder.AppendLine(innerException.StackTrace);
                 innerException = innerException.InnerException;
             }

@@ -166,7 +166,8 @@ internal sealed class MessageList
             ImGui.SameLine(0f, 0f);
         }
         var indent = cell;
-        indent.X += _stampColumnWidth;
+        if (_stampVisible)
+            indent.X += _stampColumnWidth;
         ImGui.SetCursorPos(indent);
     }
 

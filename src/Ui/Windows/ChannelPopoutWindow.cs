@@ -133,13 +133,15 @@ internal sealed class ChannelPopoutWindow : Window, IFocusableChatWindow
 
         Bound.Unread = 0;
         float footerHeight = InputBar.Height;
-        using ImRaii.ChildDisposable child = ImRaii.Child(
+        using (ImRaii.ChildDisposable child = ImRaii.Child(
             $"##telrotro-popout-body-{_slotIndex}",
-            new Vector2(-1, -footerHeight));
-        if (child.Success)
+            new Vector2(-1, -footerHeight)))
         {
-            _backdrop.Draw(0f, 0f, 0.1f, 0.45f);
-            _messages.Draw(Bound);
+            if (child.Success)
+            {
+                _backdrop.Draw(0f, 0f, 0.1f, 0.45f);
+                _messages.Draw(Bound);
+            }
         }
 
         _input.Draw(Bound);

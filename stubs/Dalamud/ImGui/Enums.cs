@@ -118,7 +118,6 @@ public enum ImGuiSelectableFlags
 public enum ImGuiHoveredFlags
 {
     None = 0,
-    AllowWhenBlockedByActiveItem = 1 << 7,
     AllowWhenDisabled = 1 << 10,
 }
 

@@ -218,7 +218,7 @@ internal sealed class ColorPicker
             }
         }
 
-        if (resetDisabled && ImGui.IsItemHovered(ImGuiHoveredFlags.AllowWhenBlockedByActiveItem))
+        if (resetDisabled && ImGui.IsItemHovered(ImGuiHoveredFlags.AllowWhenDisabled))
         {
             ImGui.SetTooltip(TelrotroStrings.Settings_Theme_ResetUnavailable);
         }

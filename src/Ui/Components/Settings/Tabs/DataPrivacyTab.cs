@@ -518,7 +518,7 @@ internal sealed class DataPrivacyTab
             catch (Exception ex)
             {
                 _logger.LogError(ex, "Manual maintenance failed");
-                Notify(Strings.Settings_Database_ClearError, NotificationType.Error);
+                Notify(Strings.Settings_Database_MaintenanceError, NotificationType.Error);
             }
             finally
             {
