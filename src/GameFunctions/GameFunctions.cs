@@ -11,8 +11,8 @@ namespace IxroTra.GameFunctions;
 
 internal sealed class GameFunctions
 {
-    /// <summary>Keys that were down last frame, so a held key fires its bind once.</summary>
-    // The bind keys held this frame and last frame; the two sets swap each poll.
+    // The bind keys held this frame and last frame, so a held key fires its bind once; the two
+    // sets swap each poll.
     private HashSet<VirtualKey> _held = [];
     private HashSet<VirtualKey> _heldLastFrame = [];
 

@@ -229,6 +229,9 @@ public sealed class FirstRunWizard : Window
         ImGui.Dummy(new Vector2(0, ImGui.GetTextLineHeight() + (6f * scale)));
     }
 
+    /// <summary>The primary nav pill's width; the footer reserves the same.</summary>
+    private static float PrimaryPillWidth(string label) => ImGui.CalcTextSize(label).X + (36f * Metrics.Scale);
+
     /// <summary>
     /// The primary nav pill: a slip-cut accent polygon with a faint vertical
     /// gradient on top and the label centred in contrasting ink. Hover
@@ -239,7 +242,7 @@ public sealed class FirstRunWizard : Window
         var scale = Metrics.Scale;
         var theme = Plugin.ThemeRegistry.Active.Colors;
         var dl = ImGui.GetWindowDrawList();
-        var pillSize = new Vector2(ImGui.CalcTextSize(label).X + (36f * scale), ImGui.GetFrameHeight());
+        var pillSize = new Vector2(PrimaryPillWidth(label), ImGui.GetFrameHeight());
 
         var pos = ImGui.GetCursorScreenPos();
         bool clicked = ImGui.InvisibleButton($"##wiz-primary-{label}", pillSize);
@@ -310,7 +313,7 @@ public sealed class FirstRunWizard : Window
     private void DrawFooter(bool showBack, bool showSkip, string primaryLabel, Action onPrimary)
     {
         float spacingY = ImGui.GetStyle().ItemSpacing.Y;
-        float primaryW = ImGui.CalcTextSize(primaryLabel).X + (36f * Metrics.Scale);
+        float primaryW = PrimaryPillWidth(primaryLabel);
         var avail = ImGui.GetContentRegionAvail();
         float footerH = ImGui.GetFrameHeightWithSpacing();
         float filler = avail.Y - footerH - spacingY;

@@ -21,7 +21,6 @@ public static class ImGuiStandIn
     /// <summary>Frames begun so far.</summary>
     public static int FrameCount { get; private set; }
 
-
     /// <summary>Whether Enter counts as pressed this frame (a queued type is due).</summary>
     internal static bool EnterPressed { get; private set; }
 
