@@ -9,7 +9,6 @@ using Dalamud.Interface.Utility;
 using Dalamud.Interface.Utility.Raii;
 using FFXIVClientStructs.FFXIV.Client.UI.Agent;
 using IxroTra.Code;
-using IxroTra.Config;
 using IxroTra.GameFunctions;
 using IxroTra.GameFunctions.Logic;
 using IxroTra.GameFunctions.Types;

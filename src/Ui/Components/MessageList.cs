@@ -3,7 +3,6 @@ using System.Numerics;
 using Dalamud.Bindings.ImGui;
 using Dalamud.Interface.ManagedFontAtlas;
 using Dalamud.Interface.Utility;
-using IxroTra.Payloads;
 using IxroTra.Resources;
 using IxroTra.Ui.StyleEngine;
 using IxroTra.Util;

@@ -3,7 +3,6 @@ using System.Numerics;
 using Dalamud.Bindings.ImGui;
 using Dalamud.Interface;
 using Dalamud.Interface.Utility.Raii;
-using IxroTra.Order;
 using IxroTra.Resources;
 using IxroTra.Themes;
 using IxroTra.Util;

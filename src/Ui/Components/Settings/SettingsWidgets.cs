@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Numerics;
 using Dalamud.Bindings.ImGui;
-using IxroTra.Services.Abstractions.Time;
 using IxroTra.Ui.StyleEngine;
 using IxroTra.Ui.StyleEngine.Widgets;
 

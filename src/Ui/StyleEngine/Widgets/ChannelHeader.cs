@@ -4,7 +4,6 @@ using Dalamud.Bindings.ImGui;
 using Dalamud.Interface;
 using Dalamud.Interface.ManagedFontAtlas;
 
-using IxroTra.Models;
 using IxroTra.Themes;
 using IxroTra.Ui.Components;
 using IxroTra.Util;

@@ -1,6 +1,4 @@
 using Dalamud.Bindings.ImGui;
-using IxroTra.Data.Chat;
-using IxroTra.Interface.Style;
 using IxroTra.Resources;
 using IxroTra.Ui.StyleEngine;
 

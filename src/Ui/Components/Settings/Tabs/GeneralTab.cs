@@ -4,7 +4,6 @@ using System.Numerics;
 
 using Dalamud.Bindings.ImGui;
 
-using IxroTra.Interface.ImGuiSeStringRenderer;
 using IxroTra.Resources;
 using IxroTra.Ui.StyleEngine;
 using IxroTra.Ui.StyleEngine.Widgets;
