@@ -11,7 +11,7 @@ namespace IxroTra.SelfTests;
 /// is forced off for the duration so the animation path is the one exercised.
 /// </summary>
 internal sealed class HoverStateFootprintStep : ISelfTestStep {
-    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps (CLAUDE.md §2).</summary>
+    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps.</summary>
     public string Name => "IxroTra - HoverState registry footprint";
 
     public SelfTestStepResult RunStep() {

@@ -17,7 +17,7 @@ internal sealed class MainWindowFlagsStep : ISelfTestStep {
         this.plugin = plugin;
     }
 
-    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps (CLAUDE.md §2).</summary>
+    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps.</summary>
     public string Name => "IxroTra - MainWindow flags";
 
     public SelfTestStepResult RunStep() {

@@ -18,7 +18,7 @@ namespace IxroTra.SelfTests;
 /// plays and no tabs are found or mutated.
 /// </summary>
 internal sealed class NotificationSoundSelectStep : ISelfTestStep {
-    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps (CLAUDE.md §2).</summary>
+    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps.</summary>
     public string Name => "IxroTra - Notification sound selection";
 
     public SelfTestStepResult RunStep() {

@@ -14,7 +14,7 @@ internal sealed class OnOpenMainUiRoutesMainWindowStep : ISelfTestStep {
         _plugin = plugin;
     }
 
-    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps (CLAUDE.md §2).</summary>
+    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps.</summary>
     public string Name => "IxroTra - OpenMainUi routes to MainWindow";
 
     public SelfTestStepResult RunStep() {

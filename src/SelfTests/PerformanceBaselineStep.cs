@@ -32,7 +32,7 @@ internal sealed class PerformanceBaselineStep : ISelfTestStep {
         _plugin = plugin;
     }
 
-    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps (CLAUDE.md §2).</summary>
+    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps.</summary>
     public string Name => "IxroTra - Performance baseline capture";
 
     public SelfTestStepResult RunStep() {

@@ -17,7 +17,7 @@ internal sealed class QuickPickerSelfTestStep : ISelfTestStep {
         _plugin = plugin;
     }
 
-    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps (CLAUDE.md §2).</summary>
+    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps.</summary>
     public string Name => "IxroTra - Theme quick-picker contract";
 
     public SelfTestStepResult RunStep() {

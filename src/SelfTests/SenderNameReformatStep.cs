@@ -19,7 +19,7 @@ internal sealed class SenderNameReformatStep : ISelfTestStep {
         this.plugin = plugin;
     }
 
-    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps (CLAUDE.md §2).</summary>
+    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps.</summary>
     public string Name => "IxroTra - sender name reformat";
 
     public SelfTestStepResult RunStep() {

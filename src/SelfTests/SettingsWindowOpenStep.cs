@@ -14,7 +14,7 @@ internal sealed class SettingsWindowOpenStep : ISelfTestStep {
         _plugin = plugin;
     }
 
-    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps (CLAUDE.md §2).</summary>
+    /// <summary>No loc key — developer-machine diagnostic, matching the other self-test steps.</summary>
     public string Name => "IxroTra - Settings window toggles via direct call";
 
     public SelfTestStepResult RunStep() {

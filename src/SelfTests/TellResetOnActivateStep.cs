@@ -18,12 +18,12 @@ using IxroTra.Util;
 namespace IxroTra.SelfTests;
 
 /// <summary>
-/// DEC-008 — a returning/stale tell tab that is NOT in flight (no open
+/// A returning/stale tell tab that is NOT in flight (no open
 /// "reply window") must have its tell channel + tell target cleared when it is
 /// switched TO, while re-clicked, bound and coherent non-tell tabs keep their state.
 ///
 /// Every branch operates only on locally-constructed Tab objects — never
-/// tabManager.Tabs. All ChunkUtil-derived chunks use ChunkSource.Content / ChatType 10.
+/// tabManager.Tabs. All ChunkUtil-derived chunks use ChunkSource.Content / ChatType.Say.
 /// </summary>
 internal sealed class TellResetOnActivateStep : ISelfTestStep
 {

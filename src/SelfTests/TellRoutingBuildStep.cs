@@ -16,7 +16,7 @@ using IxroTra.Util;
 namespace IxroTra.SelfTests;
 
 /// <summary>
-/// COMP-1 + CORR-1 — pure-logic checks on InputBar.BuildOutgoing. No game
+/// Pure-logic checks on InputBar.BuildOutgoing. No game
 /// state is touched: only locally-constructed Tab/TellTarget objects and a direct
 /// call to Plugin.InputBar's self-test entry point.
 /// </summary>
@@ -76,7 +76,7 @@ internal sealed class TellRoutingBuildStep(Plugin plugin) : ISelfTestStep
             return SelfTestStepResult.Fail;
         }
 
-        // --- Negative (COMP-1): a tell tab whose target doesn't resolve falls back ---
+        // --- Negative: a tell tab whose target doesn't resolve falls back ---
         var badTab = new Tab();
         badTab.CurrentChannel.Channel = InputChannel.Tell;
         // uint.MaxValue serves as a world id the sheet is expected not to hold. The case asserts
@@ -96,7 +96,7 @@ internal sealed class TellRoutingBuildStep(Plugin plugin) : ISelfTestStep
             return SelfTestStepResult.Fail;
         }
 
-        // --- Negative (CORR-1): a promoted tab is no longer in reply mode ---
+        // --- Negative: a promoted tab is no longer in reply mode ---
         // A pinned temp tab still carries its tell binding; the promote guard must
         // strip it *before* the next outgoing send.
         var promotedTab = new Tab();

@@ -29,7 +29,7 @@ internal sealed class ThemeRegistryInitHostedService : IHostedService
         // which is not wired yet at this point.
         registry.SwitchSilent(Plugin.Config.Theme);
 
-        // Wire Font Forge deps: typography lookup + change detector.
+        // Wire FontManager deps: typography lookup + change detector.
         fontManager.SetTypographySource(() => registry.Active.Typography);
         // From here on, every active-theme change asks FontManager to rebuild delegate fonts.
         registry.SetActiveChangedCallback(() => fontManager.RebuildDelegateFontsIfChanged());
