@@ -32,7 +32,7 @@ internal sealed class TellResetOnActivateStep : ISelfTestStep
     /// so all test tabs filter the same way. The value is only passed through and is never
     /// interpreted here.
     /// </summary>
-    private const ChatSource ALL_MASK = (ChatSource)4094;
+    private const ChatSource ALL_MASK = TabsUtil.AllSources;
 
     public string Name => "IxroTra - Tell reset on tab activate";
 
