@@ -123,7 +123,7 @@ internal sealed class ThemeCrossfadeSelfTestStep : ISelfTestStep
 
                 // Read after Switch, so this is the new theme's cache, the end the fade moves
                 // towards; liveOrigin is the one it moves from.
-                var expectedOrigin = reg.Active.AbgrCache;
+                var expectedEnd = reg.Active.AbgrCache;
 
                 // A false here means the second switch ended or skipped the fade, and that fails
                 // the step at once instead of waiting.
@@ -136,7 +136,7 @@ internal sealed class ThemeCrossfadeSelfTestStep : ISelfTestStep
                 // A successful lerp produces a value between the two endpoints;
                 // equal to either endpoint means the swap snapped.
                 bool equalsLiveOrigin   = midAbgr.Equals(liveOrigin);
-                bool equalsExpectedEnd  = midAbgr.Equals(expectedOrigin);
+                bool equalsExpectedEnd  = midAbgr.Equals(expectedEnd);
                 if (equalsLiveOrigin || equalsExpectedEnd)
                 {
                     ImGui.Text("Mid-switch failed: lerped value is an identity snap.");
