@@ -10,6 +10,7 @@ using Dalamud.Bindings.ImGui;
 using Dalamud.Plugin.SelfTest;
 using IxroTra.Code;
 using IxroTra.Ui.Components;
+using IxroTra.Util;
 
 namespace IxroTra.SelfTests;
 
@@ -24,7 +25,7 @@ namespace IxroTra.SelfTests;
 /// </summary>
 internal sealed class TopTabUnderlineStep : ISelfTestStep
 {
-    private const ChatSource ALL_MASK = (ChatSource)4094;
+    private const ChatSource ALL_MASK = TabsUtil.AllSources;
 
     private readonly Plugin _plugin;
 
