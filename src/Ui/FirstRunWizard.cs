@@ -167,14 +167,14 @@ public sealed class FirstRunWizard : Window
     private void DrawPagination()
     {
         var dl = ImGui.GetWindowDrawList();
-        var windowSize = ImGui.GetContentRegionAvail();
+        var avail = ImGui.GetContentRegionAvail();
         var origin = ImGui.GetCursorScreenPos();
         var scale = Metrics.Scale;
         float dotR = 4f * scale;
         float dotStep = dotR * 4.5f;
         float dotsTotalW = (TotalSteps - 1) * dotStep;
         float rightInset = dotR;
-        float x = origin.X + windowSize.X - dotsTotalW - rightInset;
+        float x = origin.X + avail.X - dotsTotalW - rightInset;
         var theme = Plugin.ThemeRegistry.Active.Colors;
         var filledAbgr = ColourUtil.EnsureContrast(
             ColourUtil.RgbaToAbgr(theme.Accent),

@@ -59,10 +59,10 @@ internal static class Badge
             return Vector2.Zero;
         }
 
-        BadgeStyle materialStyle = styleOverride ?? new BadgeStyle();
-        return WidgetGeometry.Badge(ImGui.CalcTextSize(Format(count, materialStyle.MaxCount)),
-                                    materialStyle.PaddingX * Metrics.Scale,
-                                    materialStyle.Height * Metrics.Scale);
+        BadgeStyle style = styleOverride ?? new BadgeStyle();
+        return WidgetGeometry.Badge(ImGui.CalcTextSize(Format(count, style.MaxCount)),
+                                    style.PaddingX * Metrics.Scale,
+                                    style.Height * Metrics.Scale);
     }
 
     /// <summary>
@@ -79,13 +79,13 @@ internal static class Badge
             return;
         }
 
-        BadgeStyle materialStyle = styleOverride ?? new BadgeStyle();
-        string label = Format(count, materialStyle.MaxCount);
-        Vector2 size = CalcSize(count, materialStyle);
+        BadgeStyle style = styleOverride ?? new BadgeStyle();
+        string label = Format(count, style.MaxCount);
+        Vector2 size = CalcSize(count, style);
 
         ImDrawListPtr drawList = ImGui.GetWindowDrawList();
         Vector2 max = origin + size;
-        uint fill = (accentAbgr & 0x00FFFFFFu) | ((uint)Math.Clamp(MathF.Round(255f * materialStyle.FillAlpha), 0f, 255f) << 24);
+        uint fill = (accentAbgr & 0x00FFFFFFu) | ((uint)Math.Clamp(MathF.Round(255f * style.FillAlpha), 0f, 255f) << 24);
         drawList.AddRectFilled(origin, max, fill, size.Y * 0.5f);
         drawList.AddRect(origin, max, accentAbgr, size.Y * 0.5f);
 

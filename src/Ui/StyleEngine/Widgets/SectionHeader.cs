@@ -65,11 +65,11 @@ internal static class SectionHeader
         var rowSize = new Vector2(width, spaceAbove + titleHeight + spaceBelow + descHeight + (description == null ? 0f : 2f));
 
         ImGui.SetCursorScreenPos(origin);
-        var hitbox = ImGui.InvisibleButton($"##telrotro-section-{key}", rowSize) && !disabled;
+        var clicked = ImGui.InvisibleButton($"##telrotro-section-{key}", rowSize) && !disabled;
         var hovered = ImGui.IsItemHovered() && !disabled;
         var hoverT = HoverState.Query(key, hovered);
 
-        if (hitbox)
+        if (clicked)
         {
             open = !open;
             Open[key] = open;
