@@ -101,7 +101,7 @@ internal sealed class CommandHelpWindow : Window
         }
 
         // The description is converted into chunks anew on every Draw call rather than cached.
-        var chunks = ChunkUtil.ToChunks(_commandDescription.Value.ToDalamudString(), ChunkSource.None, null).ToList();
+        var chunks = ChunkUtil.ToChunks(_commandDescription.Value.ToDalamudString(), ChunkSource.None, null);
         _chunkRenderer.DrawChunks(chunks, true, null, 0f);
     }
 }

@@ -33,7 +33,7 @@ internal sealed class ChannelPopoutWindow : Window, IFocusableChatWindow
         SurfaceBackdrop backdrop,
         ThemeRegistry themes,
         TokenResolver resolver)
-        : base($"{"IxroTra"}###telrotro_popout_{slotIndex}")
+        : base($"IxroTra###telrotro_popout_{slotIndex}")
     {
         _slotIndex = slotIndex;
         _messages = messages;

@@ -32,7 +32,7 @@ internal static class ToggleSwitch {
 
     internal static System.Numerics.Vector2 CalcSize(ToggleSwitchStyle? styleOverride = null) {
         var style = styleOverride ?? new ToggleSwitchStyle();
-        return WidgetGeometry.Toggle(ImGui.GetFrameHeight(), style.WidthFactor, 0f).Item1;
+        return WidgetGeometry.Toggle(ImGui.GetFrameHeight(), style.WidthFactor, 0f).size;
     }
 
     internal static void Draw(uint id, System.Numerics.Vector2 origin, bool value, ToggleSwitchColors colors, ToggleSwitchStyle? styleOverride = null) {
