@@ -675,7 +675,7 @@ public sealed class FirstRunWizard : Window
         if (isSelected)
             dl.AddRectFilled(
                 pos,
-                new Vector2(pos.X + 2f * scale, end.Y),
+                new Vector2(pos.X + CardAccentBarRaw * scale, end.Y),
                 accentAbgr);
 
         float textX = pos.X + (CardPadXRaw + CardAccentBarRaw) * scale;
