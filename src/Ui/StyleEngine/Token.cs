@@ -57,7 +57,7 @@ public enum Token
     StatusWarning,
     StatusInfo,
 
-    // Surface-token additions.
+    // Extra surface shades and text tones.
     SurfaceBase,
     SurfaceRaised,
     SurfaceHover,

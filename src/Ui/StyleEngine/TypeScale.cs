@@ -5,7 +5,7 @@ namespace IxroTra.Ui.StyleEngine;
 /// </summary>
 /// <remarks>
 /// The Fonts tab sets the base size. Type scale describes how the role faces
-/// (label, body, data) sit under that base.
+/// (body, sender, meta) sit under that base.
 /// </remarks>
 internal static class TypeScale
 {
@@ -13,9 +13,9 @@ internal static class TypeScale
 
     private static readonly float[] Factors =
     {
-        1.00f, // Label
         1.00f, // Body
-        0.82f, // Data
+        1.00f, // Sender
+        0.82f, // Meta
     };
 
     internal static float FactorOf(TypeRole role)
