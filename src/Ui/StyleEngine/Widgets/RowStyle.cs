@@ -3,7 +3,7 @@ namespace IxroTra.Ui.StyleEngine.Widgets;
 /// <summary>
 /// Row styling: the active accent bar's width, whether the row draws a
 /// bottom separator line, and how far the active row's fill bridges its
-/// own bottom edge.
+/// own right edge.
 /// </summary>
 internal readonly record struct RowStyle
 {
