@@ -7,8 +7,8 @@
 namespace IxroTra.Util;
 
 /// <summary>
-/// Pure decision core for the battle / cutscene chat-hide behaviour
-/// (issue #31). Kept free of any FFXIV / ImGui call so the full matrix of
+/// Pure decision core for the battle / cutscene chat-hide behaviour.
+/// Kept free of any FFXIV / ImGui call so the full matrix of
 /// reasons × conditions is unit-testable in isolation.
 ///
 /// A single [C]-toggle key covers a monitor dedicated to the *playing*

@@ -6,9 +6,9 @@ namespace IxroTra._Helpers;
 
 public static class TabSoundDecision
 {
-    /// Per-tab sound gating (issue #29). The active tab never plays here;
+    /// Per-tab sound gating. The active tab never plays here;
     /// inactive tabs fire only when the per-tab toggle is on AND the global
-    /// SoundsTab master switch is on.
+    /// PlaySounds master switch is on.
     public static bool ShouldPlay(bool isActiveTab, bool tabSoundEnabled, bool globalSoundsEnabled)
         => !isActiveTab && tabSoundEnabled && globalSoundsEnabled;
 }
