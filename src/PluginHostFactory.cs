@@ -243,10 +243,9 @@ internal static class PluginHostFactory
             sp.GetRequiredService<CustomAudioPlayer>()));
         services.AddSingleton(sp =>
         {
-            var plugin_ = sp.GetRequiredService<Plugin>();
             var messageManager = sp.GetRequiredService<MessageManager>();
             return new AutoTellTabsService(
-                plugin_,
+                sp.GetRequiredService<Plugin>(),
                 messageManager,
                 messageManager.Store,
                 sp.GetRequiredService<ILogger<AutoTellTabsService>>());
