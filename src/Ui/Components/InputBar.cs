@@ -145,8 +145,7 @@ internal sealed class InputBar
             && _disclosureArmedBuffer != null
             && _pendingMessage == _disclosureArmedBuffer)
         {
-            var warn = ImGuiColors.DalamudYellow;
-            ImGui.TextColored(warn, TelrotroStrings.ChatInput_PluginDisclosure_Warning);
+            ImGui.TextColored(ImGuiColors.DalamudYellow, TelrotroStrings.ChatInput_PluginDisclosure_Warning);
         }
 
         // Render symbol picker AFTER our composition so the popup overlays cleanly.
@@ -599,7 +598,7 @@ internal sealed class InputBar
                 popupWidth = MathF.Max(popupWidth, PopupRow.CalcWidth(TelrotroStrings.Settings_QuickPicker_Tooltip, FontAwesomeIcon.Palette, _fonts));
             popupWidth = MathF.Max(popupWidth, PopupRow.CalcWidth(TelrotroStrings.InputBar_Settings_Tooltip, FontAwesomeIcon.Cog, _fonts));
             popupWidth = MathF.Max(popupWidth, PopupRow.CalcWidth(Language.Context_ScreenshotMode, FontAwesomeIcon.Camera, _fonts));
-            if ((Plugin.Config.ShowHideButton) && _onHideWindow != null)
+            if (Plugin.Config.ShowHideButton && _onHideWindow != null)
                 popupWidth = MathF.Max(popupWidth, PopupRow.CalcWidth(TelrotroStrings.InputBar_HideChat_Tooltip, FontAwesomeIcon.EyeSlash, _fonts));
             if (OnPopIn != null)
                 popupWidth = MathF.Max(popupWidth, PopupRow.CalcWidth(TelrotroStrings.InputBar_PopIn_Tooltip, FontAwesomeIcon.Times, _fonts));
@@ -621,7 +620,7 @@ internal sealed class InputBar
                 Plugin.Config.ScreenshotMode = !Plugin.Config.ScreenshotMode;
                 Plugin.Instance.SaveConfig();
             }
-            if ((Plugin.Config.ShowHideButton) && _onHideWindow != null)
+            if (Plugin.Config.ShowHideButton && _onHideWindow != null)
             {
                 if (PopupRow.Draw("##mm-hide", TelrotroStrings.InputBar_HideChat_Tooltip, false, _fonts, FontAwesomeIcon.EyeSlash))
                 {
@@ -747,7 +746,7 @@ internal sealed class InputBar
             bool accept = ImGui.Selectable(item.Text + "##" + item.Group + "/" + item.Row, selected) || hoveredItem == row;
             if (row < 10)
             {
-                var vk = ((int)row + 1) % 10;
+                var vk = (row + 1) % 10;
                 var keyStr = string.Format(Language.AutoTranslate_Completion_Key, vk);
                 var size = ImGui.CalcTextSize(keyStr);
                 ImGui.SameLine(ImGui.GetContentRegionAvail().X - size.X);

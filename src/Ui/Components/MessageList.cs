@@ -383,11 +383,9 @@ internal sealed class MessageList
     private static string FormatTimestamp(DateTimeOffset date)
     {
         var localDateTimeOffset = date.ToLocalTime();
-        var timestampText = Plugin.Config.Use24HourClock
+        return Plugin.Config.Use24HourClock
             ? localDateTimeOffset.ToString("HH:mm", CultureInfo.InvariantCulture)
             : localDateTimeOffset.ToString("h:mm tt", CultureInfo.InvariantCulture);
-
-        return timestampText;
     }
 }
 

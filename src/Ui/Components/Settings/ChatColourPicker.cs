@@ -135,8 +135,7 @@ internal sealed class ChatColourPicker
 
     private static string GetPresetLabel(ChatColourPreset preset)
     {
-        var resourceKey = preset.LocalizationKey;
-        var localised = TelrotroStrings.ResourceManager.GetString(resourceKey, TelrotroStrings.Culture);
+        var localised = TelrotroStrings.ResourceManager.GetString(preset.LocalizationKey, TelrotroStrings.Culture);
         return !string.IsNullOrEmpty(localised) ? localised : preset.DisplayName;
     }
 

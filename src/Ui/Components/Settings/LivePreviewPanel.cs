@@ -190,10 +190,9 @@ internal sealed class LivePreviewPanel : IDisposable
 
         // channel banner
         var lineHeight = ImGui.GetTextLineHeight() + 8;
-        const string channel = MockChannel;
         dl.DrawTrackedText(
             new Vector2(areaTopLeft.X + 6, areaTopLeft.Y + 4),
-            channel,
+            MockChannel,
             ColourUtil.EnsureContrast(ColourUtil.RgbaToAbgr(theme.Colors.Accent), 
                                       ColourUtil.RgbaToAbgr(theme.Colors.Surface), 
                                         4.5f), 
