@@ -26,11 +26,11 @@ internal static class CardClipPlanner {
         var before = 0f;
         var after = 0f;
 
-        var ruleTop = 0f;
+        var cardTop = 0f;
         for (var i = 0; i < count; i++) {
-            var ruleBottom = ruleTop + heights[i];
+            var cardBottom = cardTop + heights[i];
 
-            if (ruleBottom > top && ruleTop < bottom) {
+            if (cardBottom > top && cardTop < bottom) {
                 if (first < 0) {
                     first = i;
                 }
@@ -42,7 +42,7 @@ internal static class CardClipPlanner {
                 after += heights[i];
             }
 
-            ruleTop = ruleBottom;
+            cardTop = cardBottom;
         }
 
         return new CardClipPlan(first, last, before, after);

@@ -326,12 +326,12 @@ internal sealed class MessageList
         else
             RowSurfaceScope.Fill(rectMin, rectMax, wash, rounding);
 
-        var gold = ColourUtil.ApplyAlpha(ColourUtil.RgbaToAbgr(accent), intensity);
+        var barColor = ColourUtil.ApplyAlpha(ColourUtil.RgbaToAbgr(accent), intensity);
         var barMax = new Vector2(rectMin.X + 2f * scale, rectMax.Y);
         if (direct)
-            dl.AddRectFilled(rectMin, barMax, gold);
+            dl.AddRectFilled(rectMin, barMax, barColor);
         else
-            RowSurfaceScope.Fill(rectMin, barMax, gold, 0f);
+            RowSurfaceScope.Fill(rectMin, barMax, barColor, 0f);
     }
 
     private void DrawLinearAndMeasure(Guid tabId, IReadOnlyList<Message> messages, Action<Message, string> drawRow)

@@ -92,11 +92,11 @@ internal sealed class LivePreviewPanel : IDisposable
         dl.AddRectFilledMultiColor(new Vector2(cursor.X + 2 * third, cursor.Y), end, 
             primaryLightAbgr, primaryGlowAbgr, primaryGlowAbgr, primaryLightAbgr);
 
-        const string gltch = "IxroTra";
+        const string brandName = "IxroTra";
 
-        var textSize = ImGui.CalcTextSize(gltch);
+        var textSize = ImGui.CalcTextSize(brandName);
         var textPos = new Vector2(cursor.X + (width - textSize.X) * 0.5f, cursor.Y + (24 - textSize.Y) * 0.5f);
-        dl.AddText(textPos, ColourUtil.RgbaToAbgr(theme.Colors.TextPrimary), gltch);
+        dl.AddText(textPos, ColourUtil.RgbaToAbgr(theme.Colors.TextPrimary), brandName);
 
         ImGui.Dummy(new Vector2(width, 24));
     }
@@ -220,7 +220,7 @@ internal sealed class LivePreviewPanel : IDisposable
         var rowTop = areaTopLeft.Y + lineHeight + 4;
         var font = Plugin.Instance.FontManager;
         // Prefer the custom italic font when custom fonts are enabled
-        var italCustomFont = Plugin.Config.FontsEnabled && font.ItalicFont != null ? font.ItalicFont : font.AxisItalic;
+        var italicFont = Plugin.Config.FontsEnabled && font.ItalicFont != null ? font.ItalicFont : font.AxisItalic;
         for (var r = 0; r < messages.Length; r++)
         {
             var y = rowTop + r * rowHeight;
@@ -228,7 +228,7 @@ internal sealed class LivePreviewPanel : IDisposable
             var textPos = new Vector2(areaTopLeft.X + 6 + stampColumnWidth, y);
             var col = ColourUtil.RgbaToAbgr(messages[r].color);
             if (r == 0)
-                using (italCustomFont.Push())
+                using (italicFont.Push())
                     dl.AddText(textPos, col, messages[r].text);
             else
                 dl.AddText(textPos, col, messages[r].text);

@@ -72,11 +72,11 @@ internal sealed class TabSidebar
         {
             if (!child.Success) return;
 
-            var theme  = _themes.Active.Colors;
+            var colors = _themes.Active.Colors;
             var dl     = ImGui.GetWindowDrawList();
             var origin = ImGui.GetWindowPos();
             var bottom = origin + ImGui.GetWindowSize();
-            var accent = _resolver.Resolve(Token.AccentPrimary, theme).RgbaToAbgr();
+            var accent = _resolver.Resolve(Token.AccentPrimary, colors).RgbaToAbgr();
 
             // Light dark wash over the child's surface to set the column apart.
             dl.AddRectFilled(origin, bottom, 0x38000000);
@@ -93,11 +93,11 @@ internal sealed class TabSidebar
             // Per-frame draw state shared by every entry.
             var palette = new SidebarPalette
             {
-                Text = _resolver.Resolve(Token.Text, theme).RgbaToAbgr(),
-                TextMuted = _resolver.Resolve(Token.TextMuted, theme).RgbaToAbgr(),
+                Text = _resolver.Resolve(Token.Text, colors).RgbaToAbgr(),
+                TextMuted = _resolver.Resolve(Token.TextMuted, colors).RgbaToAbgr(),
                 Accent = accent,
-                Hover = _resolver.Resolve(Token.SurfaceHover, theme).RgbaToAbgr(),
-                Surface = _resolver.Resolve(Token.SurfaceBase, theme).RgbaToAbgr(),
+                Hover = _resolver.Resolve(Token.SurfaceHover, colors).RgbaToAbgr(),
+                Surface = _resolver.Resolve(Token.SurfaceBase, colors).RgbaToAbgr(),
                 IconFont = iconFont,
                 IconSize = iconSize,
             };
@@ -154,10 +154,10 @@ internal sealed class TabSidebar
         }
 
         var baseLabel = active ? p.Text : ColourUtil.Lerp(p.TextMuted, p.Text, hover);
-        var final = active ? p.Accent.EnsureContrast(p.Surface, 3f) : baseLabel.EnsureContrast(p.Surface, 3f);
+        var iconColor = active ? p.Accent.EnsureContrast(p.Surface, 3f) : baseLabel.EnsureContrast(p.Surface, 3f);
         var iconX = min.X + 12f * ui;
         var iconTop = MetricsMath.Center(height, p.IconSize);
-        dl.AddText(p.IconFont, p.IconSize, new Vector2(iconX, min.Y + iconTop), final, icon.ToIconString());
+        dl.AddText(p.IconFont, p.IconSize, new Vector2(iconX, min.Y + iconTop), iconColor, icon.ToIconString());
 
         var labelSize = ImGui.CalcTextSize(label);
         var labelX = iconX + p.IconSize + 9f * ui;

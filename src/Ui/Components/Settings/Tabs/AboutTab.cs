@@ -113,25 +113,25 @@ internal sealed class AboutTab
     {
         var kind = HonorificStatus.Resolve(_honorific.IsAvailable, _honorific.DetectedApiVersion);
         LastHonorificStatusKey = kind.ToString();
-        var theme = _themes.Active.Colors;
+        var colors = _themes.Active.Colors;
         switch (kind)
         {
             case HonorificStatusKind.Detected when _honorific.DetectedApiVersion is { } v:
-                DrawStatusGlyph('●', theme.StatusSuccess);
+                DrawStatusGlyph('●', colors.StatusSuccess);
                 ImGui.SameLine();
                 ImGui.TextUnformatted(string.Format(
                     TelrotroStrings.Settings_Integrations_Honorific_Status_Detected,
                     v.Item1, v.Item2));
                 break;
             case HonorificStatusKind.Incompatible when _honorific.DetectedApiVersion is { } iv:
-                DrawStatusGlyph('⚠', theme.StatusWarning);
+                DrawStatusGlyph('⚠', colors.StatusWarning);
                 ImGui.SameLine();
                 ImGui.TextUnformatted(string.Format(
                     TelrotroStrings.Settings_Integrations_Honorific_Status_Incompatible,
                     3u, iv.Item1, iv.Item2));
                 break;
             default:
-                DrawStatusGlyph('○', theme.TextMuted);
+                DrawStatusGlyph('○', colors.TextMuted);
                 ImGui.SameLine();
                 ImGui.TextUnformatted(TelrotroStrings.Settings_Integrations_Honorific_Status_NotInstalled);
                 break;

@@ -859,11 +859,11 @@ internal sealed class DataPrivacyTab
 
         for (var g = 0; g < ChannelGroups.All.Length; g++)
         {
-            var (ngetter, types) = ChannelGroups.All[g];
+            var (getName, types) = ChannelGroups.All[g];
             var all = types.All(_exportChannels.Contains);
 
             if (_w.ToggleRow(ImGui.GetID($"privacy.export.group.{g}"),
-                    ngetter(), Preview(types), all) != all)
+                    getName(), Preview(types), all) != all)
             {
                 foreach (var type in types)
                 {
