@@ -61,11 +61,11 @@ internal sealed class MessageList
     {
         var faces = _fonts.EffectiveFontFingerprint();
         return new LayoutFingerprint(
-            faces.Item1,
-            faces.Item2,
-            faces.Item3,
-            faces.Item4,
-            faces.Item5,
+            faces.Global,
+            faces.Symbols,
+            faces.Sender,
+            faces.Meta,
+            faces.Italic,
             Plugin.Config.UseCompactDensity,
             Plugin.Config.FontsEnabled,
             Plugin.Config.UseTelrotroFont,

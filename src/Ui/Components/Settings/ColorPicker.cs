@@ -84,16 +84,16 @@ internal sealed class ColorPicker
             },
             (c, edits) => c with
             {
-                WindowBg = edits[0].Item2,
-                ChildBg = edits[1].Item2,
-                FrameBg = edits[2].Item2,
-                Surface = edits[3].Item2,
-                SurfaceHover = edits[4].Item2,
+                WindowBg = edits[0].Value,
+                ChildBg = edits[1].Value,
+                FrameBg = edits[2].Value,
+                Surface = edits[3].Value,
+                SurfaceHover = edits[4].Value,
             });
 
         DrawSection(ImGui.GetID("colors.borders"), TelrotroStrings.Settings_Theme_Group_Borders, buffer,
             c => new[] { ("Border", c.Border) },
-            (c, edits) => c with { Border = edits[0].Item2 });
+            (c, edits) => c with { Border = edits[0].Value });
 
         DrawSection(ImGui.GetID("colors.text"), TelrotroStrings.Settings_Theme_Group_Text, buffer,
             c => new[]
@@ -104,9 +104,9 @@ internal sealed class ColorPicker
             },
             (c, edits) => c with
             {
-                TextPrimary = edits[0].Item2,
-                TextMuted = edits[1].Item2,
-                TextDim = edits[2].Item2,
+                TextPrimary = edits[0].Value,
+                TextMuted = edits[1].Value,
+                TextDim = edits[2].Value,
             });
 
         DrawSection(ImGui.GetID("colors.brand.primary"), "Brand — Primary", buffer,
@@ -119,10 +119,10 @@ internal sealed class ColorPicker
             },
             (c, edits) => c with
             {
-                PrimaryDark = edits[0].Item2,
-                Primary = edits[1].Item2,
-                PrimaryLight = edits[2].Item2,
-                PrimaryGlow = edits[3].Item2,
+                PrimaryDark = edits[0].Value,
+                Primary = edits[1].Value,
+                PrimaryLight = edits[2].Value,
+                PrimaryGlow = edits[3].Value,
             });
 
         DrawSection(ImGui.GetID("colors.brand.accent"), "Brand — Accent", buffer,
@@ -134,14 +134,14 @@ internal sealed class ColorPicker
             },
             (c, edits) => c with
             {
-                AccentDark = edits[0].Item2,
-                Accent = edits[1].Item2,
-                AccentLight = edits[2].Item2,
+                AccentDark = edits[0].Value,
+                Accent = edits[1].Value,
+                AccentLight = edits[2].Value,
             });
 
         DrawSection(ImGui.GetID("colors.identity"), TelrotroStrings.Settings_Theme_Group_Identity, buffer,
             c => new[] { ("Identity", c.Identity) },
-            (c, edits) => c with { Identity = edits[0].Item2 });
+            (c, edits) => c with { Identity = edits[0].Value });
 
         DrawSection(ImGui.GetID("colors.status"), TelrotroStrings.Settings_Theme_Group_Status, buffer,
             c => new[]
@@ -153,10 +153,10 @@ internal sealed class ColorPicker
             },
             (c, edits) => c with
             {
-                StatusSuccess = edits[0].Item2,
-                StatusDanger = edits[1].Item2,
-                StatusWarning = edits[2].Item2,
-                StatusInfo = edits[3].Item2,
+                StatusSuccess = edits[0].Value,
+                StatusDanger = edits[1].Value,
+                StatusWarning = edits[2].Value,
+                StatusInfo = edits[3].Value,
             });
 
         ImGui.Separator();

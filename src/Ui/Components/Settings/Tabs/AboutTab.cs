@@ -121,14 +121,14 @@ internal sealed class AboutTab
                 ImGui.SameLine();
                 ImGui.TextUnformatted(string.Format(
                     TelrotroStrings.Settings_Integrations_Honorific_Status_Detected,
-                    v.Item1, v.Item2));
+                    v.Major, v.Minor));
                 break;
             case HonorificStatusKind.Incompatible when _honorific.DetectedApiVersion is { } iv:
                 DrawStatusGlyph('⚠', colors.StatusWarning);
                 ImGui.SameLine();
                 ImGui.TextUnformatted(string.Format(
                     TelrotroStrings.Settings_Integrations_Honorific_Status_Incompatible,
-                    3u, iv.Item1, iv.Item2));
+                    3u, iv.Major, iv.Minor));
                 break;
             default:
                 DrawStatusGlyph('○', colors.TextMuted);
