@@ -364,7 +364,7 @@ internal sealed class MessageList
                 _chunkRenderer.DrawChunks(message.Content, true, _handler);
             }
             // One spacer scaled with the UI scale between cards.
-            ImGui.Dummy(new Vector2(0, 6f * Metrics.Scale));
+            ImGui.Dummy(new Vector2(0, CardGapRaw * Metrics.Scale));
             return;
         }
 
@@ -377,7 +377,7 @@ internal sealed class MessageList
         ImGui.Indent(_stampColumnWidth);
         _chunkRenderer.DrawChunks(message.Content, true, _handler);
         ImGui.Unindent(_stampColumnWidth);
-        ImGui.Dummy(new Vector2(0, 6f * Metrics.Scale));
+        ImGui.Dummy(new Vector2(0, CardGapRaw * Metrics.Scale));
     }
 
     private static string FormatTimestamp(DateTimeOffset date)
