@@ -97,7 +97,7 @@ internal sealed class InputBar
         }
     }
 
-    // Safe append helper for callers that previously did `_pendingMessage += str`.
+    // Safe append helper.
     // Silently caps at BufferCapacity when adding would exceed it.
     public void AppendPending(string suffix)
     {
@@ -269,8 +269,7 @@ internal sealed class InputBar
         }
     }
 
-    // The actual InputText — kept inline (rather than extracted) so the existing send / history /
-    // slash-command logic stays close to where it was written.
+    // The actual InputText.
     // Rounded frame (6) with a 2px accent stripe on the left edge while active.
     private void DrawInputField(Tab? activeTab)
     {

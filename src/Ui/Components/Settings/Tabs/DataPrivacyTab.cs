@@ -628,7 +628,7 @@ internal sealed class DataPrivacyTab
     }
 
     /// <summary>
-    /// Phase 1 — counts stored rows by channel and what the privacy filter
+    /// Counts stored rows by channel and what the privacy filter
     /// would do with each one, on a connection of its own.
     /// </summary>
     private void StartCleanupPreview()
