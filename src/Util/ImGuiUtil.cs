@@ -162,7 +162,7 @@ internal static class ImGuiUtil
     /// tick or clear a whole group. A newly ticked type takes every source and target; a ticked
     /// type's node narrows them down flag by flag.
     /// </summary>
-    internal static void ChannelSelector(string label, Dictionary<ChatType, (ChatSource Source, ChatSource Reply)> channels)
+    internal static void ChannelSelector(string label, Dictionary<ChatType, (ChatSource Source, ChatSource Target)> channels)
     {
         using var node = ImRaii.TreeNode(label);
         if (!node.Success)
@@ -198,14 +198,14 @@ internal static class ImGuiUtil
                 if (!sources.Success || !channels.TryGetValue(type, out var selected))
                     continue;
                 var source = (int)selected.Source;
-                var reply = (int)selected.Reply;
+                var target = (int)selected.Target;
                 foreach (var flag in Enum.GetValues<ChatSource>().Where(f => f != ChatSource.None))
                 {
                     ImGui.CheckboxFlags($"{Language.ImGuiUtil_ChannelSelector_Source} {flag}", ref source, (int)flag);
                     ImGui.SameLine();
-                    ImGui.CheckboxFlags($"{Language.ImGuiUtil_ChannelSelector_Target} {flag}", ref reply, (int)flag);
+                    ImGui.CheckboxFlags($"{Language.ImGuiUtil_ChannelSelector_Target} {flag}", ref target, (int)flag);
                 }
-                channels[type] = ((ChatSource)source, (ChatSource)reply);
+                channels[type] = ((ChatSource)source, (ChatSource)target);
             }
         }
     }

@@ -15,7 +15,7 @@ internal sealed class TabEditor
     // Channel edits for the tab whose channel section is open go into working copies, which
     // are written back to the tab once that section closes or another tab starts editing.
     private Guid _editing = Guid.Empty;
-    private Dictionary<ChatType, (ChatSource Source, ChatSource Reply)>? _workingChannels;
+    private Dictionary<ChatType, (ChatSource Source, ChatSource Target)>? _workingChannels;
     private HashSet<Guid>? _workingExtraChat;
     private bool _workingExtraChatAll;
 
@@ -253,7 +253,7 @@ internal sealed class TabEditor
     private void SeedWorking(Tab tab)
     {
         _editing = tab.Identifier;
-        _workingChannels = new Dictionary<ChatType, (ChatSource Source, ChatSource Reply)>(tab.SelectedChannels);
+        _workingChannels = new Dictionary<ChatType, (ChatSource Source, ChatSource Target)>(tab.SelectedChannels);
         _workingExtraChat = new HashSet<Guid>(tab.ExtraChatChannels);
         _workingExtraChatAll = tab.ExtraChatAll;
     }
