@@ -319,8 +319,7 @@ internal sealed class InputBar
     }
 
     // Right-click quick-insert menu on the InputText. Only the two tokens with no standalone
-    // button — `<flag>` for map marker and `<item>` for an equipment link — live here; chat
-    // history remains on ChatHistoryComponent's own context menu so the two never duplicate.
+    // button — `<flag>` for map marker and `<item>` for an equipment link — live here.
     private unsafe void DrawInputContextMenu()
     {
         using (var popup = ImRaii.ContextPopupItem("##telrotro-input-context"))
