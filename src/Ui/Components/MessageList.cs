@@ -373,10 +373,12 @@ internal sealed class MessageList
         {
             _chunkRenderer.DrawChunks(message.Sender, true, _handler);
         }
-        // The body wraps indented past the timestamp column.
-        ImGui.Indent(_stampColumnWidth);
+        // The body wraps indented past the timestamp column, while there is one.
+        if (_stampVisible)
+            ImGui.Indent(_stampColumnWidth);
         _chunkRenderer.DrawChunks(message.Content, true, _handler);
-        ImGui.Unindent(_stampColumnWidth);
+        if (_stampVisible)
+            ImGui.Unindent(_stampColumnWidth);
         ImGui.Dummy(new Vector2(0, CardGapRaw * Metrics.Scale));
     }
 
