@@ -15,7 +15,7 @@ namespace IxroTra.Integrations;
 internal sealed class HonorificService : IDisposable
 {
     /// <summary>The Honorific API major version this client speaks.</summary>
-    private const uint SupportedMajor = 3;
+    internal const uint SupportedMajor = 3;
 
     private readonly ILogger<HonorificService> _logger;
     private readonly IFramework _framework;

@@ -128,7 +128,7 @@ internal sealed class AboutTab
                 ImGui.SameLine();
                 ImGui.TextUnformatted(string.Format(
                     TelrotroStrings.Settings_Integrations_Honorific_Status_Incompatible,
-                    3u, iv.Major, iv.Minor));
+                    HonorificService.SupportedMajor, iv.Major, iv.Minor));
                 break;
             default:
                 DrawStatusGlyph('○', colors.TextMuted);
